@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Text;
+
+namespace Torderel.Privomex.Custom.CuteBase {
+    public class CsvParser {
+
+        public string Separators { get; set; }
+        public string Quotes { get; set; }
+
+        public CsvParser() : this(";", "\"'") {
+        }
+
+        /// <summary>
+        /// CsvParser.
+        /// </summary>
+        /// <param name="separators">the characters are possible separators</param>
+        /// <param name="quotes">the characters are possible quotes</param>
+        public CsvParser(string separators, string quotes) {
+            Separators = separators;
+            Quotes = quotes;
+        }
+
+        /// <summary>
+        /// Everything between separators will count as one column.
+        /// When a quote is set on the beginning of a column all characters between the following quote are taken
+        /// until the next separator appears.
+        /// If the line terminates but no following quote appears the rest of the line will be taken as value.
+        /// </summary>
+        public List<string> SplitLine(string line) {
+			List<string> lColumns = new List<string>() ;
+			int iCharIndex = 0 ;
+			while( iCharIndex < line.Length ){
+				string sCurrColumn = getNextColumn(ref iCharIndex, line) ;
+				lColumns.Add(sCurrColumn) ;
+			}
+			
+			return lColumns ;
+		}
+		
+		/// <summary>
+		/// get next column from line and answer that it
+		/// corrects iCharIndex to point right beyond the next separator character
+		/// </summary>
+		private string getNextColumn( ref int c, string line) {
+			bool bInQuotes = false;
+			StringBuilder sb = new StringBuilder() ;
+
+			while (true) {
+				if( c >= line.Length ) {
+					return sb.ToString();
+				}
+				char ch = line[c++];
+				if (!bInQuotes && StringUtil.IsCharInString(ch, Separators)) {
+					return sb.ToString();
+				}
+				if (StringUtil.IsCharInString(ch, Quotes)) {
+					if (bInQuotes) {
+						while (c < line.Length) {
+							ch = line[c++] ;
+							if (StringUtil.IsCharInString(ch, Separators)) {
+								break;
+							}
+						}
+                        return sb.ToString();
+					}
+					sb.Length = 0;
+					bInQuotes = true;
+					continue;
+                }
+                sb.Append(ch);
+            }
+        }
+    }
+}

@@ -1,0 +1,218 @@
+using System;
+using System.ComponentModel;
+using System.Data;
+using System.Windows.Forms;
+using System.Data.SqlClient ;
+
+namespace Torderel.Privomex.Custom.CuteBase {
+    public partial class DataGridControl : UserControl {
+
+		public	delegate void GridSelectionConfirmed(Object[] selectedRowData, DataGridControl sender, string hint) ;
+		public	event GridSelectionConfirmed SelectionSignalled ;
+
+        protected BindingSource _bdSrc;
+        protected SqlDataAdapter _dapt;
+        protected string _sourceSqlSelect;
+        private bool _dirty;
+		private EditMode _gridEditMode ;
+
+		public DataGridControl() {
+			InitializeComponent();
+		}
+
+		#region public access functions
+
+		private void dataGridView_DoubleClick(object sender, EventArgs e) {
+			raiseSelection();
+		}
+		public void raiseSelection() {
+			// only if select signaling mode
+			if( (_gridEditMode & EditMode.signalSelect) != EditMode.signalSelect ) {
+				return ;
+			}
+
+			DataGridViewRow dr = dataGridView.CurrentRow ;
+			if( dr == null ){
+				return ;
+			}
+			int nCols = dr.Cells.Count ;
+			Object[] selection = new Object[nCols] ;
+			for( int i = 0 ; i < nCols ; i++ ){
+				selection[i] = dr.Cells[i].Value ;
+			}
+			if( SelectionSignalled != null ){
+				SelectionSignalled(selection, this, "select") ;
+			}
+		}
+		/// <summary>
+		/// setupData() - Prepare the data via a 
+		/// </summary>
+        public void setupData(SqlCommand sqlCmd) {
+            _dapt = new SqlDataAdapter(sqlCmd);
+
+            SqlCommandBuilder scbx = new SqlCommandBuilder(_dapt);
+
+            _sourceSqlSelect = sqlCmd.CommandText;
+            DataTable table = new DataTable();
+            table.TableName = "GridTable";
+            _dapt.Fill(table);
+            setupData(table);
+        }
+
+        public void setupData(DataTable table) {
+
+			if( (_gridEditMode & EditMode.rowNumbers) == EditMode.rowNumbers ){
+				table.Columns.Add("#") ;
+			}
+
+            _bdSrc = new BindingSource();
+            _bdSrc.DataSource = table;
+
+			dataGridView.DataSource = _bdSrc;
+
+			if( (_gridEditMode & EditMode.rowNumbers) == EditMode.rowNumbers ){
+				setupRecNumbers() ;
+			}
+
+            table.RowChanged += new DataRowChangeEventHandler(table_Changed);
+            table.RowDeleted += new DataRowChangeEventHandler(table_Changed);
+            table.TableNewRow += new DataTableNewRowEventHandler(table_TableNewRow);
+            _dirty = false;
+        }
+
+		public object DataSource { get{ return dataGridView.DataSource ; } }
+
+		public void setupRecNumbers(){
+			// write record numbers
+			int nRowNr = 1 ;
+			// extend recordnumbers to length of result
+			int nFormatLen = (""+dataGridView.Rows.Count).Length ;
+			string sNumberFormat = "{0:" ;
+			for( int i = 0 ; i < nFormatLen ; i++ ){
+				sNumberFormat += "0" ;
+			}
+			sNumberFormat += "}" ;
+			// separate and black out the recordnumber column
+			// do this via column index wich is last one now ('s=ugly)
+			int nCol = dataGridView.Columns.Count - 1 ;
+			foreach( DataGridViewRow dr in dataGridView.Rows ){
+				String s = String.Format(sNumberFormat, nRowNr++) ;
+				dr.Cells[nCol].Value = s ;
+			}
+			dataGridView.Columns[nCol].DisplayIndex = 0 ;
+		}
+
+		void table_TableNewRow(object sender, DataTableNewRowEventArgs e) {
+			_dirty = true;
+		}
+
+		void table_Changed(object sender, DataRowChangeEventArgs e) {
+			_dirty = true;
+		}
+
+		#endregion
+
+		#region public properties
+
+
+		/// <summary>
+		/// IsDirty 
+		/// </summary>
+		public bool IsDirty{ get{return _dirty;} set{_dirty = value;} }
+
+		private void dataGridView_DragDrop(object sender, DragEventArgs e) {
+
+		}
+
+		public void DuplicateCurrentRows() {
+			DataTable dtSrc = (dataGridView.DataSource as DataTable) ;
+			if( dtSrc == null && _bdSrc != null ) {
+				dtSrc = _bdSrc.DataSource as DataTable ;
+			}
+			foreach( DataGridViewRow dr in dataGridView.SelectedRows ) {
+				DataRow drx = dtSrc.NewRow() ;
+				foreach( DataGridViewCell c in dr.Cells ) {
+					drx[c.ColumnIndex] = "" + c.Value ;
+				}
+				// add to data table
+				dtSrc.Rows.Add(drx) ;
+			}
+			_dirty = true ;
+		}
+
+        /// <summary>
+        /// GridEditMode - allowUserToAdd/Del/Edit
+        /// </summary>
+        public EditMode GridEditMode {
+            get { return _gridEditMode;}
+            set {
+                _gridEditMode = value;
+                setEditMode();
+            }
+        }
+
+		protected virtual void setEditMode() {
+
+			bool bEditable = (_gridEditMode & EditMode.editable) == EditMode.editable ;	 // editing only when editable
+			dataGridView.AllowUserToAddRows = bEditable ;
+			dataGridView.AllowUserToDeleteRows = bEditable ;
+			dataGridView.ReadOnly = !bEditable ;
+			dataGridView.AllowDrop = bEditable ;
+
+			if( (_gridEditMode & EditMode.clipCopyHeader) == EditMode.clipCopyHeader ) {
+				dataGridView.ClipboardCopyMode = DataGridViewClipboardCopyMode.EnableAlwaysIncludeHeaderText;
+			} else {
+				dataGridView.ClipboardCopyMode = DataGridViewClipboardCopyMode.EnableWithoutHeaderText;
+			}
+
+			if( (_gridEditMode & EditMode.noSort) == EditMode.noSort ) {
+				foreach( Object o in dataGridView.Columns) {
+					((DataGridViewColumn)o).SortMode = DataGridViewColumnSortMode.NotSortable;
+				}
+			}
+		}
+
+        public void Save() {
+			if( (_gridEditMode & EditMode.editable) != EditMode.editable )		// no saving when not editable
+					return;
+            if (_dapt == null || _bdSrc == null) {
+                return;
+            }
+
+            DataTable tbl = (DataTable)_bdSrc.DataSource;
+            _dapt.Update(tbl);
+            _dirty = false;
+        }
+        #endregion
+
+		private void dataGridView_DragEnter(object sender, DragEventArgs e) {
+			e.Effect = DragDropEffects.Copy;
+		}
+
+		public void setupColWidths(int[] widths) {
+			for( int i = 0  ; i < widths.Length ; i++ ) {
+				if (dataGridView.Columns.Count <= i) { 
+					break; 
+				}
+				dataGridView.Columns[i].Width = widths[i] ;
+			}
+		}
+		public void setupColWidths(int[] widths, int[] lenghts) {
+			setupColWidths(widths) ;
+			// set column max length
+			if (lenghts == null) {
+				return; 
+			}
+
+			for (int i = 0; i < widths.Length; i++) {
+				if (dataGridView.Columns.Count <= i) {
+					break;
+				}
+				DataGridViewColumn dcol = dataGridView.Columns[i];
+				if (dcol is DataGridViewTextBoxColumn) {
+					((DataGridViewTextBoxColumn)dcol).MaxInputLength = lenghts[i];
+				}
+			}
+		}
+    }
+}
