@@ -13,7 +13,6 @@ using Torderel.Privomex.Custom.CuteBase;
 using Torderel.Custom.Privomex.CPWS_SapTorderelKonverter.All;
 using System.Collections.Generic;
 using Torderel.Privomex.Custom.SapConv.Engine.Controller;
-using Torderel.Privomex.Custom.SapConv.Engine.Converter;
 
 
 

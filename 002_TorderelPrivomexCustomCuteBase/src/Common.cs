@@ -23,7 +23,15 @@ namespace Torderel.Privomex.Custom.CuteBase {
 		WARNING = 20,
 		ERROR = 30,
 		FATAL = 40,
-		PANIC = 50
+		PANIC = 50,
+		Null = 0,
+		Information = INFO,
+		Info = INFO,
+		SEVERITY_INFO = INFO,
+		Warning = WARNING,
+		Warn = WARNING,
+		Error = ERROR,
+		Fail = ERROR
 	}
 
 	public enum Facility {
@@ -32,7 +40,16 @@ namespace Torderel.Privomex.Custom.CuteBase {
 		/// </summary>
 		USER = 1,
 		SERVICE = 2,
-		DEVELOPER = 4
+		DEVELOPER = 4,
+		AUDIT = 8,
+		/// <summary>
+		/// The program's own messages go to the user; the log views show facility 1.
+		/// </summary>
+		APPLICATION = USER,
+		PBU_TORDEREL = USER,
+		Fibudtv_Import = USER,
+		Bca_Common = USER,
+		FACILITY_RUN = SERVICE
 	}
 
 	public interface ILog {
@@ -77,7 +94,18 @@ namespace Torderel.Privomex.Custom.CuteBase {
 		noSort = 16,
 		export = 32,
 		clipCopyHeader = 64,
-		print = 128
+		print = 128,
+		AllowAddRows = 256,
+		AddToOpenFormsList = 512,
+		ShowAlways = 1024,
+		Delete = 2048,
+		None = view,
+		Query = view,
+		signalSelect = select,
+		editable = edit,
+		AllowChangeValues = edit,
+		LockLayout = modal,
+		BatchInsert = edit | 4096
 	}
 
 	#region mapping

@@ -7,7 +7,6 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
-using Torderel.Privomex.Com;
 using System.Collections.Generic;
 
 namespace Torderel.Privomex.Custom.CuteBase

@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows.Forms;
 using System.Text;
-using Torderel.Privomex.Com;
 using System.IO;
 
 namespace Torderel.Privomex.Custom.CuteBase

@@ -10,7 +10,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using Torderel.Privomex.Custom.CuteBase;
-using Common;
 
 namespace Torderel.Privomex.Custom.SapConv.All
 {
@@ -172,7 +171,7 @@ namespace Torderel.Privomex.Custom.SapConv.All
 				dr["ziel"]=(int)ziel;
 				dr["grad"]=(int)grad;
 				dr["zeit"]=DateTime.Now;
-                dr["username"]=Nuko.UserName;
+                dr["username"]=Common.Nuko.UserName;
 
                 _dtTrack.Rows.Add(dr);
                 // Update inserts rows in Added state and then accepts them, so earlier rows are
@@ -238,7 +237,7 @@ namespace Torderel.Privomex.Custom.SapConv.All
 				dr["err_record_id"]=recId;
 				dr["err_source_table"]=StringUtil.LimitTo(srcTbl, 64);
 				dr["err_source_column"]=StringUtil.LimitTo(srcCol, 64);
-                dr["username"]=Nuko.UserName;
+                dr["username"]=Common.Nuko.UserName;
 
                 _dtTrack.Rows.Add(dr);
                 _sda.Update(_dtTrack);
@@ -293,7 +292,7 @@ namespace Torderel.Privomex.Custom.SapConv.All
 				
 				dr["err_xml_path"]=StringUtil.LimitTo(xmlPath, 2048);
 				dr["err_xml_node"]=StringUtil.LimitTo(xmlNode, 64);
-                dr["username"]=Nuko.UserName;
+                dr["username"]=Common.Nuko.UserName;
 
                 _dtTrack.Rows.Add(dr);
                 _sda.Update(_dtTrack);

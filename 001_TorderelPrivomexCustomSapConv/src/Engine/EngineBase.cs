@@ -109,7 +109,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine
                 msg = hint;
             else
                 msg += String.IsNullOrEmpty(hint) ? "" : ": " + hint;
-            _trk.addTrack(Facility.FACILITY_RUN, Severity.SEVERITY_INFO, msg, hint);
+            _trk.addTrack(Facility.FACILITY_RUN, Severity.SEVERITY_INFO, msg);
         }
 
         #endregion

@@ -1,10 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Forms;
-using Torderel.Framework;
-using Torderel.Framework.ComponentModelServices;
-using Torderel.Framework.ControlsModelServices;
-using Torderel.Framework.Controls;
-using Torderel.Framework.ProviderModel;
 using Torderel.Framework.WorkItemModel;
 using Torderel.Privomex.Custom.SapConv.All;
 

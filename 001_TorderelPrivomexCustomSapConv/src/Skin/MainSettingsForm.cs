@@ -293,7 +293,7 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                 // Writes the grid's changes through the grid control. If this throws, the
                 // exception is logged and false is returned, which makes the OK and Übernehmen
                 // buttons show their warning.
-                bool dirtyMnd = dgc_mandantStamm.Save();
+                dgc_mandantStamm.Save();
 
 				Common.settings.appAllowDbEdit  = ck_appAllowDbEdit.Checked;
 				return true;

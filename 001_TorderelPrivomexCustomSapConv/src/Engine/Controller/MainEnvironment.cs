@@ -10,7 +10,7 @@ using System.Data.SqlClient;
 using Torderel.Privomex.Custom.CuteBase;
 using Torderel.Privomex.Custom.SapConv.All;
 using Torderel.Privomex.Custom.SapConv.Platform;
-using Torderel.Privomex.Custom.CuteBase.ThreadAdapter;
+using static Torderel.Privomex.Custom.CuteBase.ThreadAdapter;
 
 namespace Torderel.Privomex.Custom.SapConv.Engine.Controller
 {

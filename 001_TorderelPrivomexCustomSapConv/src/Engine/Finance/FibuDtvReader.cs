@@ -18,9 +18,7 @@ using System.Text;
 using System.IO;
 
 
-using Torderel.Framework.Interface;
 using Torderel.Privomex.Custom.CuteBase;
-using Torderel.Privomex.Custom.CPWSUtils;
 using Torderel.Privomex.Custom.SapConv.All;
 
 namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {

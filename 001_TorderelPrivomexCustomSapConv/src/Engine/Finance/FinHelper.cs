@@ -12,7 +12,6 @@ using System.Globalization;
 using Torderel.Privomex.Custom.CuteBase;
 using Torderel.Privomex.Custom.SapConv.All;
 
-using De.Torderel.CPWS.Framework.GUIFE;
 
 namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
     public class FinHelper {
