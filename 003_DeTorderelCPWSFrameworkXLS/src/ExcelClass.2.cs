@@ -510,8 +510,8 @@ namespace De.Torderel.CPWS.Framework.XLS
 			{
 				myWS.Activate();
 				// Both corner cells lie in column A. EntireRow widens the rectangle from row
-				// iRowNum through row iRowNum + iRowCount to full sheet rows.
-				myRange = myWS.get_Range(myWS.Cells[iRowNum, 1], myWS.Cells[iRowNum + iRowCount, 1]).EntireRow;
+				// iRowNum through row iRowNum + iRowCount - 1 to full sheet rows.
+				myRange = myWS.get_Range(myWS.Cells[iRowNum, 1], myWS.Cells[iRowNum + iRowCount - 1, 1]).EntireRow;
 				// Existing rows from iRowNum on move down by the height of the range, so any row
 				// numbers the caller holds for content below that point are shifted afterwards.
 				myRange.Insert(XlInsertShiftDirection.xlShiftDown, false);
@@ -555,8 +555,8 @@ namespace De.Torderel.CPWS.Framework.XLS
 			{
 				myWS.Activate();
 				// Both corner cells lie in row 1. EntireColumn widens the rectangle from column
-				// iColNum through column iColNum + iColCount to full sheet columns.
-				myRange = myWS.get_Range(myWS.Cells[1,iColNum], myWS.Cells[1, iColNum + iColCount]).EntireColumn;
+				// iColNum through column iColNum + iColCount - 1 to full sheet columns.
+				myRange = myWS.get_Range(myWS.Cells[1,iColNum], myWS.Cells[1, iColNum + iColCount - 1]).EntireColumn;
 				// Existing columns from iColNum on move right by the width of the range, so column
 				// numbers or letters used later for content to the right refer to shifted
 				// positions.

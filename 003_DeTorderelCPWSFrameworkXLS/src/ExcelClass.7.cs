@@ -917,7 +917,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 // Unlike FormatUserDefined, this range is spanned by two corner cells, so swapped
                 // start and end values still cover the same rectangle.
                 oCellArea = myWS.get_Range(myWS.Cells[iRowStart, iColStart], myWS.Cells[iRowEnd, iColEnd]);
-                oCellArea.Interior.Color = clColor.ToArgb();
+                oCellArea.Interior.Color = System.Drawing.ColorTranslator.ToOle(clColor);
 
                 // Success is reported only after the colour assignment returned without an
                 // exception.

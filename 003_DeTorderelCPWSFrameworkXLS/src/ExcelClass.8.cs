@@ -36,7 +36,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 r.Font.Size = iFontSize;
                 r.Font.Bold = bBold;
                 r.Font.Italic = bItalic;
-                r.Font.Color = clColor.ToArgb();
+                r.Font.Color = ColorTranslator.ToOle(clColor);
 
                 rs.OpSucceeded = true;
             }
@@ -180,7 +180,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 r = myWS.get_Range(myWS.Cells[iRowStart, iColStart], myWS.Cells[iRowEnd, iColEnd]);
                 // xlBorder selects which border of the block is changed, and the colour, line
                 // style and weight below are all set on that same border.
-                r.Borders[xlBorder].Color = clLineColor.ToArgb();
+                r.Borders[xlBorder].Color = ColorTranslator.ToOle(clLineColor);
                 // The range is fetched again before each border property from the same corner
                 // cells, so all three settings land on the same block.
                 r = myWS.get_Range(myWS.Cells[iRowStart, iColStart], myWS.Cells[iRowEnd, iColEnd]);

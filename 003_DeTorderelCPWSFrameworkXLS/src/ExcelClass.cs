@@ -749,8 +749,8 @@ namespace De.Torderel.CPWS.Framework.XLS
                 myWS.Activate();
                 for (int i = 0; i < myData.ItemArray.Length; i++)
                 {
-                    currIndex++;
                     myWS.Cells[iRow, currIndex] = myData[i].ToString();
+                    currIndex++;
                 }
                 oRes.OpSucceeded = true;
             }

@@ -11,18 +11,17 @@ namespace ADODB
 {
 	public enum DataTypeEnum
 	{
-		adEmpty = 0, adSmallInt = 2, adInteger = 3, adSingle = 4, adDouble = 5, adCurrency = 6,
-		adDate = 7, adBoolean = 11, adVariant = 12, adDecimal = 14, adTinyInt = 16, adBigInt = 20,
-		adGUID = 72, adVarWChar = 202, adLongVarWChar = 203
+		adSmallInt = 2, adInteger = 3, adSingle = 4, adDouble = 5, adCurrency = 6, adDate = 7,
+		adBoolean = 11, adTinyInt = 16, adBigInt = 20, adVarWChar = 202
 	}
 
-	public enum FieldAttributeEnum { adFldUnspecified = -1, adFldIsNullable = 32, adFldMayBeNull = 64 }
+	public enum FieldAttributeEnum { adFldUnspecified = -1, adFldIsNullable = 32 }
 
 	public enum CursorLocationEnum { adUseServer = 2, adUseClient = 3 }
 
-	public enum CursorTypeEnum { adOpenUnspecified = -1, adOpenForwardOnly = 0, adOpenKeyset = 1, adOpenDynamic = 2, adOpenStatic = 3 }
+	public enum CursorTypeEnum { adOpenUnspecified = -1, adOpenStatic = 3 }
 
-	public enum LockTypeEnum { adLockUnspecified = -1, adLockReadOnly = 1, adLockPessimistic = 2, adLockOptimistic = 3, adLockBatchOptimistic = 4 }
+	public enum LockTypeEnum { adLockUnspecified = -1, adLockOptimistic = 3 }
 
 	public class Recordset
 	{
@@ -35,8 +34,6 @@ namespace ADODB
 		public Fields Fields { get; }
 		public CursorLocationEnum CursorLocation { get; set; } = CursorLocationEnum.adUseServer;
 		public bool EOF { get { return Position >= Rows.Count; } }
-		public bool BOF { get { return Rows.Count == 0 || Position < 0; } }
-		public int RecordCount { get { return Rows.Count; } }
 
 		/// <summary>Opens the recordset; with no source it becomes an empty, disconnected one over
 		/// the appended fields.</summary>
@@ -69,8 +66,6 @@ namespace ADODB
 				throw new InvalidOperationException("Either BOF or EOF is True, or the current record has been deleted.");
 			Position++;
 		}
-
-		public void Close() { CheckOpen(); IsOpen = false; }
 
 		internal void CheckOpen()
 		{
@@ -132,7 +127,7 @@ namespace ADODB
 		private object[] Current()
 		{
 			_rs.CheckOpen();
-			if (_rs.EOF || _rs.Position < 0)
+			if (_rs.EOF)
 				throw new InvalidOperationException("Either BOF or EOF is True, or the current record has been deleted.");
 			return _rs.Rows[_rs.Position];
 		}

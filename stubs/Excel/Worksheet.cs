@@ -40,6 +40,8 @@ namespace Microsoft.Office.Interop.Excel
 		internal Dictionary<int, double> ColWidths = new Dictionary<int, double>();
 		internal int SplitRow, SplitColumn;
 		internal bool Frozen, Deleted;
+		/// <summary>Marked as selected in a loaded file.</summary>
+		internal bool SelectedInFile;
 		private string _name;
 
 		internal _Worksheet(Workbook book, string name)
@@ -51,7 +53,7 @@ namespace Microsoft.Office.Interop.Excel
 
 		/// <summary>Late-bound "Range" property with two arguments (reflection only).</summary>
 		[IndexerName("Range")]
-		public Range this[object Cell1, object Cell2] { get { return get_Range(Cell1, Cell2); } }
+		public Range this[object Cell1, object Cell2] { get { return Span(Cell1, Cell2); } }
 
 		public Range Cells { get { return new Range((Worksheet)this, 1, 1, MaxRows, MaxCols); } }
 		public Application Application { get { return Book.App; } }
@@ -151,7 +153,7 @@ namespace Microsoft.Office.Interop.Excel
 			copy.Activate();
 		}
 
-		public Range get_Range(object Cell1, object Cell2 = null)
+		internal Range Span(object Cell1, object Cell2)
 		{
 			CheckAlive();
 			Range a = ToRange(Cell1);
@@ -259,6 +261,8 @@ namespace Microsoft.Office.Interop.Excel
 	{
 		internal Worksheet(Workbook book, string name) : base(book, name) { }
 
+		public Range get_Range(object Cell1, object Cell2 = null) { return Span(Cell1, Cell2); }
+
 		/// <summary>C# form ws.Range[Cell1, Cell2].</summary>
 		public RangeAccessor Range { get { return new RangeAccessor(this); } }
 	}
@@ -267,7 +271,7 @@ namespace Microsoft.Office.Interop.Excel
 	{
 		private readonly Worksheet _ws;
 		internal RangeAccessor(Worksheet ws) { _ws = ws; }
-		public Range this[object Cell1, object Cell2 = null] { get { return _ws.get_Range(Cell1, Cell2); } }
+		public Range this[object Cell1, object Cell2 = null] { get { return _ws.Span(Cell1, Cell2); } }
 	}
 
 	public class PageSetup

@@ -1,11 +1,19 @@
+using System.Collections.Generic;
 using Torderel.Privomex.Custom.CuteBase;
 using Xunit;
 
 namespace Tests.CuteBase {
 	public class CsvParserTests {
 		[Fact]
-		public void Dummy() {
-			Assert.Equal("ab", StringUtil.LimitTo("abc", 2));
+		public void SplitLine_CutsAtEachSeparatorKeepingEmptyColumns() {
+			Assert.Equal(new List<string> { "", "4711", "", "Miete Mai" }, new CsvParser().SplitLine(";4711;;Miete Mai"));
+		}
+
+		[Fact]
+		public void Quotes_HideSeparatorsAndEndTheColumn() {
+			CsvParser p = new CsvParser();
+			// both quote characters, text after the closing quote dropped, an open quote runs to the end
+			Assert.Equal(new List<string> { "a;b", "c", "d", "e;f" }, p.SplitLine("\"a;b\";'c';\"d\"x;\"e;f"));
 		}
 	}
 }

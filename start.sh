@@ -1,0 +1,15 @@
+#!/bin/bash
+# Builds (when needed) and starts the program under Mono, with the SQL Server stand-in running.
+# Without a display it runs under Xvfb. Arguments are handed to the program.
+set -e
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+exe=001_TorderelPrivomexCustomSapConv/bin/Debug/net48/SapTorderelCvByD.exe
+[ -f "$exe" ] || dotnet build SapConv.sln -nologo -v q
+if [ -f stubs/sqlserver.sh ]; then bash stubs/sqlserver.sh start; fi
+export PATH="$PWD/stubs/bin:$PATH"
+if [ -n "$DISPLAY" ]; then
+	exec mono "$exe" "$@"
+else
+	exec xvfb-run -a -s "-screen 0 1280x1024x24" mono "$exe" "$@"
+fi
