@@ -68,15 +68,12 @@ namespace Microsoft.Office.Interop.Excel
 		public bool FreezePanes { get { return Sheet.Frozen; } set { Sheet.Frozen = value; } }
 	}
 
-	public class Workbooks : IEnumerable
+	public class Workbooks
 	{
 		internal readonly List<Workbook> Books = new List<Workbook>();
 		private readonly Application _app;
 
 		internal Workbooks(Application app) { _app = app; }
-
-		public int Count { get { return Books.Count; } }
-		public IEnumerator GetEnumerator() { return Books.GetEnumerator(); }
 
 		/// <summary>A new workbook with one empty sheet; it becomes the active workbook.</summary>
 		public Workbook Add(object Template)
@@ -147,7 +144,6 @@ namespace Microsoft.Office.Interop.Excel
 		}
 
 		public string Name { get; private set; }
-		public string FullName { get { return FullPath ?? Name; } }
 		public Sheets Worksheets { get; }
 		public object ActiveSheet { get { return Active; } }
 

@@ -105,8 +105,6 @@ namespace Microsoft.Office.Interop.Excel
 			Book.Active = (Worksheet)this;
 		}
 
-		public void Select(object Replace = null) { Activate(); }
-
 		/// <summary>Removes the sheet; the last sheet of a workbook cannot be deleted.</summary>
 		public void Delete()
 		{

@@ -422,8 +422,9 @@ namespace SqlServerStandIn
 					decimal d = decimal.Round(Convert.ToDecimal(v), c.Scale) + new decimal(0, 0, 0, false, c.Scale);
 					int[] bits = decimal.GetBits(d);
 					Byte((byte)c.Length); Byte((byte)(d < 0 ? 0 : 1));
-					Int(bits[0]); Int(bits[1]); Int(bits[2]);
-					for (int i = 13; i < c.Length; i++) Byte(0);
+					byte[] mag = new byte[16];
+					for (int i = 0; i < 3; i++) BitConverter.GetBytes(bits[i]).CopyTo(mag, 4 * i);
+					_w.Write(mag, 0, c.Length - 1);
 					return;
 				case TdsType.DateTime2N:
 					if (isNull) { Byte(0); return; }
