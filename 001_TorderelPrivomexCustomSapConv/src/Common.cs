@@ -181,9 +181,8 @@ namespace Torderel.Privomex.Custom.SapConv
 	    }
 	    /// <summary>
 	    /// Splits a version string at its first dot into two integers, and parts that don't parse
-	    /// become 0. Example: for "16.0", i is 2 and smajor is "16"; since 2 is not below 4 - 2,
-	    /// the minor keeps its default "0", giving 16 and 0. For "14.25", 2 is below 3, so the
-	    /// result is 14 and 25.
+	    /// become 0. Example: "16.0" gives 16 and 0, "16.5" gives 16 and 5, "14.25" gives 14 and 25;
+	    /// a version ending in its dot keeps the default minor "0".
 	    /// </summary>
 	    public static void VersionToMajorMinor(string version, out int imajor, out int iminor) {
 	        int i = version.IndexOf('.');
@@ -192,7 +191,7 @@ namespace Torderel.Privomex.Custom.SapConv
 	        if (i > 0) {
 	            smajor = version.Substring(0, i);
 	        }
-	        if (i < (version.Length - 2)) {
+	        if (i < (version.Length - 1)) {
 	            sminor = version.Substring(i+1);
 	        }
 	        System.Int32.TryParse(smajor, out imajor);

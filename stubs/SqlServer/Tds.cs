@@ -30,6 +30,8 @@ namespace SqlServerStandIn
 		public byte Precision, Scale;
 		public bool Nullable = true, Identity, Updatable, Key, Expression;
 		public string BaseSchema, BaseTable, BaseColumn;
+		/// <summary>The client reads a NOT NULL int, bit or float column in its fixed-length form.</summary>
+		public bool Fixed { get { return !Nullable && (Type == TdsType.IntN || Type == TdsType.BitN || Type == TdsType.FltN); } }
 		public bool Plp { get { return Length == 0xFFFF && (Type == TdsType.NVarChar || Type == TdsType.BigVarChar || Type == TdsType.BigVarBinary); } }
 	}
 
@@ -329,6 +331,12 @@ namespace SqlServerStandIn
 
 		void WriteTypeInfo(TdsColumn c)
 		{
+			if (c.Fixed)
+			{
+				Byte(c.Type == TdsType.BitN ? TdsType.Bit : c.Type == TdsType.FltN ? TdsType.Float
+					: c.Length == 1 ? TdsType.Int1 : c.Length == 2 ? TdsType.Int2 : c.Length == 4 ? TdsType.Int4 : TdsType.Int8);
+				return;
+			}
 			Byte(c.Type);
 			switch (c.Type)
 			{
@@ -405,17 +413,19 @@ namespace SqlServerStandIn
 			{
 				case TdsType.IntN:
 					if (isNull) { Byte(0); return; }
-					Byte((byte)c.Length);
+					if (!c.Fixed) Byte((byte)c.Length);
 					long l = Convert.ToInt64(v);
 					if (c.Length == 1) Byte((byte)l); else if (c.Length == 2) _w.Write((short)l); else if (c.Length == 4) Int((int)l); else Long(l);
 					return;
 				case TdsType.BitN:
 					if (isNull) { Byte(0); return; }
-					Byte(1); Byte((byte)(Convert.ToBoolean(v) ? 1 : 0));
+					if (!c.Fixed) Byte(1);
+					Byte((byte)(Convert.ToBoolean(v) ? 1 : 0));
 					return;
 				case TdsType.FltN:
 					if (isNull) { Byte(0); return; }
-					Byte(8); _w.Write(Convert.ToDouble(v));
+					if (!c.Fixed) Byte(8);
+					_w.Write(Convert.ToDouble(v));
 					return;
 				case TdsType.DecimalN: case TdsType.NumericN:
 					if (isNull) { Byte(0); return; }
