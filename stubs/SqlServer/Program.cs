@@ -64,7 +64,7 @@ namespace SqlServerStandIn
 
 		/// <summary>
 		/// Creates the database when it does not exist, and gives it schema torderel plus the T-SQL
-		/// pieces PostgreSQL lacks: LEN() and "+" on strings.
+		/// pieces PostgreSQL lacks: LEN(), "+" on strings and integers as bit (boolean) values.
 		/// </summary>
 		public static void EnsureDatabase(string pgDatabase)
 		{

@@ -247,9 +247,10 @@ namespace SqlServerStandIn
 			Query(TSql.ToPostgres(s), ps, TSql.SelectListSpelling(s), w, doneToken, more);
 		}
 
+		/// <summary>T-SQL session options that PostgreSQL has no use for (SET TRANSACTION and others go through).</summary>
 		static bool TSqlOnlyOption(string opt)
 		{
-			return opt != "TRANSACTION";
+			return TSql.SetOptions.Contains(opt) && opt != "TRANSACTION";
 		}
 
 		static NpgsqlParameter ToNpgsql(Param p)

@@ -133,7 +133,7 @@ namespace SqlServerStandIn
 		}
 
 		/// <summary>T-SQL session options: "SET option value" is a statement of its own.</summary>
-		static readonly HashSet<string> SetOptions = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+		public static readonly HashSet<string> SetOptions = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
 		{
 			"FMTONLY", "NO_BROWSETABLE", "DATEFORMAT", "NOCOUNT", "ANSI_NULLS", "ANSI_PADDING", "ANSI_WARNINGS",
 			"ARITHABORT", "CONCAT_NULL_YIELDS_NULL", "QUOTED_IDENTIFIER", "NUMERIC_ROUNDABORT", "TEXTSIZE",
@@ -279,7 +279,7 @@ namespace SqlServerStandIn
 						t.RemoveRange(i + 1, Matching(t, i + 1) - i);
 					t[i] = new Tok(TokKind.Word, TypeNames[k.Text]);
 				}
-				else if (k.Is("identity") && prev != null && !prev.IsPunct("."))
+				else if (k.Is("identity") && prev != null && !prev.IsPunct(".") && !prev.Is("as"))
 				{
 					if (next != null && next.IsPunct("("))
 						t.RemoveRange(i + 1, Matching(t, i + 1) - i);
