@@ -116,9 +116,10 @@ namespace De.Torderel.CPWS.Framework.Utils {
 	/// <summary>
 	/// Attaches the database file of a component in its data folder; on the first start it creates
 	/// the database and runs the setup scripts that the setup file lists:
-	///   &lt;dbmake&gt;&lt;script file="schema.sql"/&gt;...&lt;/dbmake&gt;
-	/// Scripts are T-SQL batches separated by lines holding only GO; file names are relative to the
-	/// setup folder beside the program.
+	///   &lt;dbmake&gt;&lt;script file="schema.sql"/&gt;
+	///     &lt;text table="t" column="c" key="id" value="k" file="f"/&gt;...&lt;/dbmake&gt;
+	/// Scripts are batches separated by lines holding only GO; a text step writes a file's text into
+	/// one column of one row. File names are relative to the setup folder beside the program.
 	/// </summary>
 	public class DBFunctions {
 		private readonly DBConnection _connection;
@@ -152,16 +153,27 @@ namespace De.Torderel.CPWS.Framework.Utils {
 			string setupFile = Path.Combine(baseDir, setupXmlPath.Replace('\\', Path.DirectorySeparatorChar));
 			string database = DBAccess.DatabaseName(dbPath);
 			SqlConnection.ClearAllPools();
-			DBAccess.ExecuteOnMaster("IF DB_ID('" + database + "') IS NOT NULL DROP DATABASE [" + database + "]");
+			DBAccess.ExecuteOnMaster("DROP DATABASE [" + database + "]");
 			DBAccess.ExecuteOnMaster("CREATE DATABASE [" + database + "]");
 
 			XmlDocument doc = new XmlDocument();
 			doc.Load(setupFile);
 			using (SqlConnection conn = new SqlConnection(DBAccess.ConnectionString(database))) {
 				conn.Open();
-				foreach (XmlElement script in doc.SelectNodes("/dbmake/script")) {
-					string file = Path.Combine(Path.GetDirectoryName(setupFile), script.GetAttribute("file"));
-					foreach (string batch in Regex.Split(File.ReadAllText(file, Encoding.UTF8), @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase)) {
+				foreach (XmlElement step in doc.SelectNodes("/dbmake/*")) {
+					string file = Path.Combine(Path.GetDirectoryName(setupFile), step.GetAttribute("file"));
+					string text = File.ReadAllText(file, Encoding.UTF8);
+					if (step.Name == "text") {
+						// a long text from a file into one column of the row with the given key
+						using (SqlCommand cmd = new SqlCommand("UPDATE " + step.GetAttribute("table") + " SET " + step.GetAttribute("column")
+								+ " = @text WHERE " + step.GetAttribute("key") + " = @key", conn)) {
+							cmd.Parameters.Add("@text", System.Data.SqlDbType.VarChar, -1).Value = text;
+							cmd.Parameters.Add("@key", System.Data.SqlDbType.VarChar, 64).Value = step.GetAttribute("value");
+							cmd.ExecuteNonQuery();
+						}
+						continue;
+					}
+					foreach (string batch in Regex.Split(text, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase)) {
 						if (batch.Trim().Length == 0) continue;
 						using (SqlCommand cmd = new SqlCommand(batch, conn)) {
 							cmd.ExecuteNonQuery();
