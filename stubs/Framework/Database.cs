@@ -1,7 +1,7 @@
 /*
  * Stand-in for the maker's database attach layer. A database "file" (.MDF) here is a small file
  * in the data folder that names a database on the SQL Server stand-in (stubs/SqlServer): the
- * database is the file name without extension, upper-cased. Creating it runs the setup scripts
+ * database is the file's full path without extension, upper-cased. Creating it runs the setup scripts
  * that a dbmake.xml lists; detaching closes the pooled connections, deleting drops the database
  * and removes the file.
  *
@@ -51,8 +51,11 @@ namespace De.Torderel.CPWS.Framework.Utils {
 	}
 
 	public static class DBAccess {
+		/// <summary>
+		/// the database of a file: its full path without extension, upper-cased
+		/// </summary>
 		public static string DatabaseName(string dbPath) {
-			return Path.GetFileNameWithoutExtension(dbPath).ToUpperInvariant();
+			return Path.ChangeExtension(Path.GetFullPath(dbPath), null).ToUpperInvariant();
 		}
 
 		public static string ConnectionString(string database) {
