@@ -354,6 +354,7 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                 }
                 // finStartImport reads its inputs from these parameters only, so they must be set
                 // before the call.
+                CommandProcessor.populateFibuParamsFromSettings(_fibuEnv.Parameter);
                 _fibuEnv.Parameter.Berater = bnr;
                 _fibuEnv.Parameter.Mandant = mnr;
                 _fibuEnv.Parameter.ImportFileName = srcFileName;
@@ -517,6 +518,7 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                     return;
                 }
                 
+                CommandProcessor.populateFibuParamsFromSettings(_fibuEnv.Parameter);
                 _fibuEnv.Parameter.Berater = bnr;
                 _fibuEnv.Parameter.Mandant = mnr;
                 _fibuEnv.Parameter.SapCompanyId = companyId;
@@ -775,13 +777,15 @@ from
                 // export is refused.
                 Common.settings.lruFibuExportDestFileName = dstFile;
 
+                CommandProcessor.populateFibuParamsFromSettings(_fibuEnv.Parameter);
                 string templateId = _fibuEnv.Parameter.ExcelVoucherTemplateFileName;
-                FibuTemplateInfo template = GlobalProperties.FibuTemplates[templateId];
+                FibuTemplateInfo template;
+                // A missing or unknown template is left to finStartExport, which names it.
                 // Major version is compared first, then minor. Installed 14.0 against a template
                 // needing 15.0 is refused. Installed 15.0 against 15.1 is refused by the minor
                 // part. 16.0 against 15.1 passes.
-                if (Common.ExcelVersionMajor < template.ab_excel_vers_major ||
-                (Common.ExcelVersionMajor == template.ab_excel_vers_major && Common.ExcelVersionMinor < template.ab_excel_vers_minor))
+                if (GlobalProperties.FibuTemplates.TryGetValue(templateId ?? "", out template) && (Common.ExcelVersionMajor < template.ab_excel_vers_major ||
+                (Common.ExcelVersionMajor == template.ab_excel_vers_major && Common.ExcelVersionMinor < template.ab_excel_vers_minor)))
                 {
                     MessageBox.Show("Die SAP-Vorlage '" + template.id + "' benötigt Microsoft Excel in der Version " + template.ab_excel, "Buchungsbeleg-Export",
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -790,8 +794,10 @@ from
 
                 string headerNote = t_fibuHeaderNote.Text;
                 
-                // The company id comes from the export table's first row, not from the text box,
-                // so the file matches the converted data.
+                // The keys and the company id come from the export table's first row, not from
+                // the text boxes, so the file matches the converted data.
+                _fibuEnv.Parameter.Berater = bnr;
+                _fibuEnv.Parameter.Mandant = mnr;
                 _fibuEnv.Parameter.SapCompanyId = companyId;
                 _fibuEnv.Parameter.HeaderNote = headerNote;
                 _fibuEnv.Parameter.ExportFileNameBase = dstFile;

@@ -422,10 +422,10 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 
 		private void DetermineSourceFormat( string[] srcLines ) {
 
-			// Needs at least two lines. The first line's field count selects the layout, and for
-			// 88 the second line's count selects the column map.
+			// The first line's field count selects the layout, and for 88 the second line's count
+			// selects the column map.
 			var fieldsInFirstLine = _csp.SplitLine( srcLines[0] ).Count;
-			var fieldsInSecondLine = _csp.SplitLine( srcLines[1] ).Count;
+			var fieldsInSecondLine = srcLines.Length > 1 ? _csp.SplitLine( srcLines[1] ).Count : 0;
 
 			// A 31-field first line is taken as the 88 layout. Its data rows are mapped with the
 			// 88 arrays when the second line has 115 or 116 fields, and with the Format7 arrays
@@ -525,7 +525,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 					colVals.Add( "" );
 					cnt++;
 				}
-				msg = string.Format( "Zu wenig Spalten in Herkunftsdatei. Werden als Leerwerte ergänzt. Erwartet: {0}, Vorhanden: {1} in Zeile {2}.", _importColNames.Length - importParams.Length, colVals.Count - importParams.Length, lineNumber );
+				msg = string.Format( "Zu wenig Spalten in Herkunftsdatei. Werden als Leerwerte ergänzt. Erwartet: {0}, Vorhanden: {1} in Zeile {2}.", _importColNames.Length - importParams.Length - 1, colVals.Count - cnt, lineNumber );
 				_trk.addTrack( Facility.PBU_TORDEREL, Severity.Warning, msg );
 			}
 
@@ -542,7 +542,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 			// After padding, only a line that is too long can fail this check. It stops the
 			// import, because the positions would no longer match the column names.
 			if( colVals.Count != _importColNames.Length ) {
-				msg = string.Format( "Falsche Anzahl Spalten in Herkunftsdatei. Erwartet: {0}, Vorhanden: {1} in Zeile {2}.", _importColNames.Length - importParams.Length, colVals.Count - importParams.Length, lineNumber );
+				msg = string.Format( "Falsche Anzahl Spalten in Herkunftsdatei. Erwartet: {0}, Vorhanden: {1} in Zeile {2}.", _importColNames.Length - importParams.Length - 1, colVals.Count - importParams.Length - 1, lineNumber );
 
 				_trk.addTrack( Facility.PBU_TORDEREL, Severity.Error, msg );
 				throw new HumanException( msg );

@@ -139,6 +139,8 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
                 // The commit code setting is passed under the parameter name
                 // AccountingClosingStepCode.
                 xArgList.AddParam("AccountingClosingStepCode", "", SapCommitCode);
+                // OleXlDom reads the decimal amounts with the current culture's separator.
+                xArgList.AddParam("DecimalSeparator", "", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
 
                 Transform(tw, xmlDoc, tr, xArgList);
                 tw.Close();
