@@ -25,7 +25,7 @@ namespace Torderel.Privomex.Custom.CuteBase
         /// instance.
         /// </summary>
         private static EntertainerForm _me = null;
-        private System.Windows.Forms.Form _parentForm = null;
+        private static System.Windows.Forms.Form _parentForm = null;
         private Receiver receiver;
 
         /// <summary>
@@ -98,12 +98,12 @@ namespace Torderel.Privomex.Custom.CuteBase
         }
 
         /// <summary>
-        /// Stored on the current instance only, so it is lost once hideForm drops that instance,
-        /// and it only matters the next time Outbound shows a hidden window.
+        /// Kept across hideForm, so every later window gets the same owner; it only matters the
+        /// next time Outbound shows a hidden window.
         /// </summary>
         public static void SetParent(System.Windows.Forms.Form form)
         {
-            Me._parentForm = form;
+            _parentForm = form;
         }
 
         /// <summary>

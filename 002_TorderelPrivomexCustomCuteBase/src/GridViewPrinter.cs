@@ -82,9 +82,10 @@ namespace Torderel.Privomex.Custom.CuteBase
 
             // Six lines go to the header row and the space above and below, so 40 lines leave 34
             // data rows, which is also how many rows the loop below fits. With 100 rows,
-            // totalPages = 100 / 34 + 1 = 3.
+            // totalPages = (100 + 33) / 34 = 3. The new-row placeholder is not printed.
             linesPerPage = nenner - 6; // Die Freiräume oben und unten
-            totalPages = (_grid.Rows.Count / linesPerPage) + 1;
+            int rowCount = _grid.NewRowIndex < 0 ? _grid.Rows.Count : _grid.NewRowIndex;
+            totalPages = Math.Max(1, (rowCount + linesPerPage - 1) / linesPerPage);
             // printedPages counts handler calls, so the footer's page number is the count of
             // PrintPage events so far in this job.
             if (totalPages == -1) printedPages = 1; else printedPages++;
@@ -141,7 +142,7 @@ namespace Torderel.Privomex.Custom.CuteBase
             // Data rows start one line below the header, because y is advanced before each row is
             // drawn.
             y = e.MarginBounds.Top + 3 * (int)lineheight;
-            for (int row = printedRows; row < _grid.Rows.Count; row++)
+            for (int row = printedRows; row < rowCount; row++)
             {
                 y += (int)lineheight; // Begin at Checktheight+1
                 // Stops three lines above the bottom margin to leave room for the footer; the
@@ -214,6 +215,7 @@ namespace Torderel.Privomex.Custom.CuteBase
             this._grid = grid;
             // The caption is read while each page is drawn, so it has to be set before Print.
             this._caption = caption;
+            _pd.DocumentName = caption;
 
             // Start Printing
             _pd.Print();
