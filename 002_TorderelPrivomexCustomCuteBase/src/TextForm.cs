@@ -27,6 +27,8 @@ namespace Torderel.Privomex.Custom.CuteBase {
 
 		public TextForm() {
 			InitializeComponent();
+			// Mono gives every TextBox a menu of its own, which would hide contextMenuStrip.
+			this.textBox.ContextMenu = null;
 		}
 
 		public string ContentText {
