@@ -226,10 +226,15 @@ namespace Torderel.Privomex.Custom.SapConv
         /// </summary>
         public static string SetAppLock() {
             string dataDirPath = _appDtvConfig.CurrentActiveDataDir;
+            System.IO.StreamWriter appLock = null;
             try {
-                AppLock = new System.IO.StreamWriter(dataDirPath + @"\appLock.dat");
+                appLock = new System.IO.StreamWriter(dataDirPath + @"\appLock.dat");
+                // A byte lock as well, for runtimes that keep the share mode within one process (Mono).
+                ((System.IO.FileStream)appLock.BaseStream).Lock(0, 1);
+                AppLock = appLock;
             }
             catch (Exception) {
+                if (appLock != null) appLock.Close();
                 System.IO.StreamReader sr = new System.IO.StreamReader(dataDirPath + @"\userName.txt");
                 string resultUserName = sr.ReadLine();
                 sr.Close();

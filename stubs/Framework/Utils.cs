@@ -175,7 +175,8 @@ namespace De.Torderel.CPWS.Framework.Utils {
 	/// configuration folder of the program's component holds lines
 	///   refuse &lt;component id&gt;                          (the program may not run)
 	///   refuse &lt;component id&gt; &lt;object id&gt; &lt;bnr&gt; &lt;mnr&gt;  (the Berater/Mandant is refused)
-	/// where '*' matches any value; '#' starts a comment.
+	/// where '*' matches any value; '#' starts a comment. Signing on makes the machine's user the
+	/// thread's principal.
 	/// </summary>
 	public class NuKo {
 		public const string RIGHTS_FILE = "rights.txt";
@@ -183,6 +184,8 @@ namespace De.Torderel.CPWS.Framework.Utils {
 
 		public NuKo(ConfigDBNet cfg, List<AuthorizationEntryScope> scopes) {
 			ReadRights(cfg);
+			System.Threading.Thread.CurrentPrincipal = new System.Security.Principal.GenericPrincipal(
+				new System.Security.Principal.GenericIdentity(UserName), new string[0]);
 		}
 
 		/// <summary>

@@ -435,7 +435,10 @@ namespace SqlServerStandIn
 					if (proc.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
 					{
 						if (!RunStatements((string)ps[0].Value, ps.Skip(2).ToList(), w, TdsWriter.TokDoneInProc, false))
+						{
+							w.Done(TdsWriter.TokDoneProc, TdsWriter.DoneError, 0, 0);
 							return;
+						}
 						w.ReturnStatus(0);
 					}
 					else
