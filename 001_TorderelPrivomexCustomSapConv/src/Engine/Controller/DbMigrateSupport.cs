@@ -162,8 +162,9 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Controller {
             }
 
             // Settings are reread so the restored properties take effect in the running
-            // application.
-            GlobalProperties.ReadSettingsDb(Common.MainEnv);
+            // application; during the start-up there is no environment yet, and SupplySettings reads them.
+            if (Common.MainEnv != null)
+                GlobalProperties.ReadSettingsDb(Common.MainEnv);
         }
 
         private static void setupCanonicalColumnMappings(SqlBulkCopy sqbcp, DataTable dt, DbHelper dbVert) {
