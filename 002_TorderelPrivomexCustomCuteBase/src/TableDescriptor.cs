@@ -24,7 +24,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
 				ColumnDescriptor cd = new ColumnDescriptor();
 				cd.ColumnName = "" + dr["COLUMN_NAME"];
 				cd.ColumnOrdinal = Convert.ToInt32(dr["ORDINAL_POSITION"]);
-				cd.DataType = "" + dr["data_type"];
+				cd.DataType = "" + dr["datatype"];
 				cd.IsNullable = "YES".Equals("" + dr["IS_NULLABLE"], StringComparison.OrdinalIgnoreCase);
 				string pk = "" + dr["PK_ORDER"];
 				cd.IsPrimaryKey = pk.Length > 0;

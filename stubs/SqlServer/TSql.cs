@@ -287,14 +287,19 @@ namespace SqlServerStandIn
 				}
 				else if (k.Is("information_schema") && i + 2 < t.Count && t[i + 1].IsPunct(".") && !(prev != null && prev.IsPunct(".")))
 				{
-					// INFORMATION_SCHEMA lists user objects only, as on SQL Server.
+					// INFORMATION_SCHEMA lists user objects only, the schema torderel as TORDEREL and T-SQL type names, as on SQL Server.
 					string view = t[i + 2].Name.ToLowerInvariant();
 					if (view == "tables" || view == "columns" || view == "key_column_usage" || view == "views" || view == "table_constraints")
 					{
 						Tok after = i + 3 < t.Count ? t[i + 3] : null;
 						bool hasAlias = after != null && (after.Kind == TokKind.Word || after.Kind == TokKind.Quoted) && !ClauseWords.Contains(after.Text);
 						bool hasAs = after != null && after.Is("as");
-						string sub = "(select * from information_schema." + view + " where table_schema not in ('pg_catalog','information_schema'))"
+						string sub = "(select (jsonb_populate_record(null::information_schema." + view + ", to_jsonb(v) || jsonb_build_object('table_schema',"
+							+ " case v.table_schema when 'torderel' then 'TORDEREL' else v.table_schema end)"
+							+ (view == "columns" ? " || jsonb_build_object('data_type', case v.data_type when 'character varying' then 'varchar' when 'character' then 'char'"
+								+ " when 'integer' then 'int' when 'timestamp without time zone' then 'datetime' else v.data_type end)" : "")
+							+ ")).* from information_schema." + view
+							+ " v where v.table_schema not in ('pg_catalog','information_schema'))"
 							+ (hasAlias || hasAs ? "" : " as " + view);
 						t.RemoveRange(i, 3);
 						t.Insert(i, new Tok(TokKind.Word, sub));

@@ -90,8 +90,8 @@ namespace Tests.SqlServer {
 				+ "from torderel.u_sdl_fibu_import where bnr=7 and mnr=1 and right(umsatz_shkz,1)='S'");
 			Assert.Equal(12400m, (decimal)sum);
 			string[] tables = db.GetResultColumn("select table_schema + '.' + table_name as fqn from information_schema.tables order by table_schema, table_name");
-			Assert.Contains("torderel.u_sdl_fibu_import", tables);
-			Assert.All(tables, t => Assert.StartsWith("torderel.", t));
+			Assert.Contains("TORDEREL.u_sdl_fibu_import", tables);
+			Assert.All(tables, t => Assert.StartsWith("TORDEREL.", t));
 		}
 
 		[Fact]
