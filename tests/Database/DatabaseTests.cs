@@ -56,6 +56,16 @@ namespace Tests.Database
 		}
 
 		[Fact]
+		public void WriteSettingsDbSkipsASettingTheTableRefusesAndWritesTheRest()
+		{
+			PropertyDictionary.GetEnv(new string('k', 65), "refused: the name is too long");
+			PropertyDictionary.GetEnv("t5After", "written");
+			PropertyDictionary.WriteSettingsDb(Common.MainEnv);
+			Assert.Equal("written", Common.MainEnv.GetDbProperty("t5After"));
+			PropertyDictionary.ReadSettingsDb(Common.MainEnv);
+		}
+
+		[Fact]
 		public void SessionsDrawTheNextSequenceValueAndSetItOnTheConnection()
 		{
 			int first = CommandProcessor.GetSequenceNext(Db, "t5Seq");
