@@ -48,11 +48,19 @@ namespace Tests.Database
 		[Fact]
 		public void SettingsWrittenToTheDatabaseAreReadBack()
 		{
-			Common.settings.fibuAccountPrefix = "T5";
-			PropertyDictionary.WriteSettingsDb(Common.MainEnv);
-			Common.settings.fibuAccountPrefix = "unsaved";
-			PropertyDictionary.ReadSettingsDb(Common.MainEnv);
-			Assert.Equal("T5", Common.settings.fibuAccountPrefix);
+			try
+			{
+				Common.settings.fibuAccountPrefix = "T5";
+				PropertyDictionary.WriteSettingsDb(Common.MainEnv);
+				Common.settings.fibuAccountPrefix = "unsaved";
+				PropertyDictionary.ReadSettingsDb(Common.MainEnv);
+				Assert.Equal("T5", Common.settings.fibuAccountPrefix);
+			}
+			finally
+			{
+				Common.settings.fibuAccountPrefix = "";
+				PropertyDictionary.WriteSettingsDb(Common.MainEnv);
+			}
 		}
 
 		[Fact]

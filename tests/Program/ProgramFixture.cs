@@ -27,6 +27,7 @@ namespace Tests.Program
 			Common.ReleaseAppLock();
 			Common.MainEnv.dbVert.CloseConnectionSafe();
 			DBAccess.DeleteDatabase(Globals.ConnectionManager.AddNewGenerateKey(Common.MainParam.ConverterDbFileName, "D_A_TESTS"));
+			LoggingService.RemoveAllLoggers();
 			Environment.SetEnvironmentVariable("APPFW_HOME", null);
 			Directory.Delete(Home, true);
 		}
