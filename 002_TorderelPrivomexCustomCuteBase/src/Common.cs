@@ -97,7 +97,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
 		print = 128,
 		AllowAddRows = 256,
 		AddToOpenFormsList = 512,
-		ShowAlways = 1024,
+		ShowAlways = select | 1024,
 		Delete = 2048,
 		None = view,
 		Query = view,

@@ -80,7 +80,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
             _dirty = false;
         }
 
-		public object DataSource { get{ return dataGridView.DataSource ; } }
+		public object DataSource { get{ return _bdSrc == null ? null : _bdSrc.DataSource ; } }
 
 		public void setupRecNumbers(){
 			// write record numbers

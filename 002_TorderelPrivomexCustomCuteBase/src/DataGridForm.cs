@@ -59,15 +59,15 @@ namespace Torderel.Privomex.Custom.CuteBase
             }
 
             // Buttons are laid out left to right from Save's position, and each visible button
-            // pushes the next one 131 pixels right. In plain view mode, Print and Close both land
-            // on Save's spot. With edit and print, Print sits at +131 and Close at +262.
+            // pushes the next one its width plus 10 pixels right. In plain view mode, Print and Close both land
+            // on Save's spot. With edit and print, Print sits at +131 and Close at +262 (at 96 dpi).
             Point snp = btn_Save.Location;
             if (enableEdit)
-                snp.Offset(131, 0);
+                snp.Offset(btn_Save.Width + 10, 0);
 
             btn_Print.Location = snp;
             if (enablePrint)
-                snp.Offset(131, 0);
+                snp.Offset(btn_Save.Width + 10, 0);
             btn_Close.Location = snp;
             btn_Select.Location = snp;
 

@@ -110,6 +110,12 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
 		private System.Windows.Forms.Button btn_DetachDb;
 		private System.Windows.Forms.ToolStripMenuItem zeileLöschenToolStripMenuItem;
 		private System.Windows.Forms.Button btn_ShowProt;
+		private System.Windows.Forms.Button btn_SaveXml;
+		private System.Windows.Forms.Button btn_LoadXml;
+		private System.Windows.Forms.Button btn_ExportCsv;
+		private System.Windows.Forms.Button btn_ImportCsv;
+		private System.Windows.Forms.ToolStripMenuItem zeileAnfügenToolStripMenuItem;
+		private System.Windows.Forms.ToolStripMenuItem datensatzanzahlToolStripMenuItem;
 
 		#endregion
 
@@ -338,6 +344,7 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
 
 			// The combo box is sorted, so the templates appear ordered by their display text,
 			// whatever the dictionary's order.
+			this.cb_fibuSapVoucherVersion.Items.Clear ();
 			foreach (var item in All.GlobalProperties.FibuTemplates.Values)
 			{
 				this.cb_fibuSapVoucherVersion.Items.Add ( item );
@@ -923,10 +930,10 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
 		{
             var tbl = lb_mntc_TableNames.Text;
             // List entries are schema-qualified, but dest_table is compared with a bare name, so a
-            // leading TORDEREL. of six characters is cut off: TORDEREL.abc becomes abc. Names in other
+            // leading TORDEREL. is cut off: TORDEREL.abc becomes abc. Names in other
             // schemas are used unchanged.
             if (tbl.StartsWith ("TORDEREL."))
-                tbl = tbl.Substring (6);
+                tbl = tbl.Substring ("TORDEREL.".Length);
 
             const string cmdText = @" select dest_table, dest_column, node_name 
 		                    , rel_xpath, TORDEREL.f_sap_metaabsolutePath(t.src_id) absolute 
@@ -953,7 +960,7 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
             // Uses the same prefix handling as the input map, here compared with lohn_tab_name#map
             // in TORDEREL.u_sdl_lodas_metainfo.
             if (tbl.StartsWith ("TORDEREL."))
-                tbl = tbl.Substring (6);
+                tbl = tbl.Substring ("TORDEREL.".Length);
 
             const string cmdText = @"select 
 				lohn_tab_name#map cvt_tbl, lohn_feld_name#map cvt_feld, 
@@ -1074,6 +1081,12 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
 			this.dgc_mandantStamm = new Torderel.Privomex.Custom.SapConv.Skin.ValiDataGrid();
 			this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.zeileLöschenToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.zeileAnfügenToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.datensatzanzahlToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.btn_SaveXml = new System.Windows.Forms.Button();
+			this.btn_LoadXml = new System.Windows.Forms.Button();
+			this.btn_ExportCsv = new System.Windows.Forms.Button();
+			this.btn_ImportCsv = new System.Windows.Forms.Button();
 			this.label22 = new System.Windows.Forms.Label();
 			this.groupBox3 = new System.Windows.Forms.GroupBox();
 			this.t_appLogFileFull = new System.Windows.Forms.TextBox();
@@ -1149,6 +1162,10 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
 			// tbpCommon
 			// 
 			this.tbpCommon.Controls.Add(this.dgc_mandantStamm);
+			this.tbpCommon.Controls.Add(this.btn_SaveXml);
+			this.tbpCommon.Controls.Add(this.btn_LoadXml);
+			this.tbpCommon.Controls.Add(this.btn_ExportCsv);
+			this.tbpCommon.Controls.Add(this.btn_ImportCsv);
 			this.tbpCommon.Controls.Add(this.label22);
 			this.tbpCommon.Controls.Add(this.groupBox3);
 			this.tbpCommon.Location = new System.Drawing.Point(4, 22);
@@ -1167,16 +1184,59 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
 			this.dgc_mandantStamm.IsDirty = false;
 			this.dgc_mandantStamm.Location = new System.Drawing.Point(25, 40);
 			this.dgc_mandantStamm.Name = "dgc_mandantStamm";
-			this.dgc_mandantStamm.Size = new System.Drawing.Size(479, 283);
+			this.dgc_mandantStamm.Size = new System.Drawing.Size(479, 265);
 			this.dgc_mandantStamm.TabIndex = 10;
 			this.dgc_mandantStamm.Validating += new System.ComponentModel.CancelEventHandler(this.dgc_mandantStamm_Validating);
+			// 
+			// btn_SaveXml, btn_LoadXml, btn_ExportCsv, btn_ImportCsv
+			// 
+			this.btn_SaveXml.Location = new System.Drawing.Point(25, 311);
+			this.btn_SaveXml.Name = "btn_SaveXml";
+			this.btn_SaveXml.Size = new System.Drawing.Size(113, 23);
+			this.btn_SaveXml.TabIndex = 11;
+			this.btn_SaveXml.Text = "XML speichern";
+			this.btn_SaveXml.Click += new System.EventHandler(this.btn_SaveXml_Click);
+			this.btn_LoadXml.Location = new System.Drawing.Point(147, 311);
+			this.btn_LoadXml.Name = "btn_LoadXml";
+			this.btn_LoadXml.Size = new System.Drawing.Size(113, 23);
+			this.btn_LoadXml.TabIndex = 12;
+			this.btn_LoadXml.Text = "XML laden";
+			this.btn_LoadXml.Click += new System.EventHandler(this.btn_LoadXml_Click);
+			this.btn_ExportCsv.Location = new System.Drawing.Point(269, 311);
+			this.btn_ExportCsv.Name = "btn_ExportCsv";
+			this.btn_ExportCsv.Size = new System.Drawing.Size(113, 23);
+			this.btn_ExportCsv.TabIndex = 13;
+			this.btn_ExportCsv.Text = "Export (Tab)";
+			this.btn_ExportCsv.Click += new System.EventHandler(this.btn_ExportCsv_Click);
+			this.btn_ImportCsv.Location = new System.Drawing.Point(391, 311);
+			this.btn_ImportCsv.Name = "btn_ImportCsv";
+			this.btn_ImportCsv.Size = new System.Drawing.Size(113, 23);
+			this.btn_ImportCsv.TabIndex = 14;
+			this.btn_ImportCsv.Text = "Import (Tab)";
+			this.btn_ImportCsv.Click += new System.EventHandler(this.btn_ImportCsv_Click);
 			// 
 			// contextMenuStrip1
 			// 
 			this.contextMenuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.zeileLöschenToolStripMenuItem});
+            this.zeileAnfügenToolStripMenuItem,
+            this.zeileLöschenToolStripMenuItem,
+            this.datensatzanzahlToolStripMenuItem});
 			this.contextMenuStrip1.Name = "contextMenuStrip1";
-			this.contextMenuStrip1.Size = new System.Drawing.Size(147, 26);
+			this.contextMenuStrip1.Size = new System.Drawing.Size(147, 70);
+			// 
+			// zeileAnfügenToolStripMenuItem
+			// 
+			this.zeileAnfügenToolStripMenuItem.Name = "zeileAnfügenToolStripMenuItem";
+			this.zeileAnfügenToolStripMenuItem.Size = new System.Drawing.Size(146, 22);
+			this.zeileAnfügenToolStripMenuItem.Text = "Zeile anfügen";
+			this.zeileAnfügenToolStripMenuItem.Click += new System.EventHandler(this.zeileAnfügenToolStripMenuItem_Click);
+			// 
+			// datensatzanzahlToolStripMenuItem
+			// 
+			this.datensatzanzahlToolStripMenuItem.Name = "datensatzanzahlToolStripMenuItem";
+			this.datensatzanzahlToolStripMenuItem.Size = new System.Drawing.Size(146, 22);
+			this.datensatzanzahlToolStripMenuItem.Text = "Datensatzanzahl";
+			this.datensatzanzahlToolStripMenuItem.Click += new System.EventHandler(this.datensatzanzahlToolStripMenuItem_Click);
 			// 
 			// zeileLöschenToolStripMenuItem
 			// 

@@ -67,6 +67,8 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
         /// </summary>
         public void AddNewRow()
         {
+            if (_bdSrc != null)
+                _bdSrc.AddNew();
         }
 
         /// <summary>
