@@ -8,8 +8,11 @@ exe=001_TorderelPrivomexCustomSapConv/bin/Debug/net48/SapTorderelCvByD.exe
 [ -f "$exe" ] || dotnet build SapConv.sln -nologo -v q
 if [ -f stubs/sqlserver.sh ]; then bash stubs/sqlserver.sh start; fi
 export PATH="$PWD/stubs/bin:$PATH"
+# Help opens Content/Onlinehelp.chm relative to the current folder with Mono's help viewer.
+export MONO_HELP_VIEWER="${MONO_HELP_VIEWER:-xchm}"
+cd "$(dirname "$exe")"
 if [ -n "$DISPLAY" ]; then
-	exec mono "$exe" "$@"
+	exec mono "$(basename "$exe")" "$@"
 else
-	exec xvfb-run -a -s "-screen 0 1280x1024x24" mono "$exe" "$@"
+	exec xvfb-run -a -s "-screen 0 1280x1024x24" mono "$(basename "$exe")" "$@"
 fi

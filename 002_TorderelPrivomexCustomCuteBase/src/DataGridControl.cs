@@ -179,6 +179,10 @@ namespace Torderel.Privomex.Custom.CuteBase {
                 return;
             }
 
+            // the row being edited is saved too; the grid's empty new row is not
+            DataRowView cur = _bdSrc.Current as DataRowView;
+            if (cur != null && !cur.IsNew)
+                cur.EndEdit();
             DataTable tbl = (DataTable)_bdSrc.DataSource;
             _dapt.Update(tbl);
             _dirty = false;

@@ -67,8 +67,8 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
         /// </summary>
         public void AddNewRow()
         {
-            if (_bdSrc != null)
-                _bdSrc.AddNew();
+            if (dataGridView.NewRowIndex >= 0)
+                dataGridView.CurrentCell = dataGridView.Rows[dataGridView.NewRowIndex].Cells[0];
         }
 
         /// <summary>

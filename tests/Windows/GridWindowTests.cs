@@ -1,0 +1,93 @@
+/*
+ * The grid window (DataGridFormEx over DataGridForm and DataGridControl) on a table of the
+ * program's database: edits are saved where the mode allows them, closing with unsaved edits
+ * asks first, and the table goes out and comes back as tab-separated text and as an insert script.
+ */
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using Torderel.Privomex.Custom.CuteBase;
+using Torderel.Privomex.Custom.SapConv;
+using Tests.Program;
+using Xunit;
+
+namespace Tests.Windows
+{
+	[Collection(ProgramDatabase.Name)]
+	public class GridWindowTests : IDisposable
+	{
+		const string Sql = "select bnr, mnr, company_id from u_sdl_map_company where bnr = 8101";
+
+		public GridWindowTests()
+		{
+			Common.MainEnv.dbVert.ExecuteStmt("insert into u_sdl_map_company (bnr, mnr, company_id) values (8101, 1, 'ALT')");
+		}
+
+		public void Dispose()
+		{
+			Common.MainEnv.dbVert.ExecuteStmt("delete from u_sdl_map_company where bnr = 8101");
+		}
+
+		private static DataGridFormEx Open(EditMode mode)
+		{
+			var f = new DataGridFormEx(new SqlCommand(Sql, Common.MainEnv.dbVert.Connection), mode);
+			f.Show();
+			return f;
+		}
+
+		[Fact]
+		public void EditableWindowWarnsOnCloseAndSavesTheEdit()
+		{
+			DataGridFormEx f = Open(EditMode.AllowChangeValues | EditMode.AddToOpenFormsList);
+			Ui.Table(f).Rows[0]["company_id"] = "NEU";
+
+			Assert.Equal(new[] { "Achtung" }, Ui.Meeting(() => f.Close()));
+			Assert.True(f.Visible);
+
+			Assert.Single(Ui.Meeting(() => Ui.Click(f, "btn_Save_Click")));
+			Assert.False(f.Visible);
+			Assert.Equal("NEU", Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where bnr = 8101"));
+		}
+
+		[Fact]
+		public void ViewWindowNeitherWarnsNorSaves()
+		{
+			DataGridFormEx f = Open(EditMode.LockLayout | EditMode.AddToOpenFormsList);
+			Ui.Table(f).Rows[0]["company_id"] = "NEU";
+
+			Assert.Empty(Ui.Meeting(() => f.Close()));
+			Assert.False(f.Visible);
+			Ui.Get<DataGridControl>(f, "dataGridControl").Save();
+			Assert.Equal("ALT", Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where bnr = 8101"));
+		}
+
+		[Fact]
+		public void TableGoesOutAndComesBackAsTabSeparatedTextAndAsInsertScript()
+		{
+			DataGridFormEx f = Open(EditMode.BatchInsert);
+			DataTable t = Ui.Table(f);
+			string csv = Path.GetTempFileName(), sql = Path.GetTempFileName();
+			try
+			{
+				Ui.Call(f, "GenerateCsv", csv, t);
+				Ui.Call(f, "GenerateSql", sql, t);
+				File.WriteAllText(csv, File.ReadAllText(csv).Replace("ALT", "CSV"));
+				Ui.Call(f, "ClearDataTable", t);
+				Ui.Call(f, "ReadCsv", t, csv);
+
+				Assert.Equal(new[] { "bnr\tmnr\tcompany_id", "8101\t1\tCSV" }, File.ReadAllLines(csv));
+				Assert.Equal(new[] { "INSERT INTO GridTable ( bnr, mnr, company_id) VALUES (8101, 1, 'ALT');" }, File.ReadAllLines(sql));
+				Assert.Equal(new[] { "8101 1 CSV" }, t.Select().Select(r => r[0] + " " + r[1] + " " + r[2]));
+				Assert.Single(Ui.Meeting(() => Ui.Click(f, "btn_Save_Click")));
+				Assert.Equal("CSV", Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where bnr = 8101"));
+			}
+			finally
+			{
+				File.Delete(csv);
+				File.Delete(sql);
+			}
+		}
+	}
+}

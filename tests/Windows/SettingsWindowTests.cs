@@ -1,0 +1,79 @@
+/*
+ * The settings window (Extras > Einstellungen): the mapping grid, expert mode, the conversion
+ * options, the template with its Excel version warning, the action after export and the header
+ * codes are applied with OK, and the next import or export takes them from the parameters.
+ */
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using Torderel.Privomex.Custom.SapConv;
+using Torderel.Privomex.Custom.SapConv.All;
+using Torderel.Privomex.Custom.SapConv.Skin;
+using Tests.Program;
+using Xunit;
+
+namespace Tests.Windows
+{
+	[Collection(ProgramDatabase.Name)]
+	public class SettingsWindowTests
+	{
+		[Fact]
+		public void OkAppliesEveryTabToSettingsParametersAndMapping()
+		{
+			GlobalProperties g = Common.settings;
+			var old = new object[] { g.appAllowDbEdit, g.fibuVoraussBeitragSchuld, g.fibuSplitAllEntries, g.fibuSplitAccount, g.fibuExcelCompleteAction, g.fibuSapVoucherEmptySource, g.fibuSapSetOfBooks };
+			var newer = new FibuTemplateInfo("Test V.9", "SapVoucher", ".xls", Common.ExcelVersionMajor + 1, 0, "2099");
+			GlobalProperties.FibuTemplates.Add(newer.id, newer);
+			MainForm main = Ui.NewMainForm();
+			try
+			{
+				var s = new MainSettingsForm();
+				s.Show();
+				Ui.Get<CheckBox>(s, "ck_appAllowDbEdit").Checked = true;
+				Ui.Get<RadioButton>(s, "opt_fibuSplitSpcl").Checked = true;
+				Assert.True(Ui.Get<TextBox>(s, "t_fibu_SplitAccount").Enabled);
+				Ui.Get<TextBox>(s, "t_fibu_SplitAccount").Text = "4711";
+				Ui.Get<ComboBox>(s, "cb_ExcelCompleteAction").SelectedIndex = 1;
+				Ui.Get<TextBox>(s, "t_SapSetOfBooks").Text = "B9";
+				ComboBox templates = Ui.Get<ComboBox>(s, "cb_fibuSapVoucherVersion");
+				Assert.Equal(new[] { "Fehler" }, Ui.Meeting(() => templates.SelectedItem = newer));
+				Assert.Empty(Ui.Meeting(() => templates.SelectedItem = GlobalProperties.FibuTemplates["By Design V.3.0"]));
+				((DataTable)Ui.Get<ValiDataGrid>(s, "dgc_mandantStamm").DataSource).Rows.Add(8201, 3, "SET");
+
+				Assert.Empty(Ui.Meeting(() => Ui.Click(s, "btn_OK_Click")));
+
+				Assert.False(s.Visible);
+				Assert.True(g.appAllowDbEdit && g.fibuVoraussBeitragSchuld && !g.fibuSplitAllEntries);
+				Assert.Equal(new object[] { "4711", 1, "By Design V.3.0", "B9" }, new object[] { g.fibuSplitAccount, g.fibuExcelCompleteAction, g.fibuSapVoucherEmptySource, g.fibuSapSetOfBooks });
+				Assert.Equal(new object[] { "By Design V.3.0", 1, "B9" }, new object[] { main.FibuEnv.Parameter.ExcelVoucherTemplateFileName, main.FibuEnv.Parameter.ExcelCompleteAction, main.FibuEnv.Parameter.SetOfBooks });
+				Assert.Equal("SET", Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where bnr = 8201"));
+			}
+			finally
+			{
+				GlobalProperties.FibuTemplates.Remove(newer.id);
+				Common.MainEnv.dbVert.ExecuteStmt("delete from u_sdl_map_company where bnr = 8201");
+				g.appAllowDbEdit = (bool)old[0]; g.fibuVoraussBeitragSchuld = (bool)old[1]; g.fibuSplitAllEntries = (bool)old[2];
+				g.fibuSplitAccount = (string)old[3]; g.fibuExcelCompleteAction = (int)old[4]; g.fibuSapVoucherEmptySource = (string)old[5]; g.fibuSapSetOfBooks = (string)old[6];
+			}
+		}
+
+		[Fact]
+		public void MappingGridRowsAreDeletedAndCounted()
+		{
+			Common.MainEnv.dbVert.ExecuteStmt("insert into u_sdl_map_company (bnr, mnr, company_id) values (8202, 4, 'DEL')");
+			Ui.NewMainForm();
+			var s = new MainSettingsForm();
+			s.Show();
+			ValiDataGrid grid = Ui.Get<ValiDataGrid>(s, "dgc_mandantStamm");
+			grid.dataGridView.CurrentCell = grid.dataGridView.Rows.Cast<DataGridViewRow>().First(r => "DEL".Equals(r.Cells[2].Value)).Cells[0];
+
+			Ui.Click(s, "zeileLöschenToolStripMenuItem_Click");
+			Assert.Single(Ui.Meeting(() => Ui.Click(s, "datensatzanzahlToolStripMenuItem_Click")));
+			Assert.Empty(Ui.Meeting(() => Ui.Click(s, "btn_Save_Click")));
+
+			Assert.Null(Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where bnr = 8202"));
+			s.Close();
+		}
+	}
+}
