@@ -80,7 +80,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
             _dirty = false;
         }
 
-		public object DataSource { get{ return dataGridView.DataSource ; } }
+		public object DataSource { get{ return _bdSrc == null ? null : _bdSrc.DataSource ; } }
 
 		public void setupRecNumbers(){
 			// write record numbers
@@ -179,6 +179,10 @@ namespace Torderel.Privomex.Custom.CuteBase {
                 return;
             }
 
+            // the row being edited is saved too; the grid's empty new row is not
+            DataRowView cur = _bdSrc.Current as DataRowView;
+            if (cur != null && !cur.IsNew)
+                cur.EndEdit();
             DataTable tbl = (DataTable)_bdSrc.DataSource;
             _dapt.Update(tbl);
             _dirty = false;

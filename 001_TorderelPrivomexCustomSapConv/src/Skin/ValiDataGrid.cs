@@ -67,6 +67,8 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
         /// </summary>
         public void AddNewRow()
         {
+            if (dataGridView.NewRowIndex >= 0)
+                dataGridView.CurrentCell = dataGridView.Rows[dataGridView.NewRowIndex].Cells[0];
         }
 
         /// <summary>
