@@ -8,6 +8,13 @@ exe=001_TorderelPrivomexCustomSapConv/bin/Debug/net48/SapTorderelCvByD.exe
 [ -f "$exe" ] || dotnet build SapConv.sln -nologo -v q
 if [ -f stubs/sqlserver.sh ]; then bash stubs/sqlserver.sh start; fi
 export PATH="$PWD/stubs/bin:$PATH"
+# Mono 6.8 never hands a URL to xdg-open (mono/mono#17204): it runs a URL only when it is found as a
+# file on PATH, so the address that ? > Impressum opens is laid out as one that calls xdg-open.
+urlbin="${TMPDIR:-/tmp}/sapconv-urls"
+mkdir -p "$urlbin/http:/www.vendor.example"
+printf '#!/bin/sh\nexec xdg-open "http://www.vendor.example/impressum"\n' >"$urlbin/http:/www.vendor.example/impressum"
+chmod +x "$urlbin/http:/www.vendor.example/impressum"
+export PATH="$urlbin:$PATH"
 # Help opens Content/Onlinehelp.chm relative to the current folder with Mono's help viewer.
 export MONO_HELP_VIEWER="${MONO_HELP_VIEWER:-xchm}"
 cd "$(dirname "$exe")"
