@@ -67,6 +67,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
 
             _bdSrc = new BindingSource();
             _bdSrc.DataSource = table;
+            _bdSrc.AddingNew += new AddingNewEventHandler(bdSrc_AddingNew);
 
 			dataGridView.DataSource = _bdSrc;
 
@@ -100,6 +101,18 @@ namespace Torderel.Privomex.Custom.CuteBase {
 				dr.Cells[nCol].Value = s ;
 			}
 			dataGridView.Columns[nCol].DisplayIndex = 0 ;
+		}
+
+		// Mono's grid asks for its new row twice when the user enters it; the second AddNew commits
+		// the first one, still empty, which is dropped here.
+		void bdSrc_AddingNew(object sender, AddingNewEventArgs e) {
+			DataRowView cur = _bdSrc.Current as DataRowView;
+			if (cur != null && cur.Row.RowState == DataRowState.Added && isEmpty(cur.Row))
+				cur.Row.Delete();
+		}
+
+		static bool isEmpty(DataRow row) {
+			return Array.TrueForAll(row.ItemArray, v => v == DBNull.Value);
 		}
 
 		void table_TableNewRow(object sender, DataTableNewRowEventArgs e) {
@@ -181,8 +194,12 @@ namespace Torderel.Privomex.Custom.CuteBase {
 
             // the row being edited is saved too; the grid's empty new row is not
             DataRowView cur = _bdSrc.Current as DataRowView;
-            if (cur != null && !cur.IsNew)
-                cur.EndEdit();
+            if (cur != null && !(cur.IsNew && isEmpty(cur.Row))) {
+                // unheard by Mono's grid, which would cancel its new row on hearing it added
+                _bdSrc.RaiseListChangedEvents = false;
+                _bdSrc.EndEdit();
+                _bdSrc.RaiseListChangedEvents = true;
+            }
             DataTable tbl = (DataTable)_bdSrc.DataSource;
             _dapt.Update(tbl);
             _dirty = false;
