@@ -39,7 +39,11 @@ namespace Tests.Windows
 				ComboBox templates = Ui.Get<ComboBox>(s, "cb_fibuSapVoucherVersion");
 				Assert.Equal(new[] { "Fehler" }, Ui.Meeting(() => templates.SelectedItem = newer));
 				Assert.Empty(Ui.Meeting(() => templates.SelectedItem = GlobalProperties.FibuTemplates["By Design V.3.0"]));
-				((DataTable)Ui.Get<ValiDataGrid>(s, "dgc_mandantStamm").DataSource).Rows.Add(8201, 3, "SET");
+				// the mapping is typed into the grid's new row, which is then left for the next new row
+				DataGridView grid = Ui.Get<ValiDataGrid>(s, "dgc_mandantStamm").dataGridView;
+				grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[0];
+				grid.CurrentRow.Cells[0].Value = 8201; grid.CurrentRow.Cells[1].Value = 3; grid.CurrentRow.Cells[2].Value = "SET";
+				grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[0];
 
 				Assert.Empty(Ui.Meeting(() => Ui.Click(s, "btn_OK_Click")));
 
