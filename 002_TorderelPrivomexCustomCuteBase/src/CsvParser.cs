@@ -33,6 +33,10 @@ namespace Torderel.Privomex.Custom.CuteBase {
 				string sCurrColumn = getNextColumn(ref iCharIndex, line) ;
 				lColumns.Add(sCurrColumn) ;
 			}
+			// a separator that ends the line opens one more, empty column
+			if( line.Length > 0 && StringUtil.IsCharInString(line[line.Length - 1], Separators) ) {
+				lColumns.Add("") ;
+			}
 			
 			return lColumns ;
 		}

@@ -138,6 +138,9 @@ namespace Torderel.Privomex.Custom.CuteBase
                 StringBuilder sb2 = new StringBuilder();
                 foreach (DataRow row in dtbl.Rows)
                 {
+                    // rows marked deleted by a load are not written
+                    if (row.RowState == DataRowState.Deleted)
+                        continue;
                     // Setting Length to zero reuses the builder's buffer for the next row instead
                     // of allocating a new one.
                     sb2.Length = 0;
@@ -220,6 +223,8 @@ namespace Torderel.Privomex.Custom.CuteBase
                 StringBuilder sb2 = new StringBuilder();
                 foreach (DataRow row in dtbl.Rows)
                 {
+                    if (row.RowState == DataRowState.Deleted)
+                        continue;
                     sb2.Length = 0;
                     for (int i = 0; i < ncol; i++)
                     {
@@ -322,10 +327,10 @@ namespace Torderel.Privomex.Custom.CuteBase
                     object[] data = new object[ncol];
                     // Fields are matched to columns by position. Missing trailing fields become
                     // DBNull and extra fields are dropped, so the line a\tb on a three-column
-                    // table gives a, b, DBNull.
+                    // table gives a, b, DBNull. An empty field is the null that GenerateCsv wrote.
                     for (int i = 0; i < ncol; i++)
                     {
-                        if (i < nsplit)
+                        if (i < nsplit && splitted[i] != "")
                             data[i] = (object)splitted[i];
                         else
                             data[i] = DBNull.Value;
@@ -349,10 +354,9 @@ namespace Torderel.Privomex.Custom.CuteBase
 
         private void datensatzanzahlToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // Rows.Count counts every row in the collection, including those left in the Deleted
-            // state by ClearDataTable.
+            // Select() leaves out the rows left in the Deleted state by ClearDataTable.
             DataTable dtbl = (DataTable)dataGridControl.DataSource;
-            MessageBox.Show("Anzahl Datensätze:" + dtbl.Rows.Count);
+            MessageBox.Show("Anzahl Datensätze:" + dtbl.Select().Length);
         }
     }
 }

@@ -364,14 +364,15 @@ namespace De.Torderel.CPWS.Framework.XLS
             {
                 // The first fold adds 26 to step past the single-letter columns. Example "AB": 26
                 // + 0*26 + 1 = 27. Example "BA": 26 + 1*26 + 0 = 52, which GetColumnName(52) turns
-                // back into "BA".
+                // back into "BA". Every later fold counts the letters so far one-based too, so
+                // "AAA" gives (26 + 1)*26 + 0 = 702, as GetColumnName(702) is "AAA".
                 if (first)
                 {
                     index = 26 + (index * 26) + strColumnName[1] - 65;
                     first = false;
                 }
                 else
-                    index = (index * 26) + strColumnName[1] - 65;
+                    index = ((index + 1) * 26) + strColumnName[1] - 65;
 
                 // Drops the letter just folded in, so the next pass reads the following one at
                 // position 1.

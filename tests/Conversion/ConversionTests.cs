@@ -101,7 +101,8 @@ namespace Tests.Conversion
 		[Fact]
 		public void ImportOf12FieldLayoutConvertsPostingsAndCounterPostings()
 		{
-			FibuEnvironment fe = Env(MakeFile(Line86("12345 S", "4100", "1755", "K 1"), Line86("5 S", "4110", "1755"), Line86("2000 H", "4120", "1756")));
+			// the first line ends in an empty field
+			FibuEnvironment fe = Env(MakeFile(Line86("12345 S", "4100", "1755", "K 1").Replace("Lohn 1755", ""), Line86("5 S", "4110", "1755"), Line86("2000 H", "4120", "1756")));
 
 			Result rs = Common.CmdProcessor.finStartImport(fe);
 
@@ -110,6 +111,11 @@ namespace Tests.Conversion
 			Assert.Equal(new[] { "4100 H 123.45 K 1", "1755 S 123.45 K 1", "4110 H 0.05 ", "4120 S 20.00 ", "1756 H 20.00 " }, Postings());
 			AssertSums(fe, 3, 5, 123.50m, 20.00m, 143.45m, 143.50m);
 			Assert.Equal(new DateTime(2024, 2, 29), Common.MainEnv.dbVert.GetStmtScalar("select posting_date from u_sdl_fibu_export"));
+
+			// a file of an unknown layout afterwards shows no totals of the run before
+			fe.Parameter.ImportFileName = MakeFile("1;2;3;4;5");
+			Assert.False(Common.CmdProcessor.finStartImport(fe).ok);
+			AssertSums(fe, 0, 0, 0m, 0m, 0m, 0m);
 		}
 
 		[Theory]
@@ -117,7 +123,7 @@ namespace Tests.Conversion
 		[InlineData(119)]
 		public void ImportOfWideLayoutSkipsTheHeaderLines(int fields)
 		{
-			FibuEnvironment fe = Env(MakeFile(Fields(31), Fields(fields),
+			FibuEnvironment fe = Env(MakeFile(Fields(30) + ";", Fields(fields),
 				Line88(fields, "100,50", "S", "1755", "4100", "10"), Line88(fields, "99,50", "H", "1756", "4100", "10")));
 
 			Result rs = Common.CmdProcessor.finStartImport(fe);

@@ -7,6 +7,7 @@ namespace Tests.CuteBase {
 		[Fact]
 		public void SplitLine_CutsAtEachSeparatorKeepingEmptyColumns() {
 			Assert.Equal(new List<string> { "", "4711", "", "Miete Mai" }, new CsvParser().SplitLine(";4711;;Miete Mai"));
+			Assert.Equal(new List<string> { "4711", "" }, new CsvParser().SplitLine("4711;"));
 		}
 
 		[Fact]

@@ -167,6 +167,7 @@ namespace Tests.Excel
 			Assert.Null(_xl.GetCellData(_ws, 1, 1));
 			Assert.Equal("AB", _xl.GetColumnName(27));
 			Assert.Equal(27, _xl.GetColumnIndex("AB"));
+			Assert.Equal(new[] { 702, 16383 }, new[] { _xl.GetColumnIndex("AAA"), _xl.GetColumnIndex(_xl.GetColumnName(16383)) });
 			Assert.Throws<XLSException>(() => _xl.GetCellData(_ws, 0, 1));
 		}
 

@@ -72,16 +72,27 @@ namespace Tests.Windows
 			try
 			{
 				Ui.Call(f, "GenerateCsv", csv, t);
-				Ui.Call(f, "GenerateSql", sql, t);
 				File.WriteAllText(csv, File.ReadAllText(csv).Replace("ALT", "CSV"));
 				Ui.Call(f, "ClearDataTable", t);
 				Ui.Call(f, "ReadCsv", t, csv);
+				// after the load the rows marked deleted are neither written nor counted
+				Ui.Call(f, "GenerateCsv", csv, t);
+				Ui.Call(f, "GenerateSql", sql, t);
 
 				Assert.Equal(new[] { "bnr\tmnr\tcompany_id", "8101\t1\tCSV" }, File.ReadAllLines(csv));
-				Assert.Equal(new[] { "INSERT INTO GridTable ( bnr, mnr, company_id) VALUES (8101, 1, 'ALT');" }, File.ReadAllLines(sql));
+				Assert.Equal(new[] { "INSERT INTO GridTable ( bnr, mnr, company_id) VALUES (8101, 1, 'CSV');" }, File.ReadAllLines(sql));
 				Assert.Equal(new[] { "8101 1 CSV" }, t.Select().Select(r => r[0] + " " + r[1] + " " + r[2]));
+				Assert.Equal(new[] { "Anzahl Datensätze:1" }, Ui.Texts(() => Ui.Click(f, "datensatzanzahlToolStripMenuItem_Click")));
 				Assert.Single(Ui.Meeting(() => Ui.Click(f, "btn_Save_Click")));
 				Assert.Equal("CSV", Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where bnr = 8101"));
+
+				// an empty number cell goes out as an empty field and comes back as null
+				DataTable n = new DataTable();
+				n.Columns.Add("nr", typeof(int));
+				n.Rows.Add(DBNull.Value);
+				Ui.Call(f, "GenerateCsv", csv, n);
+				Ui.Call(f, "ReadCsv", n, csv);
+				Assert.Equal(new object[] { DBNull.Value, DBNull.Value }, n.Select().Select(r => r[0]));
 			}
 			finally
 			{

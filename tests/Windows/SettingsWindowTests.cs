@@ -5,6 +5,7 @@
  */
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Torderel.Privomex.Custom.SapConv;
@@ -72,8 +73,21 @@ namespace Tests.Windows
 			ValiDataGrid grid = Ui.Get<ValiDataGrid>(s, "dgc_mandantStamm");
 			grid.dataGridView.CurrentCell = grid.dataGridView.Rows.Cast<DataGridViewRow>().First(r => "DEL".Equals(r.Cells[2].Value)).Cells[0];
 
+			int rows = Convert.ToInt32(Common.MainEnv.dbVert.GetStmtScalar("select count(*) from u_sdl_map_company"));
+
 			Ui.Click(s, "zeileLöschenToolStripMenuItem_Click");
-			Assert.Single(Ui.Meeting(() => Ui.Click(s, "datensatzanzahlToolStripMenuItem_Click")));
+			// the row marked deleted is neither counted nor written; an empty number field reads back as null
+			Assert.Equal(new[] { "Anzahl Datensätze:" + (rows - 1) }, Ui.Texts(() => Ui.Click(s, "datensatzanzahlToolStripMenuItem_Click")));
+			string csv = Path.GetTempFileName();
+			Ui.Call(s, "GenerateCsv", csv, (DataTable)grid.DataSource);
+			Assert.Equal(rows, File.ReadAllLines(csv).Length);
+			DataTable n = new DataTable();
+			n.Columns.Add("nr", typeof(int));
+			n.Rows.Add(DBNull.Value);
+			Ui.Call(s, "GenerateCsv", csv, n);
+			Ui.Call(s, "ReadCsv", n, csv);
+			File.Delete(csv);
+			Assert.Equal(2, n.Select().Count(r => r.IsNull(0)));
 			Assert.Empty(Ui.Meeting(() => Ui.Click(s, "btn_Save_Click")));
 
 			Assert.Null(Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where bnr = 8202"));

@@ -68,6 +68,14 @@ namespace Tests.Windows
 			return captions;
 		}
 
+		/// <summary>The texts of the message boxes that act shows (Mono's message box is a form).</summary>
+		public static List<string> Texts(Action act)
+		{
+			var texts = new List<string>();
+			Meeting(act, box => texts.Add(Get<string>(box, "msgbox_text")));
+			return texts;
+		}
+
 		/// <summary>The main window as Program.Start makes it, registered as Program.TheMainForm.</summary>
 		public static MainForm NewMainForm()
 		{

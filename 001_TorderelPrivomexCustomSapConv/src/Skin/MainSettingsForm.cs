@@ -740,6 +740,8 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                 var sb = new StringBuilder ();
 				foreach (DataRow dr in dtbl.Rows)
 				{
+                    if (dr.RowState == DataRowState.Deleted)
+                        continue;
                     // Resetting Length reuses one builder for every row.
                     sb.Length = 0;
 
@@ -803,7 +805,8 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                     object [] vals = new object [colCnt];
                     for (int i=0; i < colCnt; ++i)
                     {
-                        if (i < fldCnt)
+                        // an empty field is the null that GenerateCsv wrote
+                        if (i < fldCnt && flds [i] != "")
 	                        vals [i] = flds [i];
                         else
 	                        vals [i] = DBNull.Value;
@@ -826,10 +829,9 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
 
         private void datensatzanzahlToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // Rows.Count includes rows marked Deleted but not yet saved, so after an import it
-            // counts the cleared rows as well as the new ones.
+            // Select() leaves out the rows marked Deleted by an import and not yet saved.
             var dt = (DataTable)dgc_mandantStamm.DataSource;
-            MessageBox.Show("Anzahl Datensätze:" + dt.Rows.Count, "Manantenstamm", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            MessageBox.Show("Anzahl Datensätze:" + dt.Select().Length, "Manantenstamm", MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
         #endregion

@@ -315,13 +315,11 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 				progmark( out progmarker, "Text zerlegen" );
 				// Hole alle Quellzeilen
 				string[] srcLines = this.ReadTextFile( TmpFileName );
-				// Must run before the loop, because ImportLine depends on the format flag and the
-				// mapping arrays it selects.
-				DetermineSourceFormat( srcLines );
 
 				// bessere Lesbarkeit
 				_fibuEnv.CountRecordsCreated = 0;
-				// Both counters are reset, so the summary reflects only this run.
+				// Both counters are reset before the format check, so the summary reflects only
+				// this run, even when that check stops it.
 				_fibuEnv.CountLinesSrcGelesen = 0;
 
 				// checksummen
@@ -329,6 +327,10 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 				_fibuEnv.ckSumsHabn = 0;
 				_fibuEnv.ckSamtCred = 0;
 				_fibuEnv.ckSamtDebt = 0;
+
+				// Must run before the loop, because ImportLine depends on the format flag and the
+				// mapping arrays it selects.
+				DetermineSourceFormat( srcLines );
 
 				// Appended to every split line in this order, matching the trailing bnr, mnr, wkz,
 				// company_id names. The currency is therefore always "EUR". ImportLine adds the
