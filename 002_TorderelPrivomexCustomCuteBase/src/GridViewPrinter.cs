@@ -104,6 +104,11 @@ namespace Torderel.Privomex.Custom.CuteBase
             // 1A: Header generieren
 
             var Headerheight = (float)Math.Ceiling(printFontBold.GetHeight(g));
+            // Mono's libgdiplus places text in points, unconverted from the page unit Display, so on its
+            // PostScript page the text lands outside its cell (and its cell's clip); in points scaled to
+            // 1/100 inch, cells and text meet. Mono keeps one Graphics for all pages, hence Save/Restore.
+            var state = g.Save();
+            if (Type.GetType("Mono.Runtime") != null) { g.PageUnit = GraphicsUnit.Point; g.ScaleTransform(0.72f, 0.72f); }
             // The caption is drawn at (0, 0), above the top margin.
             Rectangle rectHeader = new Rectangle(0, 0, countColumns, (int)Headerheight); // keine Randbündigkeit
             string Topline = _caption;
@@ -186,6 +191,7 @@ namespace Torderel.Privomex.Custom.CuteBase
             // follows this page count, not whether rows remain.
             string beendigung = "Seite " + printedPages + " / "+ totalPages;
             g.DrawString(beendigung, printFont, brushBlack, rectFoot );
+            g.Restore(state);
             
 
             // More pages?

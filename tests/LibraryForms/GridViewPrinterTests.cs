@@ -24,6 +24,16 @@ namespace Tests.LibraryForms {
 			return int.Parse(Regex.Match(File.ReadAllText(file), @"%%Pages: (\d+)").Groups[1].Value);
 		}
 
+		// The printed text, read back by ghostscript's txtwrite device.
+		private static string Text(string file) {
+			ProcessStartInfo start = new ProcessStartInfo("gs", "-q -dNOPAUSE -dBATCH -sDEVICE=txtwrite -sOutputFile=- \"" + file + "\"");
+			start.UseShellExecute = false;
+			start.RedirectStandardOutput = true;
+			using (Process gs = Process.Start(start)) {
+				return gs.StandardOutput.ReadToEnd();
+			}
+		}
+
 		[Fact]
 		public void StartPrintJob_FullPageOfRows_IsOnePage_OneRowMoreMakesTwo() {
 			StartPrinter();
@@ -51,9 +61,14 @@ namespace Tests.LibraryForms {
 					}
 					printer.StartPrintJob("Buchungen", grid);
 					Assert.Equal(1, Pages(file));
+					string text = Text(file);
+					foreach (string expected in new[] { "Buchungen", "Konto", "1000", "Seite 1 / 1" }) {
+						Assert.Contains(expected, text);
+					}
 					table.Rows.Add("1000", 1.5m);
 					printer.StartPrintJob("Buchungen", grid);
 					Assert.Equal(2, Pages(file));
+					Assert.Contains("Seite 2 / 2", Text(file));
 				} finally {
 					File.Delete(file);
 				}
