@@ -329,19 +329,22 @@ namespace SqlServerStandIn
 
 		/// <summary>
 		/// Original spelling of the identifiers in the select list, so that result columns come back as
-		/// the statement wrote them (PostgreSQL folds unquoted names to lower case, SQL Server keeps them).
+		/// the statement wrote them (PostgreSQL folds unquoted names to lower case, SQL Server keeps them);
+		/// an alias after "as" wins over an earlier spelling of the same name.
 		/// </summary>
 		public static Dictionary<string, string> SelectListSpelling(List<Tok> stmt)
 		{
 			Dictionary<string, string> d = new Dictionary<string, string>();
 			int depth = 0;
+			Tok prev = null;
 			foreach (Tok t in stmt)
 			{
 				if (t.IsPunct("(")) depth++;
 				else if (t.IsPunct(")")) depth--;
 				else if (depth == 0 && t.Is("from")) break;
-				else if (t.Kind == TokKind.Word && !d.ContainsKey(t.Text.ToLowerInvariant()))
+				else if (t.Kind == TokKind.Word && (!d.ContainsKey(t.Text.ToLowerInvariant()) || depth == 0 && prev.Is("as")))
 					d[t.Text.ToLowerInvariant()] = t.Text;
+				prev = t;
 			}
 			return d;
 		}
