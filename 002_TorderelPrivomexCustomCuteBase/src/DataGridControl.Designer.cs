@@ -36,6 +36,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
             this.dataGridView.TabIndex = 2;
             this.dataGridView.DragDrop += new System.Windows.Forms.DragEventHandler(this.dataGridView_DragDrop);
             this.dataGridView.DragEnter += new System.Windows.Forms.DragEventHandler(this.dataGridView_DragEnter);
+            this.dataGridView.ColumnAdded += new System.Windows.Forms.DataGridViewColumnEventHandler(this.dataGridView_ColumnAdded);
 			this.dataGridView.DoubleClick += new EventHandler(dataGridView_DoubleClick) ;
             // 
             // DataGridControl

@@ -15,6 +15,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
         protected string _sourceSqlSelect;
         private bool _dirty;
 		private EditMode _gridEditMode ;
+		private int[] _colWidths ;
 
 		public DataGridControl() {
 			InitializeComponent();
@@ -210,7 +211,14 @@ namespace Torderel.Privomex.Custom.CuteBase {
 			e.Effect = DragDropEffects.Copy;
 		}
 
+		// Mono's grid makes its columns anew when its handle is created; they take the widths again.
+		private void dataGridView_ColumnAdded(object sender, DataGridViewColumnEventArgs e) {
+			if (_colWidths != null && e.Column.Index < _colWidths.Length)
+				e.Column.Width = _colWidths[e.Column.Index] ;
+		}
+
 		public void setupColWidths(int[] widths) {
+			_colWidths = widths ;
 			for( int i = 0  ; i < widths.Length ; i++ ) {
 				if (dataGridView.Columns.Count <= i) { 
 					break; 

@@ -33,7 +33,9 @@ namespace Tests.Windows
 			Func<string, string[]> view = handler =>
 			{
 				DataTable t = null;
-				Assert.Single(Ui.Meeting(() => Ui.Click(main, handler), f => t = Ui.Table((DataGridForm)f)));
+				DataGridView g = null;
+				Assert.Single(Ui.Meeting(() => Ui.Click(main, handler), f => { t = Ui.Table((DataGridForm)f); g = Ui.Get<DataGridControl>(f, "dataGridControl").dataGridView; }));
+				Assert.Equal(new object[] { "Zeit", "BNR", 450 }, new object[] { g.Columns[0].HeaderText, g.Columns[4].HeaderText, g.Columns[3].Width });
 				return t.Rows.Cast<DataRow>().Where(r => ((string)r["meldung"]).EndsWith(tag)).Select(r => r["stufe"] + " " + r["meldung"]).ToArray();
 			};
 
