@@ -76,6 +76,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
 				setupRecNumbers() ;
 			}
 
+            table.RowChanging += new DataRowChangeEventHandler(table_RowChanging);
             table.RowChanged += new DataRowChangeEventHandler(table_Changed);
             table.RowDeleted += new DataRowChangeEventHandler(table_Changed);
             table.TableNewRow += new DataTableNewRowEventHandler(table_TableNewRow);
@@ -120,7 +121,15 @@ namespace Torderel.Privomex.Custom.CuteBase {
 			_dirty = true;
 		}
 
+		// Mono's grid moves its current cell onto its new row when an empty list gets a row, before it
+		// shows that row, and commits its new row there; so the new row is left out until the row is in.
+		void table_RowChanging(object sender, DataRowChangeEventArgs e) {
+			if (e.Action == DataRowAction.Add && _bdSrc.Count == 0)
+				dataGridView.AllowUserToAddRows = false;
+		}
+
 		void table_Changed(object sender, DataRowChangeEventArgs e) {
+			dataGridView.AllowUserToAddRows = (_gridEditMode & EditMode.editable) == EditMode.editable;
 			_dirty = true;
 		}
 

@@ -8,6 +8,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Torderel.Privomex.Custom.CuteBase;
 using Torderel.Privomex.Custom.SapConv;
 using Tests.Program;
@@ -72,17 +73,18 @@ namespace Tests.Windows
 			try
 			{
 				Ui.Call(f, "GenerateCsv", csv, t);
-				File.WriteAllText(csv, File.ReadAllText(csv).Replace("ALT", "CSV"));
+				File.WriteAllText(csv, File.ReadAllText(csv).Replace("ALT", "CSV") + "8101\t2\tCSV\n");
 				Ui.Call(f, "ClearDataTable", t);
 				Ui.Call(f, "ReadCsv", t, csv);
-				// after the load the rows marked deleted are neither written nor counted
+				// after the load the grid shows the loaded rows, and the rows marked deleted are neither written nor counted
+				Assert.Equal(new object[] { 1, 2 }, Ui.Get<DataGridControl>(f, "dataGridControl").dataGridView.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells[1].Value));
 				Ui.Call(f, "GenerateCsv", csv, t);
 				Ui.Call(f, "GenerateSql", sql, t);
 
-				Assert.Equal(new[] { "bnr\tmnr\tcompany_id", "8101\t1\tCSV" }, File.ReadAllLines(csv));
-				Assert.Equal(new[] { "INSERT INTO GridTable ( bnr, mnr, company_id) VALUES (8101, 1, 'CSV');" }, File.ReadAllLines(sql));
-				Assert.Equal(new[] { "8101 1 CSV" }, t.Select().Select(r => r[0] + " " + r[1] + " " + r[2]));
-				Assert.Equal(new[] { "Anzahl Datensätze:1" }, Ui.Texts(() => Ui.Click(f, "datensatzanzahlToolStripMenuItem_Click")));
+				Assert.Equal(new[] { "bnr\tmnr\tcompany_id", "8101\t1\tCSV", "8101\t2\tCSV" }, File.ReadAllLines(csv));
+				Assert.Equal("INSERT INTO GridTable ( bnr, mnr, company_id) VALUES (8101, 2, 'CSV');", File.ReadAllLines(sql)[1]);
+				Assert.Equal(new[] { "8101 1 CSV", "8101 2 CSV" }, t.Select().Select(r => r[0] + " " + r[1] + " " + r[2]));
+				Assert.Equal(new[] { "Anzahl Datensätze:2" }, Ui.Texts(() => Ui.Click(f, "datensatzanzahlToolStripMenuItem_Click")));
 				Assert.Single(Ui.Meeting(() => Ui.Click(f, "btn_Save_Click")));
 				Assert.Equal("CSV", Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where bnr = 8101"));
 
