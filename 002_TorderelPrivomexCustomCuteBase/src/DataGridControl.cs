@@ -120,7 +120,18 @@ namespace Torderel.Privomex.Custom.CuteBase {
 		}
 
 		void table_Changed(object sender, DataRowChangeEventArgs e) {
+			if (e.Action == DataRowAction.Add && isEmpty(e.Row))
+				BeginInvoke(new Action<DataRow>(dropEmptyRow), e.Row);
 			_dirty = true;
+		}
+
+		// When the user leaves its new row untouched, Mono's grid commits that row empty and keeps a row
+		// of its own for each time it heard a row added: once the grid is done, both go.
+		void dropEmptyRow(DataRow row) {
+			if (row.RowState == DataRowState.Added && isEmpty(row))
+				row.Delete();
+			while (dataGridView.Rows.Count > _bdSrc.Count + 1)
+				dataGridView.Rows.RemoveAt(_bdSrc.Count);
 		}
 
 		#endregion

@@ -25,6 +25,7 @@ namespace Tests.Windows
 			var old = new object[] { g.appAllowDbEdit, g.fibuVoraussBeitragSchuld, g.fibuSplitAllEntries, g.fibuSplitAccount, g.fibuExcelCompleteAction, g.fibuSapVoucherEmptySource, g.fibuSapSetOfBooks };
 			var newer = new FibuTemplateInfo("Test V.9", "SapVoucher", ".xls", Common.ExcelVersionMajor + 1, 0, "2099");
 			GlobalProperties.FibuTemplates.Add(newer.id, newer);
+			Common.MainEnv.dbVert.ExecuteStmt("insert into u_sdl_map_company (bnr, mnr, company_id) values (8200, 2, 'ALT')");
 			MainForm main = Ui.NewMainForm();
 			try
 			{
@@ -39,11 +40,19 @@ namespace Tests.Windows
 				ComboBox templates = Ui.Get<ComboBox>(s, "cb_fibuSapVoucherVersion");
 				Assert.Equal(new[] { "Fehler" }, Ui.Meeting(() => templates.SelectedItem = newer));
 				Assert.Empty(Ui.Meeting(() => templates.SelectedItem = GlobalProperties.FibuTemplates["By Design V.3.0"]));
-				// the mapping is typed into the grid's new row, which is then left for the next new row
+				// the mapping is typed into the grid's new row (F2, text, Tab) and applied; the grid's new row is
+				// then left for the first row's Firma, edited (F2, text, Return), and no empty row may come of it
 				DataGridView grid = Ui.Get<ValiDataGrid>(s, "dgc_mandantStamm").dataGridView;
+				int rows = grid.Rows.Count;
+				Action<Keys> key = k => Ui.Call(grid, "ProcessDataGridViewKey", new KeyEventArgs(k));
+				Action<string> type = text => { key(Keys.F2); grid.EditingControl.Text = text; };
 				grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[0];
-				grid.CurrentRow.Cells[0].Value = 8201; grid.CurrentRow.Cells[1].Value = 3; grid.CurrentRow.Cells[2].Value = "SET";
-				grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[0];
+				type("8201"); key(Keys.Tab); type("3"); key(Keys.Tab); type("SET"); key(Keys.Tab);
+				Assert.Empty(Ui.Meeting(() => Ui.Click(s, "btn_Save_Click")));
+				grid.CurrentCell = grid.Rows[0].Cells[2];
+				Application.DoEvents();
+				type("C200"); key(Keys.Enter);
+				Assert.Equal(rows + 1, grid.Rows.Count);
 
 				Assert.Empty(Ui.Meeting(() => Ui.Click(s, "btn_OK_Click")));
 
@@ -56,7 +65,7 @@ namespace Tests.Windows
 			finally
 			{
 				GlobalProperties.FibuTemplates.Remove(newer.id);
-				Common.MainEnv.dbVert.ExecuteStmt("delete from u_sdl_map_company where bnr = 8201");
+				Common.MainEnv.dbVert.ExecuteStmt("delete from u_sdl_map_company where bnr in (8200, 8201)");
 				g.appAllowDbEdit = (bool)old[0]; g.fibuVoraussBeitragSchuld = (bool)old[1]; g.fibuSplitAllEntries = (bool)old[2];
 				g.fibuSplitAccount = (string)old[3]; g.fibuExcelCompleteAction = (int)old[4]; g.fibuSapVoucherEmptySource = (string)old[5]; g.fibuSapSetOfBooks = (string)old[6];
 			}
