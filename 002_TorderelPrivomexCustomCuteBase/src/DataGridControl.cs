@@ -231,6 +231,14 @@ namespace Torderel.Privomex.Custom.CuteBase {
 			e.Effect = DragDropEffects.Copy;
 		}
 
+		// Clicked on its new row from above its last row, Mono's grid moves the binding to the last row on
+		// the way and loses track of its rows; so the binding is moved there before the grid takes the click.
+		private void dataGridView_MouseDown(object sender, MouseEventArgs e) {
+			if (_bdSrc != null && _bdSrc.Count > 0 && dataGridView.CurrentRow != null && !dataGridView.CurrentRow.IsNewRow
+				&& dataGridView.HitTest(e.X, e.Y).RowIndex == dataGridView.NewRowIndex)
+				_bdSrc.Position = _bdSrc.Count - 1;
+		}
+
 		// Mono's grid makes its columns anew when its handle is created; they take the widths again.
 		private void dataGridView_ColumnAdded(object sender, DataGridViewColumnEventArgs e) {
 			if (_colWidths != null && e.Column.Index < _colWidths.Length)

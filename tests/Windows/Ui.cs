@@ -68,6 +68,16 @@ namespace Tests.Windows
 			return captions;
 		}
 
+		/// <summary>A left click on a grid's cell, as the mouse gives it.</summary>
+		public static void ClickCell(DataGridView grid, int column, int row)
+		{
+			var r = grid.GetCellDisplayRectangle(column, row, false);
+			var e = new MouseEventArgs(MouseButtons.Left, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0);
+			Call(grid, "OnMouseDown", e);
+			Call(grid, "OnMouseUp", e);
+			Application.DoEvents();
+		}
+
 		/// <summary>The texts of the message boxes that act shows (Mono's message box is a form).</summary>
 		public static List<string> Texts(Action act)
 		{
