@@ -16,6 +16,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
         private bool _dirty;
 		private EditMode _gridEditMode ;
 		private int[] _colWidths ;
+		static readonly bool mono = Type.GetType("Mono.Runtime") != null;
 
 		public DataGridControl() {
 			InitializeComponent();
@@ -68,7 +69,6 @@ namespace Torderel.Privomex.Custom.CuteBase {
 
             _bdSrc = new BindingSource();
             _bdSrc.DataSource = table;
-            _bdSrc.AddingNew += new AddingNewEventHandler(bdSrc_AddingNew);
 
 			dataGridView.DataSource = _bdSrc;
 
@@ -105,12 +105,31 @@ namespace Torderel.Privomex.Custom.CuteBase {
 			dataGridView.Columns[nCol].DisplayIndex = 0 ;
 		}
 
-		// Mono's grid asks for its new row twice when the user enters it; the second AddNew commits
-		// the first one, still empty, which is dropped here.
-		void bdSrc_AddingNew(object sender, AddingNewEventArgs e) {
-			DataRowView cur = _bdSrc.Current as DataRowView;
-			if (cur != null && cur.Row.RowState == DataRowState.Added && isEmpty(cur.Row))
-				cur.Row.Delete();
+		// Mono's grid, when the user enters its new row, takes that row away from under its current cell
+		// and asks for new items there. Here, as under .NET, the new row's item is asked for when the user
+		// starts to edit it, its row goes above the new row, and it goes into the list when the user
+		// enters the new row again; the binding is on the last item before the new row is entered.
+		class Grid : DataGridView {
+			BindingSource Source { get { return mono ? DataSource as BindingSource : null; } }
+
+			protected override void OnUserAddedRow(DataGridViewRowEventArgs e) {
+				if (Source == null)
+					base.OnUserAddedRow(e);
+				else
+					Source.EndEdit();
+			}
+
+			public override bool BeginEdit(bool selectAll) {
+				if (Source != null && CurrentCell != null && CurrentCell.RowIndex == NewRowIndex)
+					Source.CurrencyManager.AddNew();
+				return base.BeginEdit(selectAll);
+			}
+
+			protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick) {
+				if (Source != null && rowIndex >= 0 && rowIndex == NewRowIndex && Source.Count > 0)
+					Source.Position = Source.Count - 1;
+				return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+			}
 		}
 
 		static bool isEmpty(DataRow row) {
@@ -121,27 +140,24 @@ namespace Torderel.Privomex.Custom.CuteBase {
 			_dirty = true;
 		}
 
-		// Mono's grid moves its current cell onto its new row when an empty list gets a row, before it
-		// shows that row, and commits its new row there; so the new row is left out until the row is in.
+		// A new item that goes into the table is already a row of the grid, which Mono's grid would add again.
 		void table_RowChanging(object sender, DataRowChangeEventArgs e) {
-			if (e.Action == DataRowAction.Add && _bdSrc.Count == 0)
-				dataGridView.AllowUserToAddRows = false;
+			if (mono && e.Action == DataRowAction.Add && _bdSrc.Count > 0 && ((DataRowView)_bdSrc[_bdSrc.Count - 1]).Row == e.Row)
+				_bdSrc.RaiseListChangedEvents = false;
 		}
 
 		void table_Changed(object sender, DataRowChangeEventArgs e) {
-			dataGridView.AllowUserToAddRows = (_gridEditMode & EditMode.editable) == EditMode.editable;
+			_bdSrc.RaiseListChangedEvents = true;
 			if (e.Action == DataRowAction.Add && isEmpty(e.Row))
 				BeginInvoke(new Action<DataRow>(dropEmptyRow), e.Row);
 			_dirty = true;
 		}
 
-		// When the user leaves its new row untouched, Mono's grid commits that row empty and keeps a row
-		// of its own for each time it heard a row added: once the grid is done, both go.
+		// A new row that the user began to edit and left empty goes into the table empty: once the grid is
+		// done, it goes.
 		void dropEmptyRow(DataRow row) {
 			if (row.RowState == DataRowState.Added && isEmpty(row))
 				row.Delete();
-			while (dataGridView.Rows.Count > _bdSrc.Count + 1)
-				dataGridView.Rows.RemoveAt(_bdSrc.Count);
 		}
 
 		#endregion
@@ -215,12 +231,8 @@ namespace Torderel.Privomex.Custom.CuteBase {
 
             // the row being edited is saved too; the grid's empty new row is not
             DataRowView cur = _bdSrc.Current as DataRowView;
-            if (cur != null && !(cur.IsNew && isEmpty(cur.Row))) {
-                // unheard by Mono's grid, which would cancel its new row on hearing it added
-                _bdSrc.RaiseListChangedEvents = false;
+            if (cur != null && !(cur.IsNew && isEmpty(cur.Row)))
                 _bdSrc.EndEdit();
-                _bdSrc.RaiseListChangedEvents = true;
-            }
             DataTable tbl = (DataTable)_bdSrc.DataSource;
             _dapt.Update(tbl);
             _dirty = false;
@@ -229,14 +241,6 @@ namespace Torderel.Privomex.Custom.CuteBase {
 
 		private void dataGridView_DragEnter(object sender, DragEventArgs e) {
 			e.Effect = DragDropEffects.Copy;
-		}
-
-		// Clicked on its new row from above its last row, Mono's grid moves the binding to the last row on
-		// the way and loses track of its rows; so the binding is moved there before the grid takes the click.
-		private void dataGridView_MouseDown(object sender, MouseEventArgs e) {
-			if (_bdSrc != null && _bdSrc.Count > 0 && dataGridView.CurrentRow != null && !dataGridView.CurrentRow.IsNewRow
-				&& dataGridView.HitTest(e.X, e.Y).RowIndex == dataGridView.NewRowIndex)
-				_bdSrc.Position = _bdSrc.Count - 1;
 		}
 
 		// Mono's grid makes its columns anew when its handle is created; they take the widths again.

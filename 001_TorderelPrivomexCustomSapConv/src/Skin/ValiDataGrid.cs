@@ -88,14 +88,17 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
 
         /// <summary>
         /// Deleting through the row view routes the change to the bound table, where a row that
-        /// existed before is only marked deleted until changes are accepted; with no current row
-        /// nothing happens.
+        /// existed before is only marked deleted until changes are accepted; with no current row,
+        /// or with the grid's new row current, nothing happens. An edit of the row is cancelled first
+        /// (Mono's grid, which begins one on a right click, would write it into the next row).
         /// </summary>
         public void RemoveCurrentRow()
         {
             DataRowView row = GetCurrent();
-            if (row != null)
-                row.Delete();
+            if (row == null || (dataGridView.CurrentRow != null && dataGridView.CurrentRow.IsNewRow))
+                return;
+            dataGridView.CancelEdit();
+            row.Delete();
         }
 
         /// <summary>
