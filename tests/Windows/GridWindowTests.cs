@@ -48,6 +48,18 @@ namespace Tests.Windows
 			Ui.ClickCell(g, 0, g.NewRowIndex);
 			Ui.ClickCell(g, 2, 0);
 			Assert.Equal(new[] { 2, 3 }, new[] { Ui.Table(f).Select().Length, g.Rows.Count });
+			// two rows typed one after the other into the new row show no box and both stay
+			Assert.Empty(Ui.Meeting(() =>
+			{
+				Ui.ClickCell(g, 0, g.NewRowIndex);
+				foreach (string text in new[] { "8101", "3", "DREI", "8101", "4", "VIER" })
+				{
+					Ui.Call(g, "ProcessDataGridViewKey", new KeyEventArgs(Keys.F2));
+					g.EditingControl.Text = text;
+					Ui.Call(g, "ProcessDataGridViewKey", new KeyEventArgs(Keys.Tab));
+				}
+			}));
+			Assert.Equal(new[] { 4, 5 }, new[] { Ui.Table(f).Select().Length, g.Rows.Count });
 			Ui.Table(f).Rows[0]["company_id"] = "NEU";
 
 			Assert.Equal(new[] { "Achtung" }, Ui.Meeting(() => f.Close()));
@@ -55,7 +67,7 @@ namespace Tests.Windows
 
 			Assert.Single(Ui.Meeting(() => Ui.Click(f, "btn_Save_Click")));
 			Assert.False(f.Visible);
-			Assert.Equal("NEU", Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where bnr = 8101"));
+			Assert.Equal(new[] { "NEU", "DREI", "VIER" }, new[] { 1, 3, 4 }.Select(m => Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where bnr = 8101 and mnr = " + m)));
 		}
 
 		[Fact]

@@ -41,19 +41,37 @@ namespace Tests.Windows
 				ComboBox templates = Ui.Get<ComboBox>(s, "cb_fibuSapVoucherVersion");
 				Assert.Equal(new[] { "Fehler" }, Ui.Meeting(() => templates.SelectedItem = newer));
 				Assert.Empty(Ui.Meeting(() => templates.SelectedItem = GlobalProperties.FibuTemplates["By Design V.3.0"]));
-				// the mapping is typed into the grid's new row (F2, text, Tab) and applied; the grid's new row is
-				// then left for the first row's Firma, edited (F2, text, Return), and no empty row may come of it
+				// through the grid's mouse and key handling: two rows typed one after the other into the grid's
+				// new row and applied, the first row's Firma edited and applied, the new row entered, left for
+				// the first row and entered again for a third row; no box and no empty row come of it
 				DataGridView grid = Ui.Get<ValiDataGrid>(s, "dgc_mandantStamm").dataGridView;
 				int rows = grid.Rows.Count;
+				object[] first = { grid.Rows[0].Cells[0].Value, grid.Rows[0].Cells[1].Value };
 				Action<Keys> key = k => Ui.Call(grid, "ProcessDataGridViewKey", new KeyEventArgs(k));
-				Action<string> type = text => { key(Keys.F2); grid.EditingControl.Text = text; };
-				grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[0];
-				type("8201"); key(Keys.Tab); type("3"); key(Keys.Tab); type("SET"); key(Keys.Tab);
-				Assert.Empty(Ui.Meeting(() => Ui.Click(s, "btn_Save_Click")));
-				grid.CurrentCell = grid.Rows[0].Cells[2];
-				Application.DoEvents();
-				type("C200"); key(Keys.Enter);
-				Assert.Equal(rows + 1, grid.Rows.Count);
+				Action<string, Keys> type = (text, k) => { key(Keys.F2); grid.EditingControl.Text = text; key(k); };
+				Assert.Empty(Ui.Meeting(() =>
+				{
+					Ui.ClickCell(grid, 0, grid.NewRowIndex);
+					foreach (string text in new[] { "8201", "3", "SET", "8203", "5", "BETA" })
+						type(text, Keys.Tab);
+					Ui.Click(s, "btn_Save_Click");
+					Ui.ClickCell(grid, 2, 0);
+					type("C200", Keys.Enter);
+					Ui.Click(s, "btn_Save_Click");
+					Ui.ClickCell(grid, 0, grid.NewRowIndex);
+					Ui.ClickCell(grid, 0, 0);
+					Ui.ClickCell(grid, 0, grid.NewRowIndex);
+					foreach (string text in new[] { "8204", "7", "GAMMA" })
+						type(text, Keys.Tab);
+				}));
+				Assert.Equal(rows + 3, grid.Rows.Count);
+				// a key typed again is refused with the program's warning and the window stays open, until the
+				// row is deleted
+				type("8201", Keys.Tab); type("3", Keys.Tab);
+				Assert.Contains("doppelte Schlüssel", Ui.Texts(() => Ui.Click(s, "btn_OK_Click")).Single());
+				Assert.True(s.Visible);
+				Ui.ClickCell(grid, 0, rows + 2);
+				Ui.Click(s, "zeileLöschenToolStripMenuItem_Click");
 
 				Assert.Empty(Ui.Meeting(() => Ui.Click(s, "btn_OK_Click")));
 
@@ -61,12 +79,13 @@ namespace Tests.Windows
 				Assert.True(g.appAllowDbEdit && g.fibuVoraussBeitragSchuld && !g.fibuSplitAllEntries);
 				Assert.Equal(new object[] { "4711", 1, "By Design V.3.0", "B9" }, new object[] { g.fibuSplitAccount, g.fibuExcelCompleteAction, g.fibuSapVoucherEmptySource, g.fibuSapSetOfBooks });
 				Assert.Equal(new object[] { "By Design V.3.0", 1, "B9" }, new object[] { main.FibuEnv.Parameter.ExcelVoucherTemplateFileName, main.FibuEnv.Parameter.ExcelCompleteAction, main.FibuEnv.Parameter.SetOfBooks });
-				Assert.Equal("SET", Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where bnr = 8201"));
+				Assert.Equal(new[] { "SET", "BETA", "GAMMA", "C200" }, new[] { "bnr = 8201", "bnr = 8203", "bnr = 8204", "bnr = " + first[0] + " and mnr = " + first[1] }
+					.Select(w => Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where " + w)));
 			}
 			finally
 			{
 				GlobalProperties.FibuTemplates.Remove(newer.id);
-				Common.MainEnv.dbVert.ExecuteStmt("delete from u_sdl_map_company where bnr in (8200, 8201)");
+				Common.MainEnv.dbVert.ExecuteStmt("delete from u_sdl_map_company where bnr in (8200, 8201, 8203, 8204)");
 				g.appAllowDbEdit = (bool)old[0]; g.fibuVoraussBeitragSchuld = (bool)old[1]; g.fibuSplitAllEntries = (bool)old[2];
 				g.fibuSplitAccount = (string)old[3]; g.fibuExcelCompleteAction = (int)old[4]; g.fibuSapVoucherEmptySource = (string)old[5]; g.fibuSapSetOfBooks = (string)old[6];
 			}
@@ -80,11 +99,18 @@ namespace Tests.Windows
 			var s = new MainSettingsForm();
 			s.Show();
 			ValiDataGrid grid = Ui.Get<ValiDataGrid>(s, "dgc_mandantStamm");
-			grid.dataGridView.CurrentCell = grid.dataGridView.Rows.Cast<DataGridViewRow>().First(r => "DEL".Equals(r.Cells[2].Value)).Cells[0];
+			DataGridView g = grid.dataGridView;
 
 			int rows = Convert.ToInt32(Common.MainEnv.dbVert.GetStmtScalar("select count(*) from u_sdl_map_company"));
 
+			// with the grid's new row current nothing is deleted; an edit of the row (Mono's grid begins one on
+			// a right click) is cancelled, not written into another row
+			Ui.ClickCell(g, 0, g.NewRowIndex);
 			Ui.Click(s, "zeileLöschenToolStripMenuItem_Click");
+			g.CurrentCell = g.Rows.Cast<DataGridViewRow>().First(r => "DEL".Equals(r.Cells[2].Value)).Cells[0];
+			Ui.Call(g, "ProcessDataGridViewKey", new KeyEventArgs(Keys.F2));
+			Assert.Empty(Ui.Meeting(() => Ui.Click(s, "zeileLöschenToolStripMenuItem_Click")));
+			Assert.Empty(((DataTable)grid.DataSource).Select("", "", DataViewRowState.ModifiedCurrent));
 			// the row marked deleted is neither counted nor written; an empty number field reads back as null
 			Assert.Equal(new[] { "Anzahl Datensätze:" + (rows - 1) }, Ui.Texts(() => Ui.Click(s, "datensatzanzahlToolStripMenuItem_Click")));
 			string csv = Path.GetTempFileName();
