@@ -130,6 +130,22 @@ namespace Torderel.Privomex.Custom.CuteBase {
 					Source.Position = Source.Count - 1;
 				return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
 			}
+
+			protected override void OnColumnAdded(DataGridViewColumnEventArgs e) {
+				if (mono && e.Column is DataGridViewTextBoxColumn)
+					e.Column.CellTemplate = new Cell();
+				base.OnColumnAdded(e);
+			}
+		}
+
+		// As under .NET, an emptied cell (its text equal to the style's NullValue) goes in as the style's
+		// DataSourceNullValue; Mono's grid parses it as "", which a number column refuses.
+		class Cell : DataGridViewTextBoxCell {
+			public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter) {
+				if (cellStyle != null && Equals(formattedValue, cellStyle.NullValue))
+					return cellStyle.DataSourceNullValue;
+				return base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
+			}
 		}
 
 		static bool isEmpty(DataRow row) {

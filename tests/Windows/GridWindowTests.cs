@@ -43,9 +43,11 @@ namespace Tests.Windows
 		{
 			Common.MainEnv.dbVert.ExecuteStmt("insert into u_sdl_map_company (bnr, mnr, company_id) values (8101, 2, 'ZWEI')");
 			DataGridFormEx f = Open(EditMode.AllowChangeValues | EditMode.AddToOpenFormsList);
-			// the grid's new row, clicked from the first row and left untouched, leaves no row behind
+			// the grid's new row, clicked from the first row, its edit begun by a second click and left
+			// untouched, leaves no row behind
 			DataGridView g = Ui.Get<DataGridControl>(f, "dataGridControl").dataGridView;
-			Ui.ClickCell(g, 0, g.NewRowIndex);
+			Ui.ClickCell(g, 2, g.NewRowIndex);
+			Ui.ClickCell(g, 2, g.NewRowIndex);
 			Ui.ClickCell(g, 2, 0);
 			Assert.Equal(new[] { 2, 3 }, new[] { Ui.Table(f).Select().Length, g.Rows.Count });
 			// two rows typed one after the other into the new row show no box and both stay

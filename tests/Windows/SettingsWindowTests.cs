@@ -42,8 +42,9 @@ namespace Tests.Windows
 				Assert.Equal(new[] { "Fehler" }, Ui.Meeting(() => templates.SelectedItem = newer));
 				Assert.Empty(Ui.Meeting(() => templates.SelectedItem = GlobalProperties.FibuTemplates["By Design V.3.0"]));
 				// through the grid's mouse and key handling: two rows typed one after the other into the grid's
-				// new row and applied, the first row's Firma edited and applied, the new row entered, left for
-				// the first row and entered again for a third row; no box and no empty row come of it
+				// new row and applied, the first row's Firma edited and applied, the new row entered, its edit
+				// begun by a second click, left for the first row and entered again for a third row; no box and
+				// no empty row come of it
 				DataGridView grid = Ui.Get<ValiDataGrid>(s, "dgc_mandantStamm").dataGridView;
 				int rows = grid.Rows.Count;
 				object[] first = { grid.Rows[0].Cells[0].Value, grid.Rows[0].Cells[1].Value };
@@ -58,6 +59,7 @@ namespace Tests.Windows
 					Ui.ClickCell(grid, 2, 0);
 					type("C200", Keys.Enter);
 					Ui.Click(s, "btn_Save_Click");
+					Ui.ClickCell(grid, 0, grid.NewRowIndex);
 					Ui.ClickCell(grid, 0, grid.NewRowIndex);
 					Ui.ClickCell(grid, 0, 0);
 					Ui.ClickCell(grid, 0, grid.NewRowIndex);
@@ -126,7 +128,14 @@ namespace Tests.Windows
 			Assert.Empty(Ui.Meeting(() => Ui.Click(s, "btn_Save_Click")));
 
 			Assert.Null(Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where bnr = 8202"));
+			// an emptied Mandant goes in as null: no box at once, the program's warning on Übernehmen
+			Ui.ClickCell(g, 1, 0);
+			Ui.Call(g, "ProcessDataGridViewKey", new KeyEventArgs(Keys.F2));
+			g.EditingControl.Text = "";
+			Assert.Empty(Ui.Meeting(() => Ui.Call(g, "ProcessDataGridViewKey", new KeyEventArgs(Keys.Enter))));
+			Assert.Contains("Pflichtangaben", Ui.Texts(() => Ui.Click(s, "btn_Save_Click")).Single());
 			s.Close();
+			Assert.Equal(rows - 1, Convert.ToInt32(Common.MainEnv.dbVert.GetStmtScalar("select count(*) from u_sdl_map_company")));
 		}
 	}
 }
