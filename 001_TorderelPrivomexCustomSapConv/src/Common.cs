@@ -140,7 +140,8 @@ namespace Torderel.Privomex.Custom.SapConv
 	        } 
 	        
 	        // Failures in migration, SupplySettings or cleanup are written to the fatal log and
-	        // not rethrown, so Program still goes on to open the main form.
+	        // not rethrown, so Program still goes on to open the main form. Without an environment
+	        // there is no log yet, and the failure goes on to Program, which shows it.
 	        try
 	        {
                 DbMigrateSupport.checkTransform(_dbSetup);
@@ -150,6 +151,8 @@ namespace Torderel.Privomex.Custom.SapConv
 	        }
 	        catch (Exception exc)
 	        {
+                if (_mainEnv == null)
+                    throw;
                 // Fehlerbehandlung gem. Projektstandard StartUp-Methode
                 _mainEnv.log.Fatal("Common", "StartUp", exc, "Fehlschlag beim Programmstart");
 	        }
@@ -369,7 +372,8 @@ namespace Torderel.Privomex.Custom.SapConv
             string logDir, dataDir;
             // Each of the three stages below catches its own error and appends the message to aus,
             // so later stages still run. The collected text is thrown as one exception only after
-            // the command processor exists and the settings are written.
+            // the command processor exists and the settings are written, or at once when the
+            // environment could not be built.
             MainParameter mainPara = new MainParameter();
             System.Text.StringBuilder aus  	= new System.Text.StringBuilder();
 
@@ -413,6 +417,9 @@ namespace Torderel.Privomex.Custom.SapConv
             
             
 
+            // Without an environment the collected errors are thrown at once.
+            if (_mainEnv == null)
+                throw new Exception(aus.ToString());
             _mainEnv.UpdateLogger();
             // The command processor is built from MainEnv here and exposed through CmdProcessor,
             // which Program and InfoDialog read.

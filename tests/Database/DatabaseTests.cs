@@ -93,10 +93,21 @@ namespace Tests.Database
 			t.addTrack(Severity.ERROR, "err", "bad", 3, "u_sdl_fibu_import", "konto");
 			t.addTrack(Facility.USER, Severity.ERROR, "xml", "v", "Node", "/a/b");
 			t.addAudit("audit");
-			Assert.Equal(1, t.CountWarnings);
+			// an entry the table refuses is left out and does not stop the next one
+			Db.ExecuteStmt("alter table u_sdl_protokoll add constraint t5_refused check (hinweise <> 'refused')");
+			try
+			{
+				t.addTrack(Severity.ERROR, "refused");
+				t.addTrack(Severity.WARNING, "after");
+			}
+			finally
+			{
+				Db.ExecuteStmt("alter table u_sdl_protokoll drop constraint t5_refused");
+			}
+			Assert.Equal(2, t.CountWarnings);
 			Assert.Equal(2, t.CountErrors);
 			DataTable rows = Db.GetDataTable("select grad, err_source_column, err_xml_path, username, bnr from u_sdl_protokoll where session_id = -505 order by auto_lfd_nr");
-			Assert.Equal(new object[] { 20, 30, 30, -1 }, rows.Rows.Cast<DataRow>().Select(r => r["grad"]));
+			Assert.Equal(new object[] { 20, 30, 30, -1, 20 }, rows.Rows.Cast<DataRow>().Select(r => r["grad"]));
 			Assert.Equal("konto", rows.Rows[1]["err_source_column"]);
 			Assert.Equal("/a/b", rows.Rows[2]["err_xml_path"]);
 			Assert.Equal(Common.Nuko.UserName, rows.Rows[3]["username"]);

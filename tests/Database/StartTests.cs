@@ -58,6 +58,19 @@ namespace Tests.Database
 			Common.ReleaseAppLock();
 			typeof(Common).GetField("_mainEnv", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			GlobalProperties.FibuTemplates.Clear();
+			// a migration that fails before there is an environment goes on to the caller as it is
+			string dump = Path.Combine(Common.AppDtvConfig.LogDir, "ConfigTblDump.xml");
+			Directory.CreateDirectory(dump);
+			try
+			{
+				Exception failed = Record.Exception(() => Common.StartUp());
+				Assert.Contains("ConfigTblDump.xml", failed.Message);
+			}
+			finally
+			{
+				Directory.Delete(dump);
+				Common.ReleaseAppLock();
+			}
 			TextWriter console = Console.Out;
 			StringWriter messages = new StringWriter();
 			MessageSwitch.UseConsole = true;

@@ -109,7 +109,19 @@ namespace Tests.Windows
 			// a right click) is cancelled, not written into another row
 			Ui.ClickCell(g, 0, g.NewRowIndex);
 			Ui.Click(s, "zeileLöschenToolStripMenuItem_Click");
-			g.CurrentCell = g.Rows.Cast<DataGridViewRow>().First(r => "DEL".Equals(r.Cells[2].Value)).Cells[0];
+			// a Mandant that isn't a number is marked beside the editor, and the mark goes once it is corrected
+			DataGridViewRow del = g.Rows.Cast<DataGridViewRow>().First(r => "DEL".Equals(r.Cells[2].Value));
+			ErrorProvider marks = Ui.Get<ErrorProvider>(grid, "_oErrorProvider");
+			g.CurrentCell = del.Cells[1];
+			Ui.Call(g, "ProcessDataGridViewKey", new KeyEventArgs(Keys.F2));
+			Control editor = g.EditingControl;
+			editor.Text = "x";
+			Assert.Equal(new[] { "Mandantenstamm-Bearbeitung" }, Ui.Meeting(() => Ui.Call(g, "ProcessDataGridViewKey", new KeyEventArgs(Keys.Enter))));
+			Assert.NotEqual("", marks.GetError(editor));
+			editor.Text = "4";
+			Ui.Call(g, "ProcessDataGridViewKey", new KeyEventArgs(Keys.Enter));
+			Assert.Equal("", marks.GetError(editor));
+			g.CurrentCell = del.Cells[0];
 			Ui.Call(g, "ProcessDataGridViewKey", new KeyEventArgs(Keys.F2));
 			Assert.Empty(Ui.Meeting(() => Ui.Click(s, "zeileLöschenToolStripMenuItem_Click")));
 			Assert.Empty(((DataTable)grid.DataSource).Select("", "", DataViewRowState.ModifiedCurrent));

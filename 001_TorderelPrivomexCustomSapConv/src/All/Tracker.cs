@@ -175,8 +175,9 @@ namespace Torderel.Privomex.Custom.SapConv.All
 
                 _dtTrack.Rows.Add(dr);
                 // Update inserts rows in Added state and then accepts them, so earlier rows are
-                // not inserted again; a row whose insert failed stays Added and is tried again by
-                // the next call. The table keeps every row for the tracker's lifetime.
+                // not inserted again; a row whose insert failed is taken out again below, so it
+                // cannot stop later entries. The table keeps every stored row for the tracker's
+                // lifetime.
                 _sda.Update(_dtTrack);
 
                 // Counters rise only after a successful insert; a failed insert throws before this
@@ -197,6 +198,7 @@ namespace Torderel.Privomex.Custom.SapConv.All
               // rejected still shows up in the log.
               _log.Error(this, "addTrack", ex);
               _log.Error("(originalMsg):" + msg);
+              _dtTrack.RejectChanges();
             }
 
         }
@@ -256,6 +258,7 @@ namespace Torderel.Privomex.Custom.SapConv.All
             {
               _log.Error(this, "addTrack", ex);
               _log.Error("(originalMsg):" + msg);
+              _dtTrack.RejectChanges();
             }
         }
 
@@ -311,6 +314,7 @@ namespace Torderel.Privomex.Custom.SapConv.All
             {
               _log.Error(this, "addTrack", ex);
               _log.Error("(originalMsg)" + msg);
+              _dtTrack.RejectChanges();
             }
         }
 

@@ -109,7 +109,9 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                 int ordinal;
                 charsread = 0;
                 ordinal = 0;
-                // Schleife bis zum Datenstom-Ende
+                // Schleife bis zum Datenstom-Ende; the reader is closed even when a read fails, so
+                // the shared connection stays usable.
+                try {
                 while (myDataReader.Read()) {
                     // Reads column 0 from offset charsread into the buffer at index ordinal (0),
                     // at most 255 characters, and returns how many were read. Example: a
@@ -123,7 +125,9 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                         }
                     }
                 }
+                } finally {
                 myDataReader.Close();
+                }
                 t_bulktext.Text = sb.ToString();
             }  catch (System.Exception e1) {
                 System.Windows.Forms.MessageBox.Show(e1.Message, Torderel.Privomex.Custom.SapConv.All.AppConsts.MSG_CAPTION_ERR);

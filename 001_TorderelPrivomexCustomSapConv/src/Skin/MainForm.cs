@@ -112,7 +112,8 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
             }
             catch (Exception e)
             {
-                _log.Error(this, "MainForm", e);
+                if (_log != null)
+                    _log.Error(this, "MainForm", e);
                 MessageBox.Show("Es ist ein unerwarteter Fehler aufgetreten." + Environment.NewLine,
                                 "Programmstart", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }

@@ -37,6 +37,9 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
             InitializeComponent();
 
             _oErrorProvider = new ErrorProvider();
+            dataGridView.DataError += new DataGridViewDataErrorEventHandler(ValiDataGrid_DataError);
+            // A corrected value ends the edit, and the icon goes with it.
+            dataGridView.CellEndEdit += delegate { _oErrorProvider.Clear(); };
         }
 
         /// <summary>
@@ -54,8 +57,10 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                 var editControl = ((DataGridView)sender).EditingControl;
 
                 // Shrinks the editor by the icon width plus a 5-pixel gap so the icon is visible
-                // inside the editing panel.
-                editControl.Width = grid.EditingPanel.Width - _oErrorProvider.Icon.Width - 5;
+                // inside the editing panel. Mono's grid has no editing panel: its editor fills the
+                // cell itself.
+                int panelWidth = Type.GetType("Mono.Runtime") != null ? grid.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, false).Width : grid.EditingPanel.Width;
+                editControl.Width = panelWidth - _oErrorProvider.Icon.Width - 5;
                 e.ThrowException = false;
                 _oErrorProvider.SetError(editControl, e.Exception.Message);
             }
@@ -183,11 +188,11 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
         {
             // EditedFormattedValue is read during KeyPress, so for a text editor it holds the text
             // before the pressed character is inserted.
-            if (KeyPressFilterHandler != null)
+            if (KeyPressFilterHandler != null && this.dataGridView.CurrentCell != null)
             {
                 int colIdx = this.dataGridView.CurrentCell.ColumnIndex;
                 int rowIdx = this.dataGridView.CurrentCell.RowIndex;
-                string val = (string)this.dataGridView.CurrentCell.EditedFormattedValue;
+                string val = Convert.ToString(this.dataGridView.CurrentCell.EditedFormattedValue);
                 KeyPressFilterHandler(sender, e, val, colIdx, rowIdx);
             }
         }
@@ -201,6 +206,8 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
             {
                 components.Dispose();
             }
+            if (disposing)
+                _oErrorProvider.Dispose();
             base.Dispose(disposing);
         }
 

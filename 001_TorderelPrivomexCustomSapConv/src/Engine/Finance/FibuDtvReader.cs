@@ -426,7 +426,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 
 			// The first line's field count selects the layout, and for 88 the second line's count
 			// selects the column map.
-			var fieldsInFirstLine = _csp.SplitLine( srcLines[0] ).Count;
+			var fieldsInFirstLine = srcLines.Length > 0 ? _csp.SplitLine( srcLines[0] ).Count : 0;
 			var fieldsInSecondLine = srcLines.Length > 1 ? _csp.SplitLine( srcLines[1] ).Count : 0;
 
 			// A 31-field first line is taken as the 88 layout. Its data rows are mapped with the
