@@ -149,10 +149,9 @@ namespace De.Torderel.CPWS.Framework.XLS
 			Result res = new Result(false, string.Empty);
 			try
 			{
-				// This works on the application's active window, not on the worksheet, and the
-				// sheet is not activated here, so the caller must make sure the intended sheet is
-				// showing first. Any of the other methods does this, because they all call
-				// Activate.
+				// This works on the application's active window, not on the worksheet, so the
+				// sheet is activated first to make its window the one that is split.
+				myWS.Activate();
 				myWS.Application.ActiveWindow.SplitColumn = iColSplit;
 				// With SplitColumn 1 and SplitRow 2, column A and rows 1 to 2 stay fixed while the
 				// rest scrolls.

@@ -180,6 +180,7 @@ namespace Tests.Excel
 			Ok(_xl.FormatInteger(_ws, 1, 2, "A", "A"));
 			Ok(_xl.SetHorizontalAlignment(_ws, 2, 2, "B", "B", XlHAlign.xlHAlignRight));
 			Ok(_xl.SetColumnWidth(_ws, "A", "B", 20));
+			_xl.CreateWorksheet(_wb, "Other");
 			Ok(_xl.FreezePanes(_ws, 1, 0));
 			Ok(_xl.SetHeaderTextCenter(_ws, "Report"));
 
