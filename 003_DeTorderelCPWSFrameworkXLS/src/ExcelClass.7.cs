@@ -48,7 +48,15 @@ namespace De.Torderel.CPWS.Framework.XLS
                 // booleans, strings) in a 1-based two-dimensional array, not the displayed text.
                 // ToString below therefore yields .NET's text for each type, not Excel's formatted
                 // display.
-                object[,] data = (range.get_Value(Excel.XlRangeValueDataType.xlRangeValueDefault)) as object[,];
+                object value = range.get_Value(Excel.XlRangeValueDataType.xlRangeValueDefault);
+                object[,] data = value as object[,];
+                // A one-cell used range, also that of an empty sheet, comes back as the bare
+                // value, so it is put into a 1-based array of one cell.
+                if (data == null)
+                {
+                    data = (object[,])Array.CreateInstance(typeof(object), new[] { 1, 1 }, new[] { 1, 1 });
+                    data[1, 1] = value;
+                }
                 // The grid has the used range's row and column counts. A used range starting at C3
                 // still puts C3 at [0, 0], so indexes are relative to the range, not the sheet.
                 string[,] stringData = new string[data.GetLength(0), data.GetLength(1)];

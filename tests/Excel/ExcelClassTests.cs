@@ -162,6 +162,9 @@ namespace Tests.Excel
 		{
 			Ok(_xl.InsertData(_ws, new[,] { { "x", "1" }, { "y", "2" } }, 2, 2));
 			Assert.Equal(new[,] { { "x", "1" }, { "y", "2" } }, _xl.GetUsedRangeData(_ws));
+			Worksheet one = _xl.CreateWorksheet(_wb, "One");
+			Ok(_xl.InsertDataDirect(one, 5, 3, 3));
+			Assert.Equal(new[,] { { "5" } }, _xl.GetUsedRangeData(one));
 			Assert.Equal(new[,] { { "x", "1" }, { "y", "2" } }, Read(3, 2, "C", "B"));
 			Assert.Equal("y", _xl.GetCellData(_ws, 3, "B"));
 			Assert.Null(_xl.GetCellData(_ws, 1, 1));
