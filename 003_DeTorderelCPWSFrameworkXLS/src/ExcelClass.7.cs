@@ -151,8 +151,10 @@ namespace De.Torderel.CPWS.Framework.XLS
                         }
                         catch
                         {
-                            // The retry gets a fresh connection object. An exception here, in Open
-                            // or in Fill, is not caught by this block and goes to the outer catch.
+                            // The retry gets a fresh connection object, after the Jet one is closed.
+                            // An exception here, in Open or in Fill, is not caught by this block and
+                            // goes to the outer catch.
+                            sqlConn.Close();
                             sqlConn = new OleDbConnection();
 
                             sqlConn.ConnectionString = strMSExcel20Plus;
@@ -180,8 +182,10 @@ namespace De.Torderel.CPWS.Framework.XLS
                 }
                 finally
                 {
-                    // Also runs after every return inside the try, so the workbook is closed
-                    // without saving whether the read succeeded, returned null or failed.
+                    // Also runs after every return inside the try, so the connection and the
+                    // workbook are closed, the workbook without saving, whether the read
+                    // succeeded, returned null or failed.
+                    sqlConn.Close();
                     if (myWB != null)
                     {
                         myWB.Close(false, false, System.Reflection.Missing.Value);
@@ -268,6 +272,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 {
                     /* MSExcel20Plus */
 
+                    objConn.Close();
                     objConn = new OleDbConnection();
 
                     // The ACE retry repeats the same header choice and the same sheet loop. Any
@@ -311,7 +316,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             finally
             {
                 // Closes whichever connection the variable holds at this point, which after a
-                // fallback is the ACE one.
+                // fallback is the ACE one; the Jet one was closed before the retry.
                 objConn.Close();
             }
 
