@@ -45,7 +45,9 @@ namespace De.Torderel.CPWS.Framework.XLS
 					// Resize keeps the top-left corner and takes its rows from the first array
 					// dimension and its columns from the second. For example, a 3x2 array at row
 					// 5, column 2 fills B5:C7 with a single Value2 assignment.
+					Microsoft.Office.Interop.Excel.Range cell = range;
 					range = range.Resize[myData.GetLength(0), myData.GetLength(1)];
+					ReleaseObject(cell);
 					range.Value2 = myData;
 				}
 				result.OpSucceeded = true;
@@ -377,7 +379,9 @@ namespace De.Torderel.CPWS.Framework.XLS
 				myRange2 = myWS.Cells[iRowStart,iColStart];
 				// The block size uses absolute differences, and the block is anchored at the start
 				// cell. For example, rows 2 to 4 and columns 3 to 3 give a 3x1 block, C2:C4.
+				Range cell = myRange2;
 				myRange2 = myRange2.Resize[System.Math.Abs(iRowEnd - iRowStart) + 1, System.Math.Abs(iColEnd - iColStart) + 1];
+				ReleaseObject(cell);
 				// Copy pastes the formula cell over the whole block, including itself. Relative
 				// references shift per cell, so "=A2*2" in C2 becomes "=A3*2" in C3 and "=A4*2" in
 				// C4.
@@ -393,6 +397,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			finally
 			{
 				ReleaseObject(myRange);
+				ReleaseObject(myRange2);
 			}
 			return result;
 		}

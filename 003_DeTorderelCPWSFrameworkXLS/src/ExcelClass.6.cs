@@ -155,6 +155,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                     {
                         // Each cell is fetched as its own one-cell range at the array index plus
                         // the stored start. With rows 3..5, array row 0 reads sheet row 3.
+                        if (r != null) ReleaseObject(r);
                         r    = (Range)((dynamic)myWS).Range[myWS.Cells[iCurrRow + iRowStartup, iCurrCol + iColStartup], myWS.Cells[iCurrRow + iRowStartup, iCurrCol + iColStartup]];
                         // Value2 gives the raw cell value, so dates come back as serial numbers.
                         // Empty cells are skipped and keep their default null in the array.
@@ -171,8 +172,8 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             finally
             {
-                // r is replaced on every loop pass, so only the last cell's Range reaches
-                // ReleaseObject here.
+                // Each cell's Range is released in the loop before r is replaced, so only the
+                // last one is left for here.
                 ReleaseObject(r);
             }
             return strResultCells;
@@ -220,6 +221,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                     {
                         // This is the same per-cell read as in the numeric overload, using the
                         // column numbers found from the letters.
+                        if (r != null) ReleaseObject(r);
                         r         = (Range)((dynamic)myWS).Range[myWS.Cells[iCurrRow + iRowStartup, iCurrCol + iColStartup], myWS.Cells[iCurrRow + iRowStartup, iCurrCol + iColStartup]];
                         if (null != r.Value2)
                             strResultCells[iCurrRow, iCurrCol] = r.Value2.ToString();

@@ -842,7 +842,9 @@ namespace De.Torderel.CPWS.Framework.XLS
                 // always starts at the start cell and grows right and down. Rows 2 to 5 with
                 // columns 3 to 4 give a 4 x 2 block, C2:D5. Start values must therefore be the
                 // top-left corner.
+                Excel.Range cell = range;
                 range = range.Resize[Math.Abs(iRowEnd - iRowStart) + 1, Math.Abs(iColEnd - iColStart) + 1];
+                ReleaseObject(cell);
 
                 // formatierung-Format zuweisen
                 range.NumberFormatLocal = strFormat;
@@ -859,8 +861,8 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             finally
             {
-                // Receives the resized block, which replaced the single start cell in the
-                // variable.
+                // Receives the resized block; the single start cell it replaced in the variable
+                // was released then.
                 ReleaseObject(range);
             }
 

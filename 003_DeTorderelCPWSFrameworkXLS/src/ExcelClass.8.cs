@@ -183,8 +183,10 @@ namespace De.Torderel.CPWS.Framework.XLS
                 r.Borders[xlBorder].Color = ColorTranslator.ToOle(clLineColor);
                 // The range is fetched again before each border property from the same corner
                 // cells, so all three settings land on the same block.
+                ReleaseObject(r);
                 r = myWS.get_Range(myWS.Cells[iRowStart, iColStart], myWS.Cells[iRowEnd, iColEnd]);
                 r.Borders[xlBorder].LineStyle = xlStyle;
+                ReleaseObject(r);
                 r = myWS.get_Range(myWS.Cells[iRowStart, iColStart], myWS.Cells[iRowEnd, iColEnd]);
                 r.Borders[xlBorder].Weight = xlWeight;
 
