@@ -415,6 +415,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 				myWS.Activate();
 				range = myWS.get_Range(strColStart + iRowStart.ToString(), strColStart + iRowStart.ToString());
 				int iColStart = range.Column;
+				ReleaseObject(range);
 				range = myWS.get_Range(strColEnd + iRowStart.ToString(), strColEnd + iRowStart.ToString());
 				int iColEnd = range.Column;
 				result = InsertFormula(myWS, strFormula, iRowStart, iRowEnd, iColStart, iColEnd);

@@ -168,8 +168,9 @@ namespace De.Torderel.CPWS.Framework.XLS
         cell = myWS.get_Range(strColStart + "1", strColStart + "1");
         // Column returns the 1-based index of the range, e.g. "B" gives "B1" and thus 2.
         var xcolStart = cell.Column;
-        // The same variable is reused for the end column, so only this second Range reaches
-        // ReleaseObject in finally.
+        // The same variable is reused for the end column, so the first Range is released before
+        // and the second one in finally.
+        ReleaseObject(cell);
         cell = myWS.get_Range(strColEnd + "1", strColEnd + "1");
         var xcolEnd = cell.Column;
 

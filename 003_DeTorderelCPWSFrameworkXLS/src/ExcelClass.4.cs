@@ -79,8 +79,10 @@ namespace De.Torderel.CPWS.Framework.XLS
                 // Range call throw, which lands in the catch below with nothing copied.
                 xlRange = myWS.Range[strColCopyStart + "1", (strColCopyStart + "1")];
                 int iColCopyStart = xlRange.Column;
+                ReleaseObject(xlRange);
                 xlRange = myWS.Range[strColCopyEnd + "1", (strColCopyEnd + "1")];
                 int iColCopyEnd = xlRange.Column;
+                ReleaseObject(xlRange);
                 xlRange = myWS.Range[strColInsert + "1", (strColInsert + "1")];
                 int iColInsert = xlRange.Column;
 
@@ -135,6 +137,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 // since both numbers are known before the copy starts.
                 xlRange = myWS.Range[strColInsert + "1", (strColInsert + "1")];
                 int iColInsert = xlRange.Column;
+                ReleaseObject(xlRange);
                 xlRange = myWS.Range[strColCopy + "1", (strColCopy + "1")];
                 int iColCopy = xlRange.Column;
 
@@ -203,8 +206,10 @@ namespace De.Torderel.CPWS.Framework.XLS
                 xlRange = myWS.Range[strColInsert + "1", (strColInsert + "1")];
                 int iColInsert = xlRange.Column;
 
+                ReleaseObject(xlRange);
                 xlRange = myWS.Range[strColCopyStart + "1", (strColCopyStart + "1")];
                 int iColCopyStart = xlRange.Column;
+                ReleaseObject(xlRange);
                 xlRange = myWS.Range[strColCopyEnd + "1", (strColCopyEnd + "1")];
                 int iColCopyEnd = xlRange.Column;
 
@@ -255,6 +260,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 myWS.Activate();
                 xlRange = myWS.Range[strColCopyStart + "1", (strColCopyStart + "1")];
                 int iColCopyStart = xlRange.Column;
+                ReleaseObject(xlRange);
                 xlRange = myWS.Range[strColCopyEnd + "1", (strColCopyEnd + "1")];
                 int iColCopyEnd = xlRange.Column;
 
@@ -305,11 +311,14 @@ namespace De.Torderel.CPWS.Framework.XLS
                 // differs from the previous one only in taking the target columns as letters too.
                 xlRange = myWS.Range[strColInsertStart + "1", (strColInsertStart + "1")];
                 int iColInsertStart = xlRange.Column;
+                ReleaseObject(xlRange);
                 xlRange = myWS.Range[strColInsertEnd + "1", (strColInsertEnd + "1")];
                 int iColInsertEnd = xlRange.Column;
 
+                ReleaseObject(xlRange);
                 xlRange = myWS.Range[strColCopyStart + "1", (strColCopyStart + "1")];
                 int iColCopyStart = xlRange.Column;
+                ReleaseObject(xlRange);
                 xlRange = myWS.Range[strColCopyEnd + "1", (strColCopyEnd + "1")];
                 int iColCopyEnd = xlRange.Column;
 

@@ -168,6 +168,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 int iColDeleteStart = oRange.Column;
                 // The end letters are resolved the same way, so "C" to "E" becomes 3 to 5 and
                 // deletes columns C, D and E.
+                ReleaseObject(oRange);
                 oRange = myWS.Range[strColDeleteEnd + "1", strColDeleteEnd + "1"];
                 int iColDeleteEnd = oRange.Column;
 

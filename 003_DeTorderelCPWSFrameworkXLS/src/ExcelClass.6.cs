@@ -74,6 +74,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 // 1; for example "C" gives "C1" and Column 3.
                 r = myWS.Range[strColDeleteStart + "1", strColDeleteStart + "1"];
                 int iColDeleteStart = r.Column;
+                ReleaseObject(r);
                 r = myWS.Range[strColDeleteEnd + "1", strColDeleteEnd + "1"];
                 int iColDeleteEnd = r.Column;
                 // The numeric overload does the deletion and already logs its own errors and fills
@@ -201,6 +202,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 // three columns wide, and reading starts at column 2.
                 r = myWS.Range[strColReadStart + "1", strColReadStart + "1"];
                 iColStart = r.Column;
+                ReleaseObject(r);
                 r = myWS.Range[strColReadEnd + "1", strColReadEnd + "1"];
                 iColEnd = r.Column;
 

@@ -450,6 +450,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 
@@ -528,6 +529,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 
@@ -595,6 +597,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 
@@ -656,6 +659,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 
@@ -725,6 +729,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 
@@ -790,6 +795,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 
@@ -889,6 +895,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 
@@ -974,6 +981,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 

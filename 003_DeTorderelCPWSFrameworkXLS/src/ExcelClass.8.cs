@@ -79,6 +79,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 int iColStart = r.Column;
                 args[0] = strColEnd + "1"; ;
                 args[1] = strColEnd + "1"; ;
+                ReleaseObject(r);
                 r = (Microsoft.Office.Interop.Excel.Range)myWS.GetType().InvokeMember("Range", System.Reflection.BindingFlags.GetProperty, null, myWS, args);
                 int iColEnd = r.Column;
                 // The index overload does the actual formatting, and its Result replaces rs.
@@ -147,6 +148,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 int iColStart = r.Column;
                 args[0] = strColEnd + "1"; ;
                 args[1] = strColEnd + "1"; ;
+                ReleaseObject(r);
                 r = (Microsoft.Office.Interop.Excel.Range)myWS.GetType().InvokeMember("Range", System.Reflection.BindingFlags.GetProperty, null, myWS, args);
                 int iColEnd = r.Column;
                 // The index overload applies the underline; a failed Result is rethrown below so
@@ -222,6 +224,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 int iColStart = r.Column;
                 args[0] = strColEnd + "1"; ;
                 args[1] = strColEnd + "1"; ;
+                ReleaseObject(r);
                 r = (Microsoft.Office.Interop.Excel.Range)myWS.GetType().InvokeMember("Range", System.Reflection.BindingFlags.GetProperty, null, myWS, args);
                 int iColEnd = r.Column;
                 // The index overload draws the border; if it fails, the exception below routes the

@@ -78,8 +78,9 @@ namespace De.Torderel.CPWS.Framework.XLS
 				myRange = myWS.get_Range(strColStart + "1", strColStart + "1");
 				int iColStart = myRange.Column;
 
-				// The same variable is reused for the end column, and only the range it last holds
-				// reaches ReleaseObject in finally.
+				// The same variable is reused for the end column, so the start column's range is
+				// released first and the end column's range in finally.
+				ReleaseObject(myRange);
 				myRange = myWS.get_Range(strColEnd + "1", strColEnd + "1");
 				int iColEnd = myRange.Column;
 
@@ -228,6 +229,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 				myRange = myWS.get_Range(strColStart + "1", strColStart + "1");
 				int iColStart = myRange.Column;
 
+				ReleaseObject(myRange);
 				myRange = myWS.get_Range(strColEnd + "1", strColEnd + "1");
 				int iColEnd = myRange.Column;
 
@@ -309,6 +311,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 				myRange = myWS.get_Range(strColStart + "1", strColStart + "1");
 				int iColStart = myRange.Column;
 
+				ReleaseObject(myRange);
 				myRange = myWS.get_Range(strColEnd + "1", strColEnd + "1");
 				int iColEnd = myRange.Column;
 
