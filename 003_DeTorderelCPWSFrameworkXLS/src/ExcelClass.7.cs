@@ -48,7 +48,15 @@ namespace De.Torderel.CPWS.Framework.XLS
                 // booleans, strings) in a 1-based two-dimensional array, not the displayed text.
                 // ToString below therefore yields .NET's text for each type, not Excel's formatted
                 // display.
-                object[,] data = (range.get_Value(Excel.XlRangeValueDataType.xlRangeValueDefault)) as object[,];
+                object value = range.get_Value(Excel.XlRangeValueDataType.xlRangeValueDefault);
+                object[,] data = value as object[,];
+                // A one-cell used range, also that of an empty sheet, comes back as the bare
+                // value, so it is put into a 1-based array of one cell.
+                if (data == null)
+                {
+                    data = (object[,])Array.CreateInstance(typeof(object), new[] { 1, 1 }, new[] { 1, 1 });
+                    data[1, 1] = value;
+                }
                 // The grid has the used range's row and column counts. A used range starting at C3
                 // still puts C3 at [0, 0], so indexes are relative to the range, not the sheet.
                 string[,] stringData = new string[data.GetLength(0), data.GetLength(1)];
@@ -143,8 +151,10 @@ namespace De.Torderel.CPWS.Framework.XLS
                         }
                         catch
                         {
-                            // The retry gets a fresh connection object. An exception here, in Open
-                            // or in Fill, is not caught by this block and goes to the outer catch.
+                            // The retry gets a fresh connection object, after the Jet one is closed.
+                            // An exception here, in Open or in Fill, is not caught by this block and
+                            // goes to the outer catch.
+                            sqlConn.Close();
                             sqlConn = new OleDbConnection();
 
                             sqlConn.ConnectionString = strMSExcel20Plus;
@@ -172,8 +182,10 @@ namespace De.Torderel.CPWS.Framework.XLS
                 }
                 finally
                 {
-                    // Also runs after every return inside the try, so the workbook is closed
-                    // without saving whether the read succeeded, returned null or failed.
+                    // Also runs after every return inside the try, so the connection and the
+                    // workbook are closed, the workbook without saving, whether the read
+                    // succeeded, returned null or failed.
+                    sqlConn.Close();
                     if (myWB != null)
                     {
                         myWB.Close(false, false, System.Reflection.Missing.Value);
@@ -260,6 +272,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 {
                     /* MSExcel20Plus */
 
+                    objConn.Close();
                     objConn = new OleDbConnection();
 
                     // The ACE retry repeats the same header choice and the same sheet loop. Any
@@ -303,7 +316,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             finally
             {
                 // Closes whichever connection the variable holds at this point, which after a
-                // fallback is the ACE one.
+                // fallback is the ACE one; the Jet one was closed before the retry.
                 objConn.Close();
             }
 
@@ -437,6 +450,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 
@@ -515,6 +529,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 
@@ -582,6 +597,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 
@@ -643,6 +659,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 
@@ -712,6 +729,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 
@@ -777,6 +795,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 
@@ -829,7 +848,9 @@ namespace De.Torderel.CPWS.Framework.XLS
                 // always starts at the start cell and grows right and down. Rows 2 to 5 with
                 // columns 3 to 4 give a 4 x 2 block, C2:D5. Start values must therefore be the
                 // top-left corner.
+                Excel.Range cell = range;
                 range = range.Resize[Math.Abs(iRowEnd - iRowStart) + 1, Math.Abs(iColEnd - iColStart) + 1];
+                ReleaseObject(cell);
 
                 // formatierung-Format zuweisen
                 range.NumberFormatLocal = strFormat;
@@ -846,8 +867,8 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             finally
             {
-                // Receives the resized block, which replaced the single start cell in the
-                // variable.
+                // Receives the resized block; the single start cell it replaced in the variable
+                // was released then.
                 ReleaseObject(range);
             }
 
@@ -874,6 +895,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 
@@ -959,6 +981,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 range = myWS.Range[strColStart + "1", strColStart + "1"];
                 int iColStart = range.Column;
 
+                ReleaseObject(range);
                 range = myWS.Range[strColEnd + "1", strColEnd + "1"];
                 int iColEnd = range.Column;
 

@@ -79,6 +79,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 int iColStart = r.Column;
                 args[0] = strColEnd + "1"; ;
                 args[1] = strColEnd + "1"; ;
+                ReleaseObject(r);
                 r = (Microsoft.Office.Interop.Excel.Range)myWS.GetType().InvokeMember("Range", System.Reflection.BindingFlags.GetProperty, null, myWS, args);
                 int iColEnd = r.Column;
                 // The index overload does the actual formatting, and its Result replaces rs.
@@ -147,6 +148,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 int iColStart = r.Column;
                 args[0] = strColEnd + "1"; ;
                 args[1] = strColEnd + "1"; ;
+                ReleaseObject(r);
                 r = (Microsoft.Office.Interop.Excel.Range)myWS.GetType().InvokeMember("Range", System.Reflection.BindingFlags.GetProperty, null, myWS, args);
                 int iColEnd = r.Column;
                 // The index overload applies the underline; a failed Result is rethrown below so
@@ -183,8 +185,10 @@ namespace De.Torderel.CPWS.Framework.XLS
                 r.Borders[xlBorder].Color = ColorTranslator.ToOle(clLineColor);
                 // The range is fetched again before each border property from the same corner
                 // cells, so all three settings land on the same block.
+                ReleaseObject(r);
                 r = myWS.get_Range(myWS.Cells[iRowStart, iColStart], myWS.Cells[iRowEnd, iColEnd]);
                 r.Borders[xlBorder].LineStyle = xlStyle;
+                ReleaseObject(r);
                 r = myWS.get_Range(myWS.Cells[iRowStart, iColStart], myWS.Cells[iRowEnd, iColEnd]);
                 r.Borders[xlBorder].Weight = xlWeight;
 
@@ -220,6 +224,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 int iColStart = r.Column;
                 args[0] = strColEnd + "1"; ;
                 args[1] = strColEnd + "1"; ;
+                ReleaseObject(r);
                 r = (Microsoft.Office.Interop.Excel.Range)myWS.GetType().InvokeMember("Range", System.Reflection.BindingFlags.GetProperty, null, myWS, args);
                 int iColEnd = r.Column;
                 // The index overload draws the border; if it fails, the exception below routes the

@@ -78,8 +78,9 @@ namespace De.Torderel.CPWS.Framework.XLS
 				myRange = myWS.get_Range(strColStart + "1", strColStart + "1");
 				int iColStart = myRange.Column;
 
-				// The same variable is reused for the end column, and only the range it last holds
-				// reaches ReleaseObject in finally.
+				// The same variable is reused for the end column, so the start column's range is
+				// released first and the end column's range in finally.
+				ReleaseObject(myRange);
 				myRange = myWS.get_Range(strColEnd + "1", strColEnd + "1");
 				int iColEnd = myRange.Column;
 
@@ -149,10 +150,9 @@ namespace De.Torderel.CPWS.Framework.XLS
 			Result res = new Result(false, string.Empty);
 			try
 			{
-				// This works on the application's active window, not on the worksheet, and the
-				// sheet is not activated here, so the caller must make sure the intended sheet is
-				// showing first. Any of the other methods does this, because they all call
-				// Activate.
+				// This works on the application's active window, not on the worksheet, so the
+				// sheet is activated first to make its window the one that is split.
+				myWS.Activate();
 				myWS.Application.ActiveWindow.SplitColumn = iColSplit;
 				// With SplitColumn 1 and SplitRow 2, column A and rows 1 to 2 stay fixed while the
 				// rest scrolls.
@@ -229,6 +229,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 				myRange = myWS.get_Range(strColStart + "1", strColStart + "1");
 				int iColStart = myRange.Column;
 
+				ReleaseObject(myRange);
 				myRange = myWS.get_Range(strColEnd + "1", strColEnd + "1");
 				int iColEnd = myRange.Column;
 
@@ -310,6 +311,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 				myRange = myWS.get_Range(strColStart + "1", strColStart + "1");
 				int iColStart = myRange.Column;
 
+				ReleaseObject(myRange);
 				myRange = myWS.get_Range(strColEnd + "1", strColEnd + "1");
 				int iColEnd = myRange.Column;
 
