@@ -131,6 +131,15 @@ namespace Torderel.Privomex.Custom.CuteBase {
 				return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
 			}
 
+			// Mono's form, activated again (as when a message box closes), selects the control holding the
+			// grid anew and raises Leave on the grid, which would end its edit each time; .NET raises none.
+			protected override void OnLeave(EventArgs e) {
+				Form form = FindForm();
+				if (mono && form != null && form.ActiveControl != null && form.ActiveControl.Contains(this))
+					return;
+				base.OnLeave(e);
+			}
+
 			protected override void OnColumnAdded(DataGridViewColumnEventArgs e) {
 				if (mono && e.Column is DataGridViewTextBoxColumn)
 					e.Column.CellTemplate = new Cell();

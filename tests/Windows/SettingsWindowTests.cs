@@ -118,6 +118,8 @@ namespace Tests.Windows
 			editor.Text = "x";
 			Assert.Equal(new[] { "Mandantenstamm-Bearbeitung" }, Ui.Meeting(() => Ui.Call(g, "ProcessDataGridViewKey", new KeyEventArgs(Keys.Enter))));
 			Assert.NotEqual("", marks.GetError(editor));
+			// the window activated again, as when the box closes, keeps the edit and shows no second box
+			Assert.Empty(Ui.Meeting(() => Ui.Call(s, "SelectActiveControl")));
 			editor.Text = "4";
 			Ui.Call(g, "ProcessDataGridViewKey", new KeyEventArgs(Keys.Enter));
 			Assert.Equal("", marks.GetError(editor));
