@@ -47,6 +47,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
 		/// </summary>
 		private string getNextColumn( ref int c, string line) {
 			bool bInQuotes = false;
+			char chQuote = '\0';
 			StringBuilder sb = new StringBuilder() ;
 
 			while (true) {
@@ -57,7 +58,8 @@ namespace Torderel.Privomex.Custom.CuteBase {
 				if (!bInQuotes && StringUtil.IsCharInString(ch, Separators)) {
 					return sb.ToString();
 				}
-				if (StringUtil.IsCharInString(ch, Quotes)) {
+				// only a quote that begins the column (after blanks) opens it, and only the same quote closes it
+				if (bInQuotes ? ch == chQuote : sb.ToString().Trim().Length == 0 && StringUtil.IsCharInString(ch, Quotes)) {
 					if (bInQuotes) {
 						while (c < line.Length) {
 							ch = line[c++] ;
@@ -69,6 +71,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
 					}
 					sb.Length = 0;
 					bInQuotes = true;
+					chQuote = ch;
 					continue;
                 }
                 sb.Append(ch);

@@ -15,6 +15,8 @@ namespace Tests.CuteBase {
 			CsvParser p = new CsvParser();
 			// both quote characters, text after the closing quote dropped, an open quote runs to the end
 			Assert.Equal(new List<string> { "a;b", "c", "d", "e;f" }, p.SplitLine("\"a;b\";'c';\"d\"x;\"e;f"));
+			// an apostrophe inside a value, bare or within double quotes, is text
+			Assert.Equal(new List<string> { "Miete O'Neil", "x", "O'Neil", "y" }, p.SplitLine("Miete O'Neil;x;\"O'Neil\";y"));
 		}
 	}
 }
