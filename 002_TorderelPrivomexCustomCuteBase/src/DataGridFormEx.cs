@@ -157,10 +157,10 @@ namespace Torderel.Privomex.Custom.CuteBase
                         else
                         {
                             // The column's declared type picks the literal form. A string it's
-                            // becomes 'it''s', a date-time is quoted as yyyy-MM-dd HH:mm:ss, and a
-                            // decimal printed as 3,5 under a comma culture becomes 3.5. Every
-                            // other type, such as int or bool, is written as its default ToString
-                            // text.
+                            // becomes 'it''s', a date-time is quoted as yyyy-MM-dd HH:mm:ss, a
+                            // decimal printed as 3,5 under a comma culture becomes 3.5, a bool 1 or
+                            // 0, a GUID is quoted and bytes are written as 0x hex. Every other
+                            // type, such as int, is written as its default ToString text.
                             switch (col.DataType.FullName)
                             {
                                 case "System.String":
@@ -173,7 +173,17 @@ namespace Torderel.Privomex.Custom.CuteBase
                                     sData = (Convert.ToString(data).Replace(',', '.'));
                                     break;
                                 case "System.Double":
+                                case "System.Single":
                                     sData = (Convert.ToString(data).Replace(',', '.'));
+                                    break;
+                                case "System.Boolean":
+                                    sData = (bool)data ? "1" : "0";
+                                    break;
+                                case "System.Guid":
+                                    sData = "'" + data + "'";
+                                    break;
+                                case "System.Byte[]":
+                                    sData = "0x" + BitConverter.ToString((byte[])data).Replace("-", "");
                                     break;
                                 default:
                                     sData = "" + data;
@@ -306,8 +316,8 @@ namespace Torderel.Privomex.Custom.CuteBase
         }
 
         /// <summary>
-        /// Each line is split on tabs and added as a new row; Rows.Add converts each string to its
-        /// column's type.
+        /// The header line is skipped; each other line is split on tabs and added as a new row, and
+        /// Rows.Add converts each string to its column's type.
         /// </summary>
         private void ReadCsv(DataTable dtbl, string srcFile)
         {
@@ -321,16 +331,23 @@ namespace Torderel.Privomex.Custom.CuteBase
                     if (line == null)
                         break;
                     nrLine++;
+                    // the header line of column names is no row, even where it would convert
+                    if (nrLine == 1 && line == string.Join("\t", dtbl.Columns.Cast<DataColumn>().Select(c => c.ColumnName)))
+                        continue;
                     string[] splitted = line.Split('\t');
                     int nsplit = splitted.Length;
                     int ncol = dtbl.Columns.Count;
                     object[] data = new object[ncol];
                     // Fields are matched to columns by position. Missing trailing fields become
                     // DBNull and extra fields are dropped, so the line a\tb on a three-column
-                    // table gives a, b, DBNull. An empty field is the null that GenerateCsv wrote.
+                    // table gives a, b, DBNull. An empty field is the null that GenerateCsv wrote, and
+                    // the dot it wrote in a decimal or double becomes the table's own separator.
                     for (int i = 0; i < ncol; i++)
                     {
-                        if (i < nsplit && splitted[i] != "")
+                        Type type = dtbl.Columns[i].DataType;
+                        if (i < nsplit && splitted[i] != "" && (type == typeof(decimal) || type == typeof(double)))
+                            data[i] = splitted[i].Replace(".", dtbl.Locale.NumberFormat.NumberDecimalSeparator);
+                        else if (i < nsplit && splitted[i] != "")
                             data[i] = (object)splitted[i];
                         else
                             data[i] = DBNull.Value;

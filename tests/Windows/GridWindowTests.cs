@@ -108,13 +108,33 @@ namespace Tests.Windows
 				Assert.Single(Ui.Meeting(() => Ui.Click(f, "btn_Save_Click")));
 				Assert.Equal("CSV", Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where bnr = 8101"));
 
-				// an empty number cell goes out as an empty field and comes back as null
+				// an empty number cell goes out as an empty field and comes back as null, and a decimal
+				// comes back whole in a table of a comma culture
 				DataTable n = new DataTable();
+				n.Locale = new System.Globalization.CultureInfo("de-DE");
 				n.Columns.Add("nr", typeof(int));
-				n.Rows.Add(DBNull.Value);
+				n.Columns.Add("betrag", typeof(decimal));
+				n.Rows.Add(DBNull.Value, 123.45m);
 				Ui.Call(f, "GenerateCsv", csv, n);
 				Ui.Call(f, "ReadCsv", n, csv);
-				Assert.Equal(new object[] { DBNull.Value, DBNull.Value }, n.Select().Select(r => r[0]));
+				Assert.Equal(new object[] { DBNull.Value, 123.45m, DBNull.Value, 123.45m }, n.Select().SelectMany(r => r.ItemArray));
+
+				// a table of text columns takes no row from the header line
+				DataTable s = new DataTable();
+				s.Columns.Add("name");
+				s.Rows.Add("Nord");
+				Ui.Call(f, "GenerateCsv", csv, s);
+				Ui.Call(f, "ReadCsv", s, csv);
+				Assert.Equal(new object[] { "Nord", "Nord" }, s.Select().Select(r => r[0]));
+
+				// bool, GUID and byte columns go into the script as literals SQL Server takes
+				DataTable b = new DataTable("T");
+				b.Columns.Add("ok", typeof(bool));
+				b.Columns.Add("id", typeof(Guid));
+				b.Columns.Add("raw", typeof(byte[]));
+				b.Rows.Add(true, Guid.Empty, new byte[] { 1, 171 });
+				Ui.Call(f, "GenerateSql", sql, b);
+				Assert.Equal(new[] { "INSERT INTO T ( ok, id, raw) VALUES (1, '00000000-0000-0000-0000-000000000000', 0x01AB);" }, File.ReadAllLines(sql));
 			}
 			finally
 			{
