@@ -196,9 +196,13 @@ namespace Torderel.Privomex.Custom.CuteBase {
 				dtSrc = _bdSrc.DataSource as DataTable ;
 			}
 			foreach( DataGridViewRow dr in dataGridView.SelectedRows ) {
+				// the grid's new row holds no values to copy
+				if( dr.IsNewRow ) {
+					continue ;
+				}
 				DataRow drx = dtSrc.NewRow() ;
 				foreach( DataGridViewCell c in dr.Cells ) {
-					drx[c.ColumnIndex] = "" + c.Value ;
+					drx[c.ColumnIndex] = c.Value ;
 				}
 				// add to data table
 				dtSrc.Rows.Add(drx) ;
@@ -263,6 +267,10 @@ namespace Torderel.Privomex.Custom.CuteBase {
 		private void dataGridView_ColumnAdded(object sender, DataGridViewColumnEventArgs e) {
 			if (_colWidths != null && e.Column.Index < _colWidths.Length)
 				e.Column.Width = _colWidths[e.Column.Index] ;
+			// columns that data binding adds after the mode was set are not sortable either
+			if( (_gridEditMode & EditMode.noSort) == EditMode.noSort ) {
+				e.Column.SortMode = DataGridViewColumnSortMode.NotSortable;
+			}
 		}
 
 		public void setupColWidths(int[] widths) {

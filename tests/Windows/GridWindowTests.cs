@@ -1,7 +1,8 @@
 /*
  * The grid window (DataGridFormEx over DataGridForm and DataGridControl) on a table of the
  * program's database: edits are saved where the mode allows them, closing with unsaved edits
- * asks first, and the table goes out and comes back as tab-separated text and as an insert script.
+ * asks first, the table goes out and comes back as tab-separated text and as an insert script, and
+ * a duplicated row keeps its values.
  */
 using System;
 using System.Data;
@@ -82,6 +83,17 @@ namespace Tests.Windows
 			Assert.False(f.Visible);
 			Ui.Get<DataGridControl>(f, "dataGridControl").Save();
 			Assert.Equal("ALT", Common.MainEnv.dbVert.GetStmtScalar("select company_id from u_sdl_map_company where bnr = 8101"));
+		}
+
+		[Fact]
+		public void DuplicatedRowKeepsItsValuesAndNull()
+		{
+			DataGridFormEx f = Open(EditMode.BatchInsert);
+			DataGridControl c = Ui.Get<DataGridControl>(f, "dataGridControl");
+			Ui.Table(f).Rows[0]["company_id"] = DBNull.Value;
+			c.dataGridView.Rows[0].Selected = true;
+			c.DuplicateCurrentRows();
+			Assert.Equal(new[] { "8101 1 True", "8101 1 True" }, Ui.Table(f).Select().Select(r => r[0] + " " + r[1] + " " + (r[2] == DBNull.Value)));
 		}
 
 		[Fact]
