@@ -111,7 +111,16 @@ namespace Torderel.Privomex.Custom.CuteBase
             _conn.Open();
             if (!string.IsNullOrEmpty(initialSql))
             {
-                ExecuteStmt(initialSql);
+                // the connection made here is closed again when the statement fails
+                try
+                {
+                    ExecuteStmt(initialSql);
+                }
+                catch
+                {
+                    CloseConnectionSafe();
+                    throw;
+                }
             }
 
         }
@@ -310,8 +319,8 @@ namespace Torderel.Privomex.Custom.CuteBase
                     sbTableNames.Append(GetStrSql(tn));
                 }
             }
-            // PK_ORDER is the column's position within a key listed in KEY_COLUMN_USAGE, or ''
-            // when no key uses the column. The datatype column appends size or precision: a
+            // PK_ORDER is the column's position within the primary key, or '' when the column is
+            // not part of it. The datatype column appends size or precision: a
             // varchar of length 50 gives varchar(50), precision 10 with scale 2 gives
             // decimal(10,2), and numeric with scale 0 gives numeric(10).
             string sql =
@@ -353,6 +362,8 @@ namespace Torderel.Privomex.Custom.CuteBase
           " from " +
           "		INFORMATION_SCHEMA.COLUMNS c left join " +
           "		INFORMATION_SCHEMA.KEY_COLUMN_USAGE kc on	c.table_schema = kc.table_schema and	c.table_name = kc.table_name and c.column_name = kc.column_name " +
+          "		and kc.constraint_name in (select tc.constraint_name from INFORMATION_SCHEMA.TABLE_CONSTRAINTS tc " +
+          "			where tc.table_schema = kc.table_schema and tc.table_name = kc.table_name and tc.constraint_type = 'PRIMARY KEY') " +
           " where " +
           "		c.TABLE_SCHEMA = " + GetStrSql(schemaName) +
           ((sbTableNames.Length > 0) ? 
@@ -378,18 +389,21 @@ namespace Torderel.Privomex.Custom.CuteBase
 		public string GetBlobString(string sql, int srcColumnIdx)
         {
             Log.Debug(this, "GetBlobString", sql);
+            System.Data.SqlClient.SqlDataReader rd = null;
             try
             {
                 SqlCommand cmd = new SqlCommand(sql, _conn);
                 // SequentialAccess streams column data instead of buffering whole rows, so the
                 // value is read in pieces through GetChars.
-                System.Data.SqlClient.SqlDataReader rd = cmd.ExecuteReader(CommandBehavior.SequentialAccess);
+                rd = cmd.ExecuteReader(CommandBehavior.SequentialAccess);
                 StringBuilder sb = new StringBuilder();
                 char[] buff = new char[1024];
                 long fieldOffset = 0;
 
                 while (rd.Read())
                 {
+                    // each row's value is read from its start
+                    fieldOffset = 0;
                     while (true)
                     {
                         // Reads up to 1024 characters starting at fieldOffset, and the returned
@@ -408,7 +422,6 @@ namespace Torderel.Privomex.Custom.CuteBase
                             break;
                     }
                 }
-                rd.Close();
                 return sb.ToString();
             }
             catch (Exception exc)
@@ -417,6 +430,12 @@ namespace Torderel.Privomex.Custom.CuteBase
                 Log.Error(this, "GetBlobString", exc);
                 Log.Error("SQL:" + sql);
                 throw;
+            }
+            finally
+            {
+                // closed also when a read fails, so the connection is free for the next command
+                if (rd != null)
+                    rd.Close();
             }
         }
 

@@ -136,6 +136,17 @@ namespace Tests.Database
 			Assert.True(company.IsNullable);
 			Assert.Equal(50, company.MaxLength);
 			Assert.Equal("varchar(50)", company.DataType);
+			// a unique key gives no primary key order
+			Db.ExecuteStmt("create table t21_keys (id int not null primary key, code varchar(10) null unique)");
+			try
+			{
+				new ColumnMappingFactory().fillByServerInfo(tables, Db, "TORDEREL", new[] { "t21_keys" });
+				Assert.False(((ColumnDescriptor)tables["t21_keys"].Columns["code"]).IsPrimaryKey);
+			}
+			finally
+			{
+				Db.ExecuteStmt("drop table t21_keys");
+			}
 		}
 
 		[Fact]

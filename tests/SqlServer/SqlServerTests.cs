@@ -188,6 +188,11 @@ namespace Tests.SqlServer {
 			cmd.Parameters.Add(new SqlParameter("@xmltext", SqlDbType.VarChar)).Value = xslt;
 			Assert.Equal(1, cmd.ExecuteNonQuery());
 			Assert.Equal(xslt, db.GetBlobString("select xmltext from u_sdl_xml where id = 'By Design V.3.0'"));
+			// each row is read from its start, and a read that fails leaves the connection usable
+			db.ExecuteStmt("insert into u_sdl_xml (id,xmltext) values ('zwei','kurz')");
+			Assert.Equal(xslt + "kurz", db.GetBlobString("select xmltext from u_sdl_xml order by id"));
+			Assert.ThrowsAny<Exception>(() => db.GetBlobString("select xmltext from u_sdl_xml", 1));
+			Assert.Equal(2, (int)db.GetStmtScalar("select count(*) from u_sdl_xml"));
 		}
 
 		[Fact]
