@@ -353,8 +353,8 @@ namespace Torderel.Privomex.Custom.CuteBase {
 
 		/// <summary>
 		/// Builds the SQL templates once. Example with mappings NAME (selector), NR and DAT
-		/// (selector): columns "NAME,NR,DAT", values "{0},{1},{2}", where clause "NAME={0} AND
-		/// DAT={1}".
+		/// (selector): columns "NAME,NR,DAT", values "{0},{1},{2}", set clause
+		/// "NAME={0},NR={1},DAT={2}", where clause "NAME={0} AND DAT={2}".
 		/// </summary>
 		public NodeSetReader(NodeMappingSet nodeMappingSet) {
 			this._nodeMappingSet = nodeMappingSet;
@@ -362,7 +362,6 @@ namespace Torderel.Privomex.Custom.CuteBase {
 			StringBuilder colNames = new StringBuilder();
 			StringBuilder colRefs = new StringBuilder();
 			StringBuilder update = new StringBuilder();
-			int selCount = 0;
 			StringBuilder sqlWhere = new StringBuilder();
 			for (int i=0; i<mapN; i++) {
 				colNames.Append(",");
@@ -375,14 +374,13 @@ namespace Torderel.Privomex.Custom.CuteBase {
 				colRefs.Append(colRef);
 				update.Append(",");
 				update.Append(nm.dstField);
-				update.Append(colRef);
+				update.Append("=" + colRef);
 				if (nm.isSelector) {
 					sqlWhere.Append(" AND ");
 					sqlWhere.Append(nm.dstField);
-					// Selector placeholders are numbered by selector count, not by mapping
-					// position.
-					sqlWhere.Append("={" + selCount + "}");
-					selCount++;
+					// Selector placeholders take the mapping position too, so one values array
+					// fills set and where clause.
+					sqlWhere.Append("=" + colRef);
 				}
 			}
 			// Each builder starts with a leading comma, removed here; with no mappings Remove
