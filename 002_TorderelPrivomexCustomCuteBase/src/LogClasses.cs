@@ -393,8 +393,10 @@ namespace Torderel.Privomex.Custom.CuteBase
             int pathAndNameLen = pathAndName.Length;
 
             // Without a directory, GetFiles(".") returns names prefixed with the current
-            // directory, so checkfile strips them to the bare file name to match pathAndName.
-            string[] files = Directory.GetFiles(path.Length > 0 ? path : ".");
+            // directory, so checkfile strips them to the bare file name to match pathAndName. A
+            // folder that does not exist yet holds no old files.
+            string dir = path.Length > 0 ? path : ".";
+            string[] files = Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0];
             foreach (string file in files)
             {
                 string checkfile = path.Length > 0 ? file : Path.GetFileName(file);

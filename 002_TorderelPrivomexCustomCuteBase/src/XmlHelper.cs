@@ -52,16 +52,17 @@ namespace Torderel.Privomex.Custom.CuteBase {
 		/// <returns></returns>
 		public static string GetAttrValue(XPathNavigator navigator, string srcNode, string relPath) {
 			string exceptionmsg = "Element '" + relPath + "' nicht gefunden für Attribut '" + srcNode + "' in '" + navigator.Name + "'";
-			// relPath only decides whether to return ""; the attribute is always read from the
-			// navigator's own node.
+			// With a relPath the attribute is read from the element it locates, else from the
+			// navigator's own node; a missing element gives "".
+			XPathNavigator xp = navigator;
 			if (relPath.Length > 0) {
-				XPathNavigator xp = navigator.SelectSingleNode(relPath);
+				xp = navigator.SelectSingleNode(relPath);
 				if (xp == null) {
 					return "";
 				}
 			}
 			// GetAttribute returns an empty string when the attribute is absent.
-			string val = navigator.GetAttribute(srcNode, _ns);
+			string val = xp.GetAttribute(srcNode, _ns);
 			return val;
 
 		}

@@ -56,6 +56,8 @@ namespace Tests.CuteBase {
 				File.WriteAllText(f, "x");
 			}
 			new LogWriter(undated);
+			// a writer into a folder not made yet has no old files to delete
+			new LogWriter(Path.Combine(_dir, "neu", "job.txt"));
 			Assert.False(File.Exists(old));
 			Assert.True(File.Exists(recent));
 			Assert.True(File.Exists(undated));

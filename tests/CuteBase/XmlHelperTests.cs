@@ -8,7 +8,7 @@ namespace Tests.CuteBase {
 		[Fact]
 		public void GetElemAndAttrValue_ReadTheRecordNode() {
 			XPathNavigator rec = new XPathDocument(new System.IO.StringReader(
-				"<rec id='7'><name> Meier </name><blank> </blank><sub><amount>12.5</amount></sub></rec>"))
+				"<rec id='7'><name> Meier </name><blank> </blank><sub><amount cur='EUR'>12.5</amount></sub></rec>"))
 				.CreateNavigator().SelectSingleNode("/rec");
 			Assert.Equal("Meier", XmlHelper.GetElemValue(rec, "name", ""));
 			Assert.Equal("12.5", XmlHelper.GetElemValue(rec, "amount", "sub"));
@@ -16,6 +16,7 @@ namespace Tests.CuteBase {
 			Assert.Equal("", XmlHelper.GetElemValue(rec, "missing", ""));
 			Assert.Equal("7", XmlHelper.GetAttrValue(rec, "id", ""));
 			Assert.Equal("", XmlHelper.GetAttrValue(rec, "id", "nosuch"));
+			Assert.Equal("EUR", XmlHelper.GetAttrValue(rec, "cur", "sub/amount"));
 			Assert.Null(XmlHelper.GetElemValueSafe(rec, "[", ""));
 		}
 
