@@ -11,8 +11,9 @@ namespace Torderel.Privomex.Custom.CuteBase {
 
         public static string GenerateKey() {
             DESCryptoServiceProvider desProvider = (DESCryptoServiceProvider)DES.Create();
-            // Use the automatically generated key.
-            return Encoding.ASCII.GetString(desProvider.Key);
+            // Use the automatically generated key, each byte cut to seven bits, so that ASCII
+            // keeps every byte instead of turning those above 127 into '?'.
+            return Encoding.ASCII.GetString(Array.ConvertAll(desProvider.Key, b => (byte)(b & 0x7F)));
         }
 
         public static void EncryptString(string strInput, string strOutputFile, System.Text.Encoding enc, string strKey) {
@@ -30,16 +31,19 @@ namespace Torderel.Privomex.Custom.CuteBase {
 
         public static string DecryptFile(string strInputFile, System.Text.Encoding enc, string strKey) {
             FileStream stmCipherText = new FileStream(strInputFile, FileMode.Open, FileAccess.Read);
-            DESCryptoServiceProvider provider = new DESCryptoServiceProvider();
-            provider.Key = enc.GetBytes (strKey);
-            provider.IV = enc.GetBytes(strKey);
-            ICryptoTransform transform = provider.CreateDecryptor();
-            CryptoStream crstmDecryptedText = new CryptoStream(stmCipherText, transform, CryptoStreamMode.Read);
-            StreamReader sr = new System.IO.StreamReader(crstmDecryptedText, enc);  
-            string strResult = sr.ReadToEnd();
-            stmCipherText.Close();
-            crstmDecryptedText.Close();
-            return strResult;
+            // the file is closed also when a wrong key makes the decryption throw
+            using (stmCipherText) {
+                DESCryptoServiceProvider provider = new DESCryptoServiceProvider();
+                provider.Key = enc.GetBytes (strKey);
+                provider.IV = enc.GetBytes(strKey);
+                ICryptoTransform transform = provider.CreateDecryptor();
+                CryptoStream crstmDecryptedText = new CryptoStream(stmCipherText, transform, CryptoStreamMode.Read);
+                StreamReader sr = new System.IO.StreamReader(crstmDecryptedText, enc);  
+                string strResult = sr.ReadToEnd();
+                stmCipherText.Close();
+                crstmDecryptedText.Close();
+                return strResult;
+            }
         }
 
     }

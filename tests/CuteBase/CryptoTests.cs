@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Torderel.Privomex.Custom.CuteBase;
 using Xunit;
@@ -17,6 +18,9 @@ namespace Tests.CuteBase {
 			} finally {
 				File.Delete(file);
 			}
+			// generated keys keep their random bytes: '?' stands for one byte in 128, not for each above 127
+			string keys = string.Concat(Enumerable.Range(0, 16).Select(i => Crypto.GenerateKey()));
+			Assert.True(keys.Count(c => c == '?') < 16, keys);
 		}
 	}
 }
