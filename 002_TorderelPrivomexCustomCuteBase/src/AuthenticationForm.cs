@@ -25,6 +25,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
             authForm.textBox2.Text = "";
             authForm.Text = caption;
             authForm.ShowDialog();
+            authForm.Dispose();
 
             if (authForm.userId == null || authForm.password == null) {
                 return false;
@@ -40,6 +41,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
 			authForm.textBox2.Text = "";
 			authForm.Text = caption;
 			authForm.ShowDialog();
+			authForm.Dispose();
 			ret[0] = authForm.userId;
 			ret[1] = authForm.password;
 

@@ -172,8 +172,9 @@ namespace Torderel.Privomex.Custom.CuteBase {
                     sourcename = addrsrc;
                 }
 
-                TableDescriptor tdSrc = _sourceTables[addrsrc];
-                TableDescriptor tdDst = _destinationTables[lastzielname];
+                TableDescriptor tdSrc, tdDst;
+                _sourceTables.TryGetValue(addrsrc, out tdSrc);
+                _destinationTables.TryGetValue(lastzielname, out tdDst);
 
                 if (tdSrc == null) {
                     throw new NullReferenceException("Nicht vorhanden: Herkunft-Tabellendefinition " + addrsrc);

@@ -107,8 +107,8 @@ namespace Torderel.Privomex.Custom.CuteBase
         }
 
         /// <summary>
-        /// Any string hint other than "hide" becomes the headline, including the "" and "\r\n" that
-        /// Receiver passes; a null message leaves the message box as it was.
+        /// Any string hint other than "hide" becomes the headline; Receiver passes none, so trace
+        /// output leaves the headline as it was. A null message leaves the message box as it was.
         /// </summary>
         private void syncBridgeControl1_Outbound(object sender, string msg, object hint)
         {
@@ -263,7 +263,7 @@ namespace Torderel.Privomex.Custom.CuteBase
                 if (syncBridge == null || syncBridge.IsDisposed)
                     return;
 
-                syncBridge.Inbound(this, message, "");
+                syncBridge.Inbound(this, message, null);
             }
 
             public override void WriteLine(string message)
@@ -271,7 +271,7 @@ namespace Torderel.Privomex.Custom.CuteBase
                 if (syncBridge == null || syncBridge.IsDisposed)
                     return;
 
-                syncBridge.Inbound(this, message, "\r\n");
+                syncBridge.Inbound(this, message, null);
             }
             
         }

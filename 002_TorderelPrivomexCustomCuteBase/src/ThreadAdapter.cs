@@ -61,7 +61,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
 
 		protected void raiseNotify(object sender, string msg, object hint) {
 			if (this.Notify == null) return;
-			Notify(this, msg, hint);
+			Notify(sender, msg, hint);
 		}
 
 		public virtual void Execute() {
