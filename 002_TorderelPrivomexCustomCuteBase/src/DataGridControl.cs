@@ -16,7 +16,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
         private bool _dirty;
 		private EditMode _gridEditMode ;
 		private int[] _colWidths ;
-		static readonly bool mono = Type.GetType("Mono.Runtime") != null;
+		protected static readonly bool mono = Type.GetType("Mono.Runtime") != null;
 
 		public DataGridControl() {
 			InitializeComponent();

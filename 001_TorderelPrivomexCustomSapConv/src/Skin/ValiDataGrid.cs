@@ -59,7 +59,7 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                 // Shrinks the editor by the icon width plus a 5-pixel gap so the icon is visible
                 // inside the editing panel. Mono's grid has no editing panel: its editor fills the
                 // cell itself.
-                int panelWidth = Type.GetType("Mono.Runtime") != null ? grid.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, false).Width : grid.EditingPanel.Width;
+                int panelWidth = mono ? grid.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, false).Width : grid.EditingPanel.Width;
                 editControl.Width = panelWidth - _oErrorProvider.Icon.Width - 5;
                 e.ThrowException = false;
                 _oErrorProvider.SetError(editControl, e.Exception.Message);
