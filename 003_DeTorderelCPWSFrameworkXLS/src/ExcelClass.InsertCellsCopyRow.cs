@@ -10,7 +10,6 @@ using System;
 using System.Runtime.CompilerServices;
 using Excel = Microsoft.Office.Interop.Excel;
 using De.Torderel.CPWS.Framework.Utils;
-using DaFlLogging = De.Torderel.CPWS.Framework.Utils.LoggingService;
 
 namespace De.Torderel.CPWS.Framework.XLS
 {
@@ -57,7 +56,7 @@ namespace De.Torderel.CPWS.Framework.XLS
       catch (Exception e_x)
       {
         
-        DaFlLogging.Log(0, string.Format("{0} InsertColumn: {1}", this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name, e_x.Message));
+        LoggingService.Log(LogLevelEnum.FAULT, string.Format("{0} InsertColumn: {1}", this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name, e_x.Message));
         // The catch overwrites ErrMsg, so an inner failure message ends up nested inside this
         // method's own prefix.
         result.ErrMsg = "InsertColumn: Erro while trying to insert column. " + e_x.Message;
@@ -126,7 +125,7 @@ namespace De.Torderel.CPWS.Framework.XLS
       }
       catch (Exception e_x)
       {
-        DaFlLogging.Log(0, (this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name) + " InsertCells: " + e_x.Message);
+        LoggingService.Log(LogLevelEnum.FAULT, (this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name) + " InsertCells: " + e_x.Message);
         result.ErrMsg = "InsertCells: Error while trying to insert cells. " + e_x.Message;
         result.OpSucceeded = false;
       }
@@ -187,7 +186,7 @@ namespace De.Torderel.CPWS.Framework.XLS
       }
       catch (Exception e_x)
       {
-        DaFlLogging.Log(0, string.Format("{0} InsertCells: {1}", this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name, e_x.Message));
+        LoggingService.Log(LogLevelEnum.FAULT, string.Format("{0} InsertCells: {1}", this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name, e_x.Message));
         // A failure from the numeric overload therefore yields the "InsertCells: Error while
         // trying to insert cells. " prefix twice before the original message.
         result.ErrMsg = "InsertCells: Error while trying to insert cells. " + e_x.Message;
@@ -235,7 +234,7 @@ namespace De.Torderel.CPWS.Framework.XLS
       }
       catch (Exception e_x)
       {
-        DaFlLogging.Log(0, (this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name) + " CopyRow: " + e_x.Message);
+        LoggingService.Log(LogLevelEnum.FAULT, (this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name) + " CopyRow: " + e_x.Message);
         result.ErrMsg = "CopyRow: Error while trying to copy row. " + e_x.Message;
         result.OpSucceeded = false;
       }
