@@ -53,13 +53,13 @@ namespace De.Torderel.CPWS.Framework.XLS
           throw new XLSException(result.ErrMsg);
         }
       }
-      catch (Exception e_x)
+      catch (Exception ex)
       {
         
-        LoggingService.Log(LogLevelEnum.FAULT, string.Format("{0} InsertColumn: {1}", this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name, e_x.Message));
+        LoggingService.Log(LogLevelEnum.FAULT, string.Format("{0} InsertColumn: {1}", this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name, ex.Message));
         // The catch overwrites ErrMsg, so an inner failure message ends up nested inside this
         // method's own prefix.
-        result.ErrMsg = "InsertColumn: Erro while trying to insert column. " + e_x.Message;
+        result.ErrMsg = "InsertColumn: Erro while trying to insert column. " + ex.Message;
         result.OpSucceeded = false;
 
       }
@@ -123,10 +123,10 @@ namespace De.Torderel.CPWS.Framework.XLS
 
         result.OpSucceeded = true;
       }
-      catch (Exception e_x)
+      catch (Exception ex)
       {
-        LoggingService.Log(LogLevelEnum.FAULT, (this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name) + " InsertCells: " + e_x.Message);
-        result.ErrMsg = "InsertCells: Error while trying to insert cells. " + e_x.Message;
+        LoggingService.Log(LogLevelEnum.FAULT, (this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name) + " InsertCells: " + ex.Message);
+        result.ErrMsg = "InsertCells: Error while trying to insert cells. " + ex.Message;
         result.OpSucceeded = false;
       }
       finally
@@ -166,16 +166,16 @@ namespace De.Torderel.CPWS.Framework.XLS
         //Determine the column indexes of the first and the last column
         cell = myWS.get_Range(strColStart + "1", strColStart + "1");
         // Column returns the 1-based index of the range, e.g. "B" gives "B1" and thus 2.
-        var xcolStart = cell.Column;
+        var iColStart = cell.Column;
         // The same variable is reused for the end column, so the first Range is released before
         // and the second one in finally.
         ReleaseObject(cell);
         cell = myWS.get_Range(strColEnd + "1", strColEnd + "1");
-        var xcolEnd = cell.Column;
+        var iColEnd = cell.Column;
 
         // Example: "A" and "B" become 1 and 2, giving the same call as InsertCells(myWS, 1, 3, 1,
         // 2, false).
-        result = this.InsertCells(myWS, iRowStart, iRowEnd, xcolStart, xcolEnd, bShiftCellsDown);
+        result = this.InsertCells(myWS, iRowStart, iRowEnd, iColStart, iColEnd, bShiftCellsDown);
 
         //Verify result, trow exception on false
         if (!result.OpSucceeded)
@@ -184,12 +184,12 @@ namespace De.Torderel.CPWS.Framework.XLS
           throw new XLSException(result.ErrMsg);
         }
       }
-      catch (Exception e_x)
+      catch (Exception ex)
       {
-        LoggingService.Log(LogLevelEnum.FAULT, string.Format("{0} InsertCells: {1}", this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name, e_x.Message));
+        LoggingService.Log(LogLevelEnum.FAULT, string.Format("{0} InsertCells: {1}", this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name, ex.Message));
         // A failure from the numeric overload therefore yields the "InsertCells: Error while
         // trying to insert cells. " prefix twice before the original message.
-        result.ErrMsg = "InsertCells: Error while trying to insert cells. " + e_x.Message;
+        result.ErrMsg = "InsertCells: Error while trying to insert cells. " + ex.Message;
         result.OpSucceeded = false;
       }
       finally
@@ -232,10 +232,10 @@ namespace De.Torderel.CPWS.Framework.XLS
         // Only reached if Copy returned without throwing.
         result.OpSucceeded = true;
       }
-      catch (Exception e_x)
+      catch (Exception ex)
       {
-        LoggingService.Log(LogLevelEnum.FAULT, (this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name) + " CopyRow: " + e_x.Message);
-        result.ErrMsg = "CopyRow: Error while trying to copy row. " + e_x.Message;
+        LoggingService.Log(LogLevelEnum.FAULT, (this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name) + " CopyRow: " + ex.Message);
+        result.ErrMsg = "CopyRow: Error while trying to copy row. " + ex.Message;
         result.OpSucceeded = false;
       }
       finally
