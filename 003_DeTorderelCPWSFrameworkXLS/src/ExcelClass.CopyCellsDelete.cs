@@ -55,7 +55,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             {
                 // The exception is logged and turned into the result rather than rethrown, so
                 // callers must check OpSucceeded.
-                LoggingService.Log(LogLevelEnum.Error, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " CopyCells: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " CopyCells: " + e.Message);
                 oResult.ErrMsg = "CopyCells: Error while trying to copy cells. " + e.Message;
                 oResult.OpSucceeded = false;
             }
@@ -95,7 +95,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception e)
             {
-                LoggingService.Log(LogLevelEnum.Error, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " DeleteRow: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " DeleteRow: " + e.Message);
                 oResult.ErrMsg = "DeleteRow: Error while trying to delete row. " + e.Message;
                 oResult.OpSucceeded = false;
             }
@@ -133,7 +133,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception e)
             {
-                LoggingService.Log(LogLevelEnum.Error, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " DeleteColumn: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " DeleteColumn: " + e.Message);
                 oResult.ErrMsg = "DeleteColumn: Error while trying to delete column. " + e.Message;
                 oResult.OpSucceeded = false;
             }
@@ -186,7 +186,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception e)
             {
-                LoggingService.Log(LogLevelEnum.Error, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " DeleteColumn: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " DeleteColumn: " + e.Message);
                 oResult.ErrMsg = "DeleteColumn: Error while trying to delete column. " + e.Message;
                 oResult.OpSucceeded = false;
             }
@@ -249,7 +249,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception e)
             {
-                LoggingService.Log(LogLevelEnum.Error, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " DeleteCells: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " DeleteCells: " + e.Message);
                 oResult.ErrMsg = "DeleteCells: Error while trying to delete cells. " + e.Message;
                 oResult.OpSucceeded = false;
             }

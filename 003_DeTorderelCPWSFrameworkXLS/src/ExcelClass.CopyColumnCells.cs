@@ -50,7 +50,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             {
                 // The log line carries this instance's type name, or its ToString when that name
                 // is String, plus the exception text; ErrMsg gets a fixed prefix instead.
-                LoggingService.Log(LogLevelEnum.Error, string.Format("{0} CopyColumn: {1}", GetType().Name.Equals("String") ? this.ToString() : GetType().Name, ex.Message));
+                LoggingService.Log(LogLevelEnum.ERROR, string.Format("{0} CopyColumn: {1}", GetType().Name.Equals("String") ? this.ToString() : GetType().Name, ex.Message));
                 result.ErrMsg = "CopyColumn: Error while trying to copy column. " + ex.Message;
                 result.OpSucceeded = false;
             }
@@ -99,7 +99,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception ex)
             {
-                LoggingService.Log(LogLevelEnum.Error, string.Format("{0} CopyColumn: {1}", GetType().Name.Equals("String") ? this.ToString() : GetType().Name, ex.Message));
+                LoggingService.Log(LogLevelEnum.ERROR, string.Format("{0} CopyColumn: {1}", GetType().Name.Equals("String") ? this.ToString() : GetType().Name, ex.Message));
                 result.ErrMsg = "CopyColumn: Error while trying to copy column. " + ex.Message;
                 result.OpSucceeded = false;
             }
@@ -151,7 +151,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception ex)
             {
-                LoggingService.Log(LogLevelEnum.Error, string.Format("{0} CopyCells: {1}", GetType().Name.Equals("String") ? this.ToString() : GetType().Name, ex.Message));
+                LoggingService.Log(LogLevelEnum.ERROR, string.Format("{0} CopyCells: {1}", GetType().Name.Equals("String") ? this.ToString() : GetType().Name, ex.Message));
                 result.ErrMsg = "CopyCells: Error while trying to copy cells. " + ex.Message;
                 result.OpSucceeded = false;
             }
@@ -226,7 +226,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception ex)
             {
-                LoggingService.Log(LogLevelEnum.Error, string.Format("{0} CopyCells: {1}", GetType().Name.Equals("String") ? this.ToString() : GetType().Name, ex.Message));
+                LoggingService.Log(LogLevelEnum.ERROR, string.Format("{0} CopyCells: {1}", GetType().Name.Equals("String") ? this.ToString() : GetType().Name, ex.Message));
                 result.ErrMsg = "CopyCells: Error while trying to copy cells. " + ex.Message;
                 result.OpSucceeded = false;
             }
@@ -275,7 +275,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception ex)
             {
-                LoggingService.Log(LogLevelEnum.Error, string.Format("{0} CopyCells: {1}", GetType().Name.Equals("String") ? this.ToString() : GetType().Name, ex.Message));
+                LoggingService.Log(LogLevelEnum.ERROR, string.Format("{0} CopyCells: {1}", GetType().Name.Equals("String") ? this.ToString() : GetType().Name, ex.Message));
                 result.ErrMsg = "CopyCells: Error while trying to copy cells. " + ex.Message;
                 result.OpSucceeded = false;
             }
@@ -332,7 +332,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception ex)
             {
-                LoggingService.Log(LogLevelEnum.Error, string.Format("{0} CopyCells: {1}", GetType().Name.Equals("String") ? this.ToString() : GetType().Name, ex.Message));
+                LoggingService.Log(LogLevelEnum.ERROR, string.Format("{0} CopyCells: {1}", GetType().Name.Equals("String") ? this.ToString() : GetType().Name, ex.Message));
                 result.ErrMsg = "CopyCells: Error while trying to copy cells. " + ex.Message;
                 result.OpSucceeded = false;
             }

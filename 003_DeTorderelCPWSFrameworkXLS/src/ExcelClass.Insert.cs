@@ -56,7 +56,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			{
 				// The log line carries the class name, while the returned ErrMsg carries a fixed
 				// prefix plus the exception text.
-				Utils.LoggingService.Log(Utils.LogLevelEnum.Error, GetType().Name + " InsertData: " + ex.Message);
+				Utils.LoggingService.Log(Utils.LogLevelEnum.ERROR, GetType().Name + " InsertData: " + ex.Message);
 				result.ErrMsg = "InsertData: Error while trying to insert data from string array. " + ex.Message;
 				result.OpSucceeded = false;
 			}
@@ -96,7 +96,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch (Exception ex)
 			{
-				Utils.LoggingService.Log(Utils.LogLevelEnum.Error, GetType().Name + " InsertData: " + ex.Message);
+				Utils.LoggingService.Log(Utils.LogLevelEnum.ERROR, GetType().Name + " InsertData: " + ex.Message);
 				result.ErrMsg = "InsertData: Error while trying to insert data from string array. " + ex.Message;
 				result.OpSucceeded = false;
 			}
@@ -151,7 +151,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			catch (Exception ex)
 			{
 				string msg = GetType().Name + " InsertData<T>: " + ex.Message;
-				Utils.LoggingService.Log(Utils.LogLevelEnum.Error, msg);
+				Utils.LoggingService.Log(Utils.LogLevelEnum.ERROR, msg);
 				result.ErrMsg = "InsertData: Error while trying to insert generic data. " + ex.Message;
 				result.OpSucceeded = false;
 			}
@@ -240,7 +240,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch (Exception ex)
 			{
-				Utils.LoggingService.Log(Utils.LogLevelEnum.Error, GetType().Name + " InsertDataWithColumnHeader: " + ex.Message);
+				Utils.LoggingService.Log(Utils.LogLevelEnum.ERROR, GetType().Name + " InsertDataWithColumnHeader: " + ex.Message);
 				result.ErrMsg =  "InsertDataWithColumnHeader: Error while trying to insert data with column header from datatable. " + ex.Message;
 				result.OpSucceeded = false;
 			}
@@ -274,7 +274,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch(Exception ex)
 			{
-				Utils.LoggingService.Log(Utils.LogLevelEnum.Error, GetType().Name + " InsertDataWithColumnHeader: " + ex.Message);
+				Utils.LoggingService.Log(Utils.LogLevelEnum.ERROR, GetType().Name + " InsertDataWithColumnHeader: " + ex.Message);
 				result.ErrMsg = "InsertDataWithColumnHeader: Error while trying to insert data with column header from datatable. " + ex.Message;
 				result.OpSucceeded = false;
 			}
@@ -310,7 +310,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch(Exception ex)
 			{
-				Utils.LoggingService.Log(Utils.LogLevelEnum.Error, GetType().Name + " InsertComment: " + ex.Message);
+				Utils.LoggingService.Log(Utils.LogLevelEnum.ERROR, GetType().Name + " InsertComment: " + ex.Message);
 				result.ErrMsg = "InsertComment: Error while trying to insert comment. " + ex.Message;
 				result.OpSucceeded = false;
 			}
@@ -337,7 +337,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch(Exception ex)
 			{
-				Utils.LoggingService.Log(Utils.LogLevelEnum.Error, GetType().Name + " InsertComment: " + ex.Message);
+				Utils.LoggingService.Log(Utils.LogLevelEnum.ERROR, GetType().Name + " InsertComment: " + ex.Message);
 				result.ErrMsg = "InsertComment: Error while trying to insert comment. " + ex.Message;
 				result.OpSucceeded = false;
 			}
@@ -390,7 +390,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch(Exception ex)
 			{
-				Utils.LoggingService.Log(Utils.LogLevelEnum.Error, GetType().Name + " InsertFormula: " + ex.Message);
+				Utils.LoggingService.Log(Utils.LogLevelEnum.ERROR, GetType().Name + " InsertFormula: " + ex.Message);
 				result.ErrMsg = "InsertFormula: Error while trying to insert formula. " + ex.Message;
 				result.OpSucceeded = false;
 			}
@@ -423,7 +423,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch(Exception ex)
 			{
-				Utils.LoggingService.Log(Utils.LogLevelEnum.Error, GetType().Name + " InsertFormula: " + ex.Message);
+				Utils.LoggingService.Log(Utils.LogLevelEnum.ERROR, GetType().Name + " InsertFormula: " + ex.Message);
 				result.ErrMsg = "InsertFormula: Error while trying to insert formula. " + ex.Message;
 				result.OpSucceeded = false;
 			}
@@ -480,7 +480,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch(Exception ex)
 			{
-				Utils.LoggingService.Log(Utils.LogLevelEnum.Error, GetType().Name + " InsertFormulaSum: " + ex.Message);
+				Utils.LoggingService.Log(Utils.LogLevelEnum.ERROR, GetType().Name + " InsertFormulaSum: " + ex.Message);
 				result.ErrMsg = "InsertFormulaSum: Error while trying to insert sum formula. " + ex.Message;
 				result.OpSucceeded = false;
 			}
@@ -525,7 +525,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch(Exception ex)
 			{
-				Utils.LoggingService.Log(Utils.LogLevelEnum.Error, GetType().Name + " InsertRow: " + ex.Message);
+				Utils.LoggingService.Log(Utils.LogLevelEnum.ERROR, GetType().Name + " InsertRow: " + ex.Message);
 				result.ErrMsg = "InsertRow: Error while trying to insert row. " + ex.Message;
 				result.OpSucceeded = false;
 			}
@@ -571,7 +571,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch(Exception ex)
 			{
-				Utils.LoggingService.Log(Utils.LogLevelEnum.Error, GetType().Name + " InsertColumn: " + ex.Message);
+				Utils.LoggingService.Log(Utils.LogLevelEnum.ERROR, GetType().Name + " InsertColumn: " + ex.Message);
 				result.ErrMsg = "InsertColumn: Error while trying to insert column. " + ex.Message;
 				result.OpSucceeded = false;
 			}

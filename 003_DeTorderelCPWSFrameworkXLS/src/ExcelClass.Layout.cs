@@ -44,7 +44,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch (Exception exc)
 			{
-				LoggingService.Log(LogLevelEnum.Error, this.GetType().Name + " SetColumnWidth: " + exc.Message);
+				LoggingService.Log(LogLevelEnum.ERROR, this.GetType().Name + " SetColumnWidth: " + exc.Message);
 				res.ErrMsg = "SetColumnWidth: Error while trying to set columns width. " + exc.Message;
 				res.OpSucceeded = false;
 			}
@@ -93,7 +93,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch (Exception exc)
 			{
-				LoggingService.Log(LogLevelEnum.Error, this.GetType().Name + " SetColumnWidth: " + exc.Message);
+				LoggingService.Log(LogLevelEnum.ERROR, this.GetType().Name + " SetColumnWidth: " + exc.Message);
 				res.ErrMsg = "SetColumnWidth: Error while trying to set columns width. " + exc.Message;
 				res.OpSucceeded = false;
 			}
@@ -127,7 +127,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch (Exception exc)
 			{
-				LoggingService.Log(LogLevelEnum.Error, this.GetType().Name + " SetRowHeight: " + exc.Message);
+				LoggingService.Log(LogLevelEnum.ERROR, this.GetType().Name + " SetRowHeight: " + exc.Message);
 				res.ErrMsg = "SetRowHeight: Error while trying to set rows height. " + exc.Message;
 				res.OpSucceeded = false;
 			}
@@ -164,7 +164,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch (Exception exc)
 			{
-				LoggingService.Log(LogLevelEnum.Error, this.GetType().Name + " FreezePanes: " + exc.Message);
+				LoggingService.Log(LogLevelEnum.ERROR, this.GetType().Name + " FreezePanes: " + exc.Message);
 				res.ErrMsg = "FreezePanes: Error while trying to freeze window. " + exc.Message;
 				res.OpSucceeded = false;
 			}
@@ -195,7 +195,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch (Exception exc)
 			{
-				LoggingService.Log(LogLevelEnum.Error, this.GetType().Name + " SetHorizontalAlignment: " + exc.Message);
+				LoggingService.Log(LogLevelEnum.ERROR, this.GetType().Name + " SetHorizontalAlignment: " + exc.Message);
 				res.ErrMsg = "SetHorizontalAlignment: Error while trying to set horizontal alignment. " + exc.Message;
 				res.OpSucceeded = false;
 			}
@@ -241,7 +241,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch (Exception exc)
 			{
-				LoggingService.Log(LogLevelEnum.Error, this.GetType().Name + " SetHorizontalAlignment: " + exc.Message);
+				LoggingService.Log(LogLevelEnum.ERROR, this.GetType().Name + " SetHorizontalAlignment: " + exc.Message);
 				res.ErrMsg = "SetHorizontalAlignment: Error while trying to set horizontal alignment. " + exc.Message;
 				res.OpSucceeded = false;
 			}
@@ -277,7 +277,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch (Exception exc)
 			{
-				LoggingService.Log(LogLevelEnum.Error, this.GetType().Name + " SetVerticalAlignment: " + exc.Message);
+				LoggingService.Log(LogLevelEnum.ERROR, this.GetType().Name + " SetVerticalAlignment: " + exc.Message);
 				res.ErrMsg = "SetVerticalAlignment: Error while trying to set vertical alignment. " + exc.Message;
 				res.OpSucceeded = false;
 			}
@@ -323,7 +323,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch (Exception exc)
 			{
-				LoggingService.Log(LogLevelEnum.Error, this.GetType().Name + " SetVerticalAlignment: " + exc.Message);
+				LoggingService.Log(LogLevelEnum.ERROR, this.GetType().Name + " SetVerticalAlignment: " + exc.Message);
 				res.ErrMsg = "SetVerticalAlignment: Error while trying to set vertical alignment. " + exc.Message;
 				res.OpSucceeded = false;
 			}
@@ -353,7 +353,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch (Exception exc)
 			{
-				LoggingService.Log(LogLevelEnum.Error, this.GetType().Name + " SetHeaderTextLeft: " + exc.Message);
+				LoggingService.Log(LogLevelEnum.ERROR, this.GetType().Name + " SetHeaderTextLeft: " + exc.Message);
 				res.ErrMsg = "SetHeaderTextLeft: Error while trying to set Headertext Left. " + exc.Message;
 				res.OpSucceeded = false;
 			}
@@ -377,7 +377,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch (Exception exc)
 			{
-				LoggingService.Log(LogLevelEnum.Error, this.GetType().Name + " SetHeaderTextCenter: " + exc.Message);
+				LoggingService.Log(LogLevelEnum.ERROR, this.GetType().Name + " SetHeaderTextCenter: " + exc.Message);
 				res.ErrMsg = "SetHeaderTextCenter: Error while trying to set Headertext Center. " + exc.Message;
 				res.OpSucceeded = false;
 			}
@@ -402,7 +402,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch (Exception exc)
 			{
-				LoggingService.Log(LogLevelEnum.Error, this.GetType().Name + " SetHeaderTextRight: " + exc.Message);
+				LoggingService.Log(LogLevelEnum.ERROR, this.GetType().Name + " SetHeaderTextRight: " + exc.Message);
 				res.ErrMsg = "SetHeaderTextRight: Error while trying to set Headertext Right. " + exc.Message;
 				res.OpSucceeded = false;
 			}

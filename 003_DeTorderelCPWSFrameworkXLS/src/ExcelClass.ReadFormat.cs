@@ -75,7 +75,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             {
                 // Logs with the type name as prefix, then rethrows as XLSException carrying only
                 // the message. Callers lose the original exception type and stack.
-                LoggingService.Log(LogLevelEnum.LogERROR, GetType().Name.Equals("String") ? ToString() + " GetUsedRangeData: " + e.Message : GetType().Name + " GetUsedRangeData: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, GetType().Name.Equals("String") ? ToString() + " GetUsedRangeData: " + e.Message : GetType().Name + " GetUsedRangeData: " + e.Message);
                 throw new XLSException(e.Message);
             }
             finally
@@ -177,7 +177,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                     // Collects failures from both provider attempts and from OpenWorkbook. They
                     // are logged and rethrown as a plain Exception with a prefixed message, not as
                     // the XLSException used elsewhere in this class.
-                    LoggingService.Log(LogLevelEnum.LogERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " GetSheetData: " + e.Message);
+                    LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " GetSheetData: " + e.Message);
                     throw new Exception("GetSheetData: Error while data of specified sheet. " + e.Message);
                 }
                 finally
@@ -310,7 +310,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             catch (Exception e)
             {
                 // Logged, then rethrown as XLSException with only the message.
-                LoggingService.Log(LogLevelEnum.LogERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " GetFileData: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " GetFileData: " + e.Message);
                 throw new XLSException(e.Message);
             }
             finally
@@ -333,7 +333,7 @@ namespace De.Torderel.CPWS.Framework.XLS
         public string GetColumnName(int nColumnIndex)
         {
             // Logged on every call, including each recursive one.
-            LoggingService.Log(LogLevelEnum.LogDEBUG, "Excel Struktur Form: Index <==> Column.");
+            LoggingService.Log(LogLevelEnum.DEBUG, "Excel Struktur Form: Index <==> Column.");
             StringBuilder stbBuilder = new StringBuilder();
 
             // n keeps the original index because nColumnIndex is overwritten for the recursive
@@ -364,7 +364,7 @@ namespace De.Torderel.CPWS.Framework.XLS
         /// <returns>Column-Index (z. B, 26)</returns>
         public int GetColumnIndex(string strColumnName)
         {
-            LoggingService.Log(LogLevelEnum.LogDEBUG, "Excel Struktur Form: Column <==> Index.");
+            LoggingService.Log(LogLevelEnum.DEBUG, "Excel Struktur Form: Column <==> Index.");
             // Expects upper-case letters only. 65 is the code of 'A', so "A" gives 0 and results
             // are zero-based like GetColumnName's input. An empty string throws
             // IndexOutOfRangeException here.
@@ -472,7 +472,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception e)
             {
-                LoggingService.Log(LogLevelEnum.LogERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatEuro: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatEuro: " + e.Message);
                 result.ErrMsg = "FormatEuro: Error while trying to set data format to Euro. " + e.Message;
                 result.OpSucceeded = false;
             }
@@ -550,7 +550,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception e)
             {
-                LoggingService.Log(LogLevelEnum.LogERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatDecimal: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatDecimal: " + e.Message);
                 result.ErrMsg = "FormatDecimal: Error while trying to set data format to decimal. " + e.Message;
                 result.OpSucceeded = false;
             }
@@ -612,7 +612,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception e)
             {
-                LoggingService.Log(LogLevelEnum.LogERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatInteger: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatInteger: " + e.Message);
                 result.ErrMsg = "FormatInteger: Error while trying to set data format to integer. " + e.Message;
                 result.OpSucceeded = false;
             }
@@ -672,7 +672,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception e)
             {
-                LoggingService.Log(LogLevelEnum.LogERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatText: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatText: " + e.Message);
                 result.ErrMsg = "FormatText: Error while trying to set data format to text. " + e.Message;
                 result.OpSucceeded = false;
             }
@@ -742,7 +742,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception e)
             {
-                LoggingService.Log(LogLevelEnum.LogERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatDate: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatDate: " + e.Message);
                 result.ErrMsg = "FormatDate: Error while trying to set data format to date. " + e.Message;
                 result.OpSucceeded = false;
             }
@@ -808,7 +808,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception e)
             {
-                LoggingService.Log(LogLevelEnum.LogERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatPercent: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatPercent: " + e.Message);
                 result.ErrMsg = "FormatPercent: Error while trying to set data format to percent. " + e.Message;
                 result.OpSucceeded = false;
             }
@@ -861,7 +861,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception e)
             {
-                LoggingService.Log(LogLevelEnum.LogERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatUserDefined: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatUserDefined: " + e.Message);
                 result.ErrMsg = "FormatUserDefined: Error while trying to set user defined data format. " + e.Message;
                 result.OpSucceeded = false;
             }
@@ -908,7 +908,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception e)
             {
-                LoggingService.Log(LogLevelEnum.LogERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatUserDefined: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " FormatUserDefined: " + e.Message);
                 result.ErrMsg = "FormatUserDefined: Error while trying to set user defined data format. " + e.Message;
                 result.OpSucceeded = false;
             }
@@ -948,7 +948,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception e)
             {
-                LoggingService.Log(LogLevelEnum.LogERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " SetBackgroundColor: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " SetBackgroundColor: " + e.Message);
                 result.ErrMsg = "SetBackgroundColor: Error while trying to set background color. " + e.Message;
                 result.OpSucceeded = false;
             }
@@ -995,7 +995,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             }
             catch (Exception e)
             {
-                LoggingService.Log(LogLevelEnum.LogERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " SetBackgroundColor: " + e.Message);
+                LoggingService.Log(LogLevelEnum.ERROR, (GetType().Name.Equals("String") ? ToString() : GetType().Name) + " SetBackgroundColor: " + e.Message);
                 result.ErrMsg = "SetBackgroundColor: Error while trying to set background color. " + e.Message;
                 result.OpSucceeded = false;
             }

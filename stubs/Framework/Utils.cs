@@ -105,11 +105,8 @@ namespace De.Torderel.CPWS.Framework.Utils {
 	public enum LogLevelEnum {
 		FAULT = 0,
 		ERROR = 1,
-		Error = ERROR,
-		LogERROR = ERROR,
 		Info = 2,
-		DEBUG = 3,
-		LogDEBUG = DEBUG
+		DEBUG = 3
 	}
 
 	/// <summary>
