@@ -106,8 +106,7 @@ namespace De.Torderel.CPWS.Framework.XLS
         {
             // Reads a 1x1 range, so the array has exactly one element. That element is null when
             // the cell is empty, and an XLSException from the range reader is passed on unchanged.
-            string[,] cptA = GetCellData(myWS, iRowRead, iRowRead, iColRead, iColRead);
-            return cptA[0, 0];
+            return GetCellData(myWS, iRowRead, iRowRead, iColRead, iColRead)[0, 0];
         }
 
         /// <summary>Reads the cell-data of the specified cell and returns it as string</summary>
@@ -119,8 +118,7 @@ namespace De.Torderel.CPWS.Framework.XLS
         {
             // Same as the numeric single-cell read, but the column is found from its letter
             // through the letter-based range reader.
-            string[,] cptA = GetCellData(myWS, iRowRead, iRowRead, strColRead, strColRead);
-            return cptA[0, 0];
+            return GetCellData(myWS, iRowRead, iRowRead, strColRead, strColRead)[0, 0];
         }
 
         /// <summary>Reads the cell-data of the specified range of cells and returns it as string array.</summary>

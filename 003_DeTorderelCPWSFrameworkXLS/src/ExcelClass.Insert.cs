@@ -124,8 +124,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             // NullReferenceException to the caller instead of returning a failed Result. The cell
             // always receives the text form, so a double arrives as the string that ToString gives
             // under the current culture.
-            Result result = InsertDataDirect<string>(myWS, myData.ToString(), iRow, iCol);
-			return result;
+            return InsertDataDirect<string>(myWS, myData.ToString(), iRow, iCol);
 		}
 
 		/// <summary>
@@ -150,8 +149,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			}
 			catch (Exception ex)
 			{
-				string msg = GetType().Name + " InsertData<T>: " + ex.Message;
-				Utils.LoggingService.Log(Utils.LogLevelEnum.ERROR, msg);
+				Utils.LoggingService.Log(Utils.LogLevelEnum.ERROR, GetType().Name + " InsertData<T>: " + ex.Message);
 				result.ErrMsg = "InsertData: Error while trying to insert generic data. " + ex.Message;
 				result.OpSucceeded = false;
 			}
@@ -171,8 +169,7 @@ namespace De.Torderel.CPWS.Framework.XLS
             // Does the same text conversion as the obsolete overload but resolves the column
             // through the letter-based InsertDataDirect. A null myData again throws before any
             // Result is built.
-            Result result = InsertDataDirect<string>(myWS, myData.ToString(), iRow, strCol);
-            return result;
+            return InsertDataDirect<string>(myWS, myData.ToString(), iRow, strCol);
         }
 
         /// <summary>
