@@ -86,7 +86,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 myWS.Activate();    // Scheinbar wird auf einem noch nicht sichtbaren Tabellenblatt der Fehler
                                     // "Der Befehl kann auf einem gruppierten Arbeitsblatt nicht ausgeführt werden"
                                     // ausgelöst (vgl. Saga-Ticket 1-5UFDVH)
-                oRange = (Range)myWS.Range[myWS.Cells[iRowDeleteStart, 1], myWS.Cells[iRowDeleteEnd, 1]].EntireRow;
+                oRange = myWS.Range[myWS.Cells[iRowDeleteStart, 1], myWS.Cells[iRowDeleteEnd, 1]].EntireRow;
                 // The row block is taken through column 1 and widened with EntireRow, so rows 4 to
                 // 6 remove the whole of rows 4, 5 and 6, and the rows below move up by three.
                 oRange.Delete(XlDeleteShiftDirection.xlShiftUp);
@@ -124,7 +124,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 myWS.Activate();    // Scheinbar wird auf einem noch nicht sichtbaren Tabellenblatt der Fehler
                                     // "Der Befehl kann auf einem gruppierten Arbeitsblatt nicht ausgeführt werden"
                                     // ausgelöst (vgl. Saga-Ticket 1-5UFDVH)
-                oRange = (Range)myWS.Range[myWS.Cells[1, iColDeleteStart], myWS.Cells[1, iColDeleteEnd]].EntireColumn;
+                oRange = myWS.Range[myWS.Cells[1, iColDeleteStart], myWS.Cells[1, iColDeleteEnd]].EntireColumn;
                 // The block is built from row 1 and widened with EntireColumn, so columns 2 to 3
                 // remove columns B and C, and the columns to the right move left by two.
                 oRange.Delete(XlDeleteShiftDirection.xlShiftToLeft);

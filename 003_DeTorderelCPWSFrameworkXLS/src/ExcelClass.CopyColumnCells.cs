@@ -178,8 +178,8 @@ namespace De.Torderel.CPWS.Framework.XLS
         {
             // The target end is the target start plus the source span in each direction. Example:
             // rows 2 to 5 and columns 1 to 3 copied to row 10, column 4 give target rows 10 to 13
-            // and columns 4 to 6. Convert.ToInt32 on an int leaves the value unchanged.
-            return CopyCells(myWS, iRowCopyStart, iRowCopyEnd, iColCopyStart, iColCopyEnd, iRowInsert, iRowInsert + Convert.ToInt32(Math.Abs(iRowCopyStart - iRowCopyEnd)), iColInsert, iColInsert + Convert.ToInt32(Math.Abs(iColCopyStart - iColCopyEnd)));
+            // and columns 4 to 6.
+            return CopyCells(myWS, iRowCopyStart, iRowCopyEnd, iColCopyStart, iColCopyEnd, iRowInsert, iRowInsert + Math.Abs(iRowCopyStart - iRowCopyEnd), iColInsert, iColInsert + Math.Abs(iColCopyStart - iColCopyEnd));
         }
 
 
@@ -215,7 +215,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 
                 // Builds the target end from the source span the same way as the seven-argument
                 // integer overload, then calls the nine-argument integer overload directly.
-                result = CopyCells(myWS, iRowCopyStart, iRowCopyEnd, iColCopyStart, iColCopyEnd, iRowInsert, iRowInsert + Convert.ToInt32(Math.Abs(iRowCopyStart - iRowCopyEnd)), iColInsert, iColInsert + Convert.ToInt32(Math.Abs(iColCopyStart - iColCopyEnd)));
+                result = CopyCells(myWS, iRowCopyStart, iRowCopyEnd, iColCopyStart, iColCopyEnd, iRowInsert, iRowInsert + Math.Abs(iRowCopyStart - iRowCopyEnd), iColInsert, iColInsert + Math.Abs(iColCopyStart - iColCopyEnd));
                 if (result.OpSucceeded == false)
                 {
                     // As in the other letter overloads, the failure is logged twice and ErrMsg

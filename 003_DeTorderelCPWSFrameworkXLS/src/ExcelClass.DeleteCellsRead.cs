@@ -36,7 +36,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                     r.Delete(XlDeleteShiftDirection.xlShiftUp);
                 }
                 else {
-                    r =  (Range)myWS.get_Range(myWS.Cells[iRowDeleteStart, iColDeleteStart], myWS.Cells[iRowDeleteEnd, iColDeleteEnd]);
+                    r =  myWS.get_Range(myWS.Cells[iRowDeleteStart, iColDeleteStart], myWS.Cells[iRowDeleteEnd, iColDeleteEnd]);
                     r.Delete(XlDeleteShiftDirection.xlShiftToLeft);
                 }
                 // Reached only when Delete did not throw.
