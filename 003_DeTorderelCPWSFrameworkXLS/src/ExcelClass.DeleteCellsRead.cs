@@ -23,7 +23,7 @@ namespace De.Torderel.CPWS.Framework.XLS
         {
             // The result starts as failed and is only set to succeeded after Delete returns, so
             // any exception leaves OpSucceeded false.
-            Result resultWS = new Result(false, string.Empty);
+            Result result = new Result(false, string.Empty);
             Range r = null;
             try
             {
@@ -40,15 +40,15 @@ namespace De.Torderel.CPWS.Framework.XLS
                     r.Delete(XlDeleteShiftDirection.xlShiftToLeft);
                 }
                 // Reached only when Delete did not throw.
-                resultWS.OpSucceeded = true;
+                result.OpSucceeded = true;
             }
             catch (Exception e)
             {
                 // Errors are logged and turned into the returned message rather than rethrown, so
                 // callers must check OpSucceeded.
                 LoggingService.Log(LogLevelEnum.ERROR, (this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name) + " DeleteCells: " + e.Message);
-                resultWS.ErrMsg = "DeleteCells: Error while trying to delete cells. " + e.Message;
-                resultWS.OpSucceeded = false;
+                result.ErrMsg = "DeleteCells: Error while trying to delete cells. " + e.Message;
+                result.OpSucceeded = false;
             }
             finally
             {
@@ -56,7 +56,7 @@ namespace De.Torderel.CPWS.Framework.XLS
                 // ReleaseObject.
                 ReleaseObject(r);
             }
-            return resultWS;
+            return result;
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace De.Torderel.CPWS.Framework.XLS
         /// </summary>
         public Result DeleteCells(Worksheet myWS, int iRowDeleteStart, int iRowDeleteEnd, string strColDeleteStart, string strColDeleteEnd, bool bShiftUp)
         {
-            Result resultWS = new Result(false, string.Empty);
+            Result result = new Result(false, string.Empty);
             Range r = null;
             try
             {
@@ -79,23 +79,23 @@ namespace De.Torderel.CPWS.Framework.XLS
                 int iColDeleteEnd = r.Column;
                 // The numeric overload does the deletion and already logs its own errors and fills
                 // its own Result.
-                resultWS = this.DeleteCells(myWS, iRowDeleteStart, iRowDeleteEnd, iColDeleteStart, iColDeleteEnd, bShiftUp);
+                result = this.DeleteCells(myWS, iRowDeleteStart, iRowDeleteEnd, iColDeleteStart, iColDeleteEnd, bShiftUp);
                 // Throwing here sends an inner failure through the catch below, so it is logged a
                 // second time and its message gets a second "DeleteCells:" prefix.
-                if (!resultWS.OpSucceeded)
-                    throw new XLSException(resultWS.ErrMsg);
+                if (!result.OpSucceeded)
+                    throw new XLSException(result.ErrMsg);
             }
             catch (Exception e)
             {
                 LoggingService.Log(LogLevelEnum.ERROR, (this.GetType().Name.Equals("String") ? this.ToString() : this.GetType().Name) + " DeleteCells: " + e.Message);
-                resultWS.ErrMsg = "DeleteCells: Error while trying to delete cells. " + e.Message;
-                resultWS.OpSucceeded = false;
+                result.ErrMsg = "DeleteCells: Error while trying to delete cells. " + e.Message;
+                result.OpSucceeded = false;
             }
             finally
             {
                 ReleaseObject(r);
             }
-            return resultWS;
+            return result;
         }
         /// <summary>Reads the cell-data of the specified cell and returns it as string</summary>
         /// <param name="myWS">The worksheet, from which the data should be read</param>

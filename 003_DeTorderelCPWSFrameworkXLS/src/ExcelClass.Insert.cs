@@ -362,7 +362,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 		{
 			Result result = new Result(false, string.Empty);
 			Range myRange = null;
-			Range myRange2 = null;
+			Range myTargetRange = null;
 			try
 			{
 				myWS.Activate();
@@ -373,16 +373,16 @@ namespace De.Torderel.CPWS.Framework.XLS
 				// The formula goes into the top-left cell only. The Formula property takes English
 				// function names and A1 notation, so the string should look like "=SUM(A1:A4)".
 				myRange.Formula = strFormula;
-				myRange2 = myWS.Cells[iRowStart,iColStart];
+				myTargetRange = myWS.Cells[iRowStart,iColStart];
 				// The block size uses absolute differences, and the block is anchored at the start
 				// cell. For example, rows 2 to 4 and columns 3 to 3 give a 3x1 block, C2:C4.
-				Range cell = myRange2;
-				myRange2 = myRange2.Resize[System.Math.Abs(iRowEnd - iRowStart) + 1, System.Math.Abs(iColEnd - iColStart) + 1];
+				Range cell = myTargetRange;
+				myTargetRange = myTargetRange.Resize[System.Math.Abs(iRowEnd - iRowStart) + 1, System.Math.Abs(iColEnd - iColStart) + 1];
 				ReleaseObject(cell);
 				// Copy pastes the formula cell over the whole block, including itself. Relative
 				// references shift per cell, so "=A2*2" in C2 becomes "=A3*2" in C3 and "=A4*2" in
 				// C4.
-				myRange.Copy(myRange2);
+				myRange.Copy(myTargetRange);
 				result.OpSucceeded = true;
 			}
 			catch(Exception ex)
@@ -394,7 +394,7 @@ namespace De.Torderel.CPWS.Framework.XLS
 			finally
 			{
 				ReleaseObject(myRange);
-				ReleaseObject(myRange2);
+				ReleaseObject(myTargetRange);
 			}
 			return result;
 		}
