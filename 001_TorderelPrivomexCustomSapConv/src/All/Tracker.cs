@@ -134,7 +134,7 @@ namespace Torderel.Privomex.Custom.SapConv.All
         {
             // Records facility AUDIT with severity -1, which is neither ERROR nor WARNING, so
             // audits never change the counters.
-            addTrack(Facility.AUDIT, (Severity)(-1), msg);
+            addTrack(Facility.AUDIT, Severity.AUDIT, msg);
         }
 
         public void addTrack(string msg)

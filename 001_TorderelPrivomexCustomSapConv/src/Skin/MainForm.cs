@@ -1009,7 +1009,7 @@ from
 
         private void ShowWarnProt()
         {
-            ShowSomeProt("Warnungsprotokoll" /*Caption*/, 20, 1);
+            ShowSomeProt("Warnungsprotokoll" /*Caption*/, (int)Severity.WARNING, 1);
         }//------------------------
 
         private void btn_ShowWarnProt(object sender, EventArgs e)
@@ -1023,7 +1023,7 @@ from
         }
         private void ShowErrorProt()
         {
-            ShowSomeProt("Fehlerprotokoll", 30, 1); /* Fehlermeldungen */
+            ShowSomeProt("Fehlerprotokoll", (int)Severity.ERROR, 1); /* Fehlermeldungen */
         }
 
         /// <summary>

@@ -172,7 +172,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Controller {
 
                 // Datenbank bereinigen
                 // Protokoll komplett löschen
-                fe.dbVert.ExecuteStmt("delete from u_sdl_protokoll where grad > " + (-1));
+                fe.dbVert.ExecuteStmt("delete from u_sdl_protokoll where grad > " + (int)Severity.AUDIT);
 
                 // Finanzbuchhaltungs-Daten löschen
                 fe.dbVert.ExecuteStmt("delete from u_sdl_fibu_import");

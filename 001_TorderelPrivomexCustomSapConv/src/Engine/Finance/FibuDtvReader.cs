@@ -309,7 +309,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 				// reused them.
 				progmark( out progmarker, "Puffer räumen" );
 				// delete uploaded file history
-				_dbVert.ExecuteStmt( "delete from u_sdl_protokoll where grad > " + -1 );
+				_dbVert.ExecuteStmt( "delete from u_sdl_protokoll where grad > " + (int)Severity.AUDIT );
 				Prepare( false );
 
 				progmark( out progmarker, "Text zerlegen" );
