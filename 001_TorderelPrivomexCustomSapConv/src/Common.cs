@@ -217,7 +217,7 @@ namespace Torderel.Privomex.Custom.SapConv
 	    private static void EnsureSingleUser() {
 	         string userName = SetAppLock();
              if (!String.IsNullOrEmpty(userName))  {
-                 throw new Torderel.Custom.Privomex.CPWS_SapTorderelKonverter.All.SecurityException("Die Anwendung ist durch den Benutzer '" + userName + "' gesperrt.", 24513);
+                 throw new Torderel.Custom.Privomex.CPWS_SapTorderelKonverter.All.SecurityException("Die Anwendung ist durch den Benutzer '" + userName + "' gesperrt.", All.ErrorCodes.SingleUserLock);
              }
 	    }
 

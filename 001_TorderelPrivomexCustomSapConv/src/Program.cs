@@ -68,12 +68,11 @@ namespace Torderel.Privomex.Custom.SapConv
             {
                 string message;
                 string alert = null;
-                int iec = exc.ErrorCode;
                 // 24513 is the code EnsureSingleUser throws when another user holds the lock, and
                 // its message already names that user, so it is shown alone. The other
                 // SecurityException in StartUp comes from refused program rights and gets the
                 // generic explanation first.
-                if (iec == 24513)
+                if (exc.ErrorCode == ErrorCodes.SingleUserLock)
                 {
                     message = exc.Message;
                     alert = message;
