@@ -40,7 +40,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Controller {
 
             // Any mismatch triggers the full rebuild, including a missing version row (null) and
             // any older or newer value, because the versions are compared only for equality.
-            String appVersValue = "2.00";
+            String appVersValue = Common.DB_MATCH_VERSION;
 
             if (dbVersValue != appVersValue) {
                 // Upgrade
