@@ -70,18 +70,17 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 
                 string sapCompanyId = _fibuEnv.Parameter.SapCompanyId;
                 string exportFileNameBase = _fibuEnv.Parameter.ExportFileNameBase;
-                int fibbu_nr, fimbu_nr;
-                fibbu_nr = _fibuEnv.Parameter.Berater;
-                fimbu_nr = _fibuEnv.Parameter.Mandant;
+                int beraterNr, mandantNr;
+                beraterNr = _fibuEnv.Parameter.Berater;
+                mandantNr = _fibuEnv.Parameter.Mandant;
                 // Tracking is bound to the session and keys here and cleared in finally, so
                 // entries added during the export carry this context.
-                _trk.setTrack(_fibuEnv.Parameter.SessionId, "FinanceExport", fibbu_nr, fimbu_nr, 0, "");
+                _trk.setTrack(_fibuEnv.Parameter.SessionId, "FinanceExport", beraterNr, mandantNr, 0, "");
 
                 string mark = String.Format("Export({0},{1})", sapCompanyId, exportFileNameBase);
                 progmark(out progmarkGraph, mark);
                 _log.Info(mark);
 
-                Encoding utf8Enc = Encoding.GetEncoding("utf-8");
                 TextReader tr;
                 TextWriter tw;
 
@@ -211,22 +210,22 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
         /// OLE-Excel Archantrieb
         /// </summary>
         public void OleDrive(TextReader srcReader, bool useXl95Format) {
-            // ixl records the stage reached. Only a failure while getting the OLE Excel object
+            // stage records the step reached. Only a failure while getting the OLE Excel object
             // (stage 1) is reported as Excel not starting. Failures while performing the
             // instructions or finishing are rethrown to Execute.
-            int ixl = 0;
+            int stage = 0;
 
             XmlReader xRdr = XmlReader.Create(srcReader);
             XmlDocument xDocFill = new XmlDocument();
             xDocFill.Load(xRdr);
 
             try {
-                ixl = 1;
+                stage = 1;
                 IOleExcelDom oleXl = EnterpriseAdapter.GetOleXlDom();
                 oleXl.UseExcel9795Format = useXl95Format;
-                ixl = 2;
+                stage = 2;
                 oleXl.perform(xDocFill); // fertig spielen ;)
-                ixl = 3;
+                stage = 3;
                 switch (_fibuEnv.Parameter.ExcelCompleteAction) {
                     case 0:
                         oleXl.dispose();
@@ -235,14 +234,14 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
                         oleXl.setExcelWindow(0); // 0 == normal, 1 == min, 2 == max
                         break;
                 }
-            } catch (Exception tyEx) {
-                if (ixl == 1) {
+            } catch (Exception ex) {
+                if (stage == 1) {
                     string msg = "Microsoft Excel konnte nicht gestartet werden.";
-                    _log.Error(this, "OleDrive", tyEx, msg);
+                    _log.Error(this, "OleDrive", ex, msg);
                     throw new HumanException(msg);
                 }
                 else {
-                    throw tyEx;
+                    throw ex;
                 }
             }
         }
