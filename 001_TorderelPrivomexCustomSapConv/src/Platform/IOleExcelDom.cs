@@ -10,7 +10,7 @@ namespace Torderel.Privomex.Custom.SapConv.Platform
 
         void perform(System.Xml.XmlDocument xCmdDoc);
 
-        void setExcelWindow(int p);
+        void setExcelWindow(int mode);
 
         string GetExcelAppVersionInfo();
 

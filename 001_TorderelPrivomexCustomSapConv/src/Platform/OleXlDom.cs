@@ -159,11 +159,10 @@ namespace Torderel.Privomex.Custom.SapConv.Platform
                     if (typeDecl == null)
                         typeDecl = "string";
 
-                    string strVal = xe.Value;
                     // InnerText joins all text inside the element; an empty body clears the cell
                     // instead of writing an empty string, e.g. <put row="2" column="3"/> clears
                     // C2.
-                    strVal = xe.InnerText;
+                    string strVal = xe.InnerText;
                     if (strVal == null || strVal.Length == 0)
                     {
                         clearCellValue(rowStr, colStr);
@@ -295,19 +294,19 @@ namespace Torderel.Privomex.Custom.SapConv.Platform
             // "4x" is stored as the text "4x".
             if (typDecl == "int")    
             {
-                int var = 0;
-                if (int.TryParse(value, out var))
-                    oSheet.Cells[currRow, currCol] = var;
+                int intValue = 0;
+                if (int.TryParse(value, out intValue))
+                    oSheet.Cells[currRow, currCol] = intValue;
                 else
                     oSheet.Cells[currRow, currCol] = value;
             }
             else if (typDecl == "decimal")    
             {
-                decimal var = 0;
+                decimal decimalValue = 0;
                 // TryParse uses the current thread culture, so which decimal separator is accepted
                 // depends on the machine's regional settings.
-                if (decimal.TryParse(value, out var))
-                    oSheet.Cells[currRow, currCol] = var;
+                if (decimal.TryParse(value, out decimalValue))
+                    oSheet.Cells[currRow, currCol] = decimalValue;
                 else
                     oSheet.Cells[currRow, currCol] = value;
             }

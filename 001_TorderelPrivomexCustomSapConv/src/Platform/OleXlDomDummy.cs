@@ -21,7 +21,7 @@ namespace Torderel.Privomex.Custom.SapConv.Platform
         public void perform(System.Xml.XmlDocument xCmdDoc)
         { }
 
-        public void setExcelWindow(int p) { }
+        public void setExcelWindow(int mode) { }
 
         public string GetExcelAppVersionInfo()
         {
