@@ -15,7 +15,7 @@ namespace Torderel.Privomex.Custom.SapConv.Platform
         #region Database
 
         //Interface zu EnterpriseConfiguration = DB-Connection-Scheme zur APP
-        public static SqlConnection GetConnectString(string dbname)
+        public static SqlConnection GetConnection(string dbname)
         {
             string msgerr;
 
@@ -59,14 +59,14 @@ namespace Torderel.Privomex.Custom.SapConv.Platform
             }
         }
 
-        public static void DetachDatabase(string m_dbPath)
+        public static void DetachDatabase(string dbPath)
         {
             try
             {
                 // The key is built from the file name only, e.g. "C:\data\mydb.mdf" gives
                 // "D_A_MYDB"; failures in any step are caught and ignored.
-                string databaseKey = "D_A_" + Path.GetFileNameWithoutExtension(m_dbPath).ToUpper();
-                string conKey = Globals.ConnectionManager.AddNewGenerateKey(m_dbPath, databaseKey);
+                string databaseKey = "D_A_" + Path.GetFileNameWithoutExtension(dbPath).ToUpper();
+                string conKey = Globals.ConnectionManager.AddNewGenerateKey(dbPath, databaseKey);
                 DBAccess.DetachDatabase(conKey);
             }
             catch { }

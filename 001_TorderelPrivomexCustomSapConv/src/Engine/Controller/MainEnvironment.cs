@@ -150,7 +150,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Controller
                     _dbVert.Dispose();
                 }
 
-                SqlConnection conn = EnterpriseAdapter.GetConnectString(
+                SqlConnection conn = EnterpriseAdapter.GetConnection(
                     mainParam.ConverterDbFileName);
                 // Each new helper gets the current log and the session setting from DBConsts; a
                 // new Tracker follows because the old one holds the disposed helper.
