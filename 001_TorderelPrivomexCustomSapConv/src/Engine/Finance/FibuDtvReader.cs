@@ -292,7 +292,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 			try {
 
 				// Importdateiname
-				string TmpFileName = _fibuEnv.Parameter.ImportFileName;
+				string importFileName = _fibuEnv.Parameter.ImportFileName;
 				// Berater
 				_bnr = _fibuEnv.Parameter.Berater;
 				// Mandant
@@ -302,7 +302,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 				_trk.setTrack( _fibuEnv.Parameter.SessionId, "FinanceImport", _bnr, _mnr, 0, "" );
 				// The steps below must run in order: clear old data, read the file, detect the
 				// format, stage the lines, save them, convert, and compute the totals.
-				_trk.addTrack( "Importdatei:" + TmpFileName );
+				_trk.addTrack( "Importdatei:" + importFileName );
 
 				// Deletes every u_sdl_protokoll row with grad above -1. Prepare(false) then
 				// rebuilds the adapters and empties both staging tables, even if the constructor
@@ -314,7 +314,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 
 				progmark( out progmarker, "Text zerlegen" );
 				// Hole alle Quellzeilen
-				string[] srcLines = this.ReadTextFile( TmpFileName );
+				string[] srcLines = this.ReadTextFile( importFileName );
 
 				// bessere Lesbarkeit
 				_fibuEnv.CountRecordsCreated = 0;
@@ -355,14 +355,13 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 					srcLineNo++;
 					try {
 						// parametrisiert
-						int impNo = ImportLine( aSrcLine, importParms, srcLineNo );
-						destRows += impNo;
+						destRows += ImportLine( aSrcLine, importParms, srcLineNo );
 					} catch( HumanException ) {
 						// avoid being catched later
 						throw;
 					} catch( Exception x ) {
 						// not human message
-						throw new Exception( String.Format( "Fehler beim CSV-Laden bei Zeile {1} in Datei {0}", TmpFileName, srcLineNo ), x );
+						throw new Exception( String.Format( "Fehler beim CSV-Laden bei Zeile {1} in Datei {0}", importFileName, srcLineNo ), x );
 					}
 				}
 
@@ -402,7 +401,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 				_trk.addTrack( Facility.PBU_TORDEREL, Severity.Information, summar );
 
 				_trk.addAudit( "Buchungsbeleg importiert" );
-				_log.Info( string.Format( "ImportFibu.Execute({0},{1},{2}) erfolgreich beendet.", TmpFileName, _bnr, _mnr ) );
+				_log.Info( string.Format( "ImportFibu.Execute({0},{1},{2}) erfolgreich beendet.", importFileName, _bnr, _mnr ) );
 				// Any exception, human or technical, ends up in the catch below and is returned as
 				// a failed Result instead of being thrown. The finally block detaches the trace in
 				// both cases.
@@ -594,13 +593,13 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 		/// <summary>
 		/// More Safety - validate against list not yet bound to maintable
 		/// </summary>
-		private string ValidateColumns( string[] _importColConstraints, List<object> colVals ) {
+		private string ValidateColumns( string[] colConstraints, List<object> colVals ) {
 			// Same rules, applied to an unstaged value list by position. "M" is tested with
 			// StartsWith here, and each value is cast to string.
 			StringBuilder message = new StringBuilder();
 
-			for( int i = 0; i < _importColConstraints.Length; i++ ) {
-				string constraints = _importColConstraints[i];
+			for( int i = 0; i < colConstraints.Length; i++ ) {
+				string constraints = colConstraints[i];
 				string colName = _importColNames[i];
 				string colVal = (string)colVals[i];
 				if( constraints == null || constraints.Length == 0 )
@@ -719,7 +718,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 			try {
 				List<string> rowsOfData = new List<string>();
 
-				StreamReader srcFile = new StreamReader( (Stream)File.OpenRead( srcFileName ),
+				StreamReader srcFile = new StreamReader( File.OpenRead( srcFileName ),
 					System.Text.Encoding.GetEncoding( "Windows-1252" ) );
 
 				string line;
@@ -745,18 +744,18 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 		/// </summary>
 		public void StoreRowToDs( DataTable dstTable, string[] colNames, List<object> colValues ) {
 			try {
-				DataRow DstRow = dstTable.NewRow();
+				DataRow dstRow = dstTable.NewRow();
 				// Spalten abfüllen
 				for( int colNo = 0; colNo < colNames.Length; colNo++ ) {
 					// Es kann Leerspalten im Mapping geben...
 					// Datenzeile an Zieltabelle anfügen...
 					if( colNames[colNo] != null && colNames[colNo].Length > 0 ) {
 						_log.Debug( string.Format( "{0:d}:{1}={2}", colNo, colNames[colNo], colValues[colNo].ToString() ) );
-						DstRow[colNames[colNo]] = colValues[colNo];
+						dstRow[colNames[colNo]] = colValues[colNo];
 					}
 				}
 				// - und anfügen an die Zieltabelle
-				dstTable.Rows.Add( DstRow );
+				dstTable.Rows.Add( dstRow );
 			}
 			catch( Exception x ) {
 				String msg = String.Format( "Fehler beim Anfügen einer Zeile an Tabelle {0}", dstTable );
@@ -970,16 +969,16 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 		/// Turns the scalar result into a decimal. DBNull, which SUM returns when no rows match,
 		/// and any other non-decimal value become 0.
 		/// </summary>
-		private decimal nz( Object x ) {
-			decimal y = 0;
+		private decimal nz( Object scalar ) {
+			decimal value = 0;
 			try {
-				y = (decimal)x;
+				value = (decimal)scalar;
 			}
 			catch {
-				y = 0;
+				value = 0;
 			}
 
-			return y;
+			return value;
 		}
 
 		/// <summary>
@@ -1088,17 +1087,17 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 		/// Values that are not strings, such as DBNull, are returned unchanged. When both prefix
 		/// and suffix are empty, the value is also returned without a length check.
 		/// </summary>
-		private object cvtAccount( Object p ) {
-			if( p == null )
-				return p;
+		private object cvtAccount( Object value ) {
+			if( value == null )
+				return value;
 
 			if( string.IsNullOrEmpty( _accountPrefix ) && string.IsNullOrEmpty( _accountSuffix ) )
-				return p;
+				return value;
 
-			if( !p.GetType().FullName.Equals( "System.String" ) )
-				return p;
+			if( !value.GetType().FullName.Equals( "System.String" ) )
+				return value;
 
-			string acc = p as string;
+			string acc = value as string;
 
 			acc = this._accountPrefix + acc + this._accountSuffix;
 			// For example, prefix "00" with account "12345678901234" gives 16 characters and
@@ -1113,14 +1112,14 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Finance {
 		/// <summary>
 		/// Non-string values, such as DBNull, pass through untouched and are therefore not trimmed.
 		/// </summary>
-		private object cvtKostSpaces( Object p ) {
-			if( p == null )
-				return p;
+		private object cvtKostSpaces( Object value ) {
+			if( value == null )
+				return value;
 
-			if( !p.GetType().FullName.Equals( "System.String" ) )
-				return p;
+			if( !value.GetType().FullName.Equals( "System.String" ) )
+				return value;
 
-			string kost = p as string;
+			string kost = value as string;
 
 			kost = kost.Trim();
 
