@@ -76,7 +76,6 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
         private void updateCombo() {
             try {
                 SqlDataAdapter da = new SqlDataAdapter("select id from u_sdl_xml order by id",_dbVert.Connection);
-                System.Data.DataSet tb = new System.Data.DataSet();
                 System.Data.DataTable dbt= new System.Data.DataTable();
                 da.Fill(dbt);
                 System.Windows.Forms.BindingSource bs = new System.Windows.Forms.BindingSource();
@@ -105,22 +104,22 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
                 char[] mychararray = new char[255];
                 long charsread;			// gibt die Anzahl gelesener Zeichen resp Pos im Datenstrom an
-                long nextPos;
-                int ordinal;
+                long chunkLength;
+                int bufferIndex;
                 charsread = 0;
-                ordinal = 0;
+                bufferIndex = 0;
                 // Schleife bis zum Datenstom-Ende; the reader is closed even when a read fails, so
                 // the shared connection stays usable.
                 try {
                 while (myDataReader.Read()) {
-                    // Reads column 0 from offset charsread into the buffer at index ordinal (0),
+                    // Reads column 0 from offset charsread into the buffer at index bufferIndex (0),
                     // at most 255 characters, and returns how many were read. Example: a
                     // 600-character text gives 255, 255, 90 and then 0, which ends the loop with
                     // charsread at 600.
-                    while ((nextPos = myDataReader.GetChars(0, charsread, mychararray, ordinal, mychararray.Length)) > 0) {
-                        charsread = charsread + nextPos;
+                    while ((chunkLength = myDataReader.GetChars(0, charsread, mychararray, bufferIndex, mychararray.Length)) > 0) {
+                        charsread = charsread + chunkLength;
                         // Datastrom einlesen und auf Dateiausgabe vorbereiten
-                        for (int i = 0; i < nextPos; i++) {
+                        for (int i = 0; i < chunkLength; i++) {
                             sb.Append(mychararray[i]);
                         }
                     }
