@@ -68,7 +68,7 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
         /// Matches the progress callback signature and passes the message to the progress display.
         /// A hint that is not a string arrives there as null.
         /// </summary>
-        private void cb(object sender,string msg,object hint) {
+        private void showProgress(object sender,string msg,object hint) {
             EntertainerForm.Display(hint as string, msg);
         }
 
@@ -81,9 +81,9 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
             {
                 _fibuEnv = new FibuEnvironment(me);
                 _cmdProc = cmdProc;
-                // Progress messages from the engine come back through cb to EntertainerForm. Every
-                // long run therefore ends with EntertainerForm.Vanish.
-                _fibuEnv.progressCallback = new ThreadAdapter.notifyChange(this.cb);
+                // Progress messages from the engine come back through showProgress to
+                // EntertainerForm. Every long run therefore ends with EntertainerForm.Vanish.
+                _fibuEnv.progressCallback = new ThreadAdapter.notifyChange(this.showProgress);
                 CommandProcessor.populateFibuParamsFromSettings(_fibuEnv.Parameter);
 
                 _dbVert = me.dbVert;
@@ -370,8 +370,8 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                 _finHelper.LearnCompanyMapping(bnr, mnr, companyId);
 
                 Result rs = _cmdProc.finStartImport( _fibuEnv);
-                // Closes the progress display opened through cb. The catch does the same, so the
-                // display never stays open after an exception.
+                // Closes the progress display opened through showProgress. The catch does the same,
+                // so the display never stays open after an exception.
                 EntertainerForm.Vanish();
                 MessageBox.Show(rs.ok ? "Der Import der Buchungsbeleg-Daten war erfolgreich." : rs.msg, "Buchungsbeleg-Import",
                     MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -455,15 +455,15 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                     return;
                 }
                 ShowCheckSums(_fibuEnv);
-                string bnrX = String.Format("{0:d}", bnr);
-                string mnrX = String.Format("{0:d}", mnr);
+                string bnrText = String.Format("{0:d}", bnr);
+                string mnrText = String.Format("{0:d}", mnr);
 
                 string sql = "select * from u_sdl_fibu_import ";
                 // Cells are editable only when database editing is allowed. The window is always
                 // modal and registered.
                 EditMode em = Common.settings.appAllowDbEdit ? EditMode.AllowChangeValues : EditMode.None;
                 em |= EditMode.AddToOpenFormsList | EditMode.LockLayout;
-                openEditForm("Buchungsbeleg Importtabelle (Berater " + bnrX + ", Mandant " + mnrX + ")", sql,
+                openEditForm("Buchungsbeleg Importtabelle (Berater " + bnrText + ", Mandant " + mnrText + ")", sql,
                     null, em);
             }
             catch (Exception ex)
@@ -557,8 +557,8 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
             string sql = "select count(*) from " + tblName;
 
             // The count is cast straight to int, so the scalar must come back as int.
-            int c = (int)_fibuEnv.dbVert.GetStmtScalar(sql);
-            if (c > 0)
+            int rowCount = (int)_fibuEnv.dbVert.GetStmtScalar(sql);
+            if (rowCount > 0)
             {
                 sql = "select top 1 bnr, mnr, company_id from " + tblName;
                 string[] row = _dbVert.GetResultRow(sql);
@@ -612,16 +612,16 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                 {
                     string srcFile = t_fibu_srcFile.Text;
                     string dstFile = "voucher.xls";
-                    int bnrX;
-                    int mnrX;
+                    int bnr;
+                    int mnr;
                     string companyId;
                     // The destination name is built from the keys, so they are validated before
                     // the chosen folder is accepted.
-                    if (!fibuGuiAssertBnrMnr(out bnrX, out mnrX, out companyId))
+                    if (!fibuGuiAssertBnrMnr(out bnr, out mnr, out companyId))
                     {
                         return;
                     }
-                    dstFile = _finHelper.FormatDestFileFull(companyId, srcFile, bnrX, mnrX);
+                    dstFile = _finHelper.FormatDestFileFull(companyId, srcFile, bnr, mnr);
                     // The folder and the helper's name are joined with a backslash. The full
                     // source path is passed to the helper here, while fibuPresetDestFile passes
                     // the name without folder and extension.
@@ -678,16 +678,16 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
 
         private bool fibuGuiAssertBnrMnr(out int bnr, out int mnr, out string companyId)
         {
-            string bnrX, mnrX;
+            string bnrText, mnrText;
             companyId = t_fibu_company_id.Text;
 
             bnr = 0;
             mnr = 0;
-            bnrX = t_fibu_bnr.Text;
-            mnrX = t_fibu_mnr.Text;
+            bnrText = t_fibu_bnr.Text;
+            mnrText = t_fibu_mnr.Text;
             // The advisor needs at least four characters, and the box itself allows at most seven.
             // "123" is rejected, "1234" is accepted as 1234.
-            if (bnrX.Length < 4 || !int.TryParse(bnrX, out bnr))
+            if (bnrText.Length < 4 || !int.TryParse(bnrText, out bnr))
             {
                 MessageBox.Show("Geben Sie eine gültige Berater-Nr. ein. Sie muss min. vier- bis max. siebenstellig numerisch sein.",
                 "Ordnungsbegriffe eingeben", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -695,7 +695,7 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
             }
             // The client only needs to be non-empty and parse as an int. The box limits it to five
             // characters.
-            if (mnrX.Length == 0 || !int.TryParse(mnrX, out mnr))
+            if (mnrText.Length == 0 || !int.TryParse(mnrText, out mnr))
             {
                 MessageBox.Show("Geben Sie eine gültige Mandanten-Nr ein. Sie muss max. fünfstellig numerisch sein.",
                 "Ordnungsbegriffe eingeben", MessageBoxButtons.OK, MessageBoxIcon.Error);
