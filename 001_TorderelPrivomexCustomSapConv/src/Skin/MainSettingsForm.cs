@@ -518,8 +518,7 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
 		private void lb_mntc_TableNames_DoubleClick(object sender, EventArgs e)
 		{
             // The list box Text is the selected entry, a schema-qualified name such as TORDEREL.name.
-            var tbl = lb_mntc_TableNames.Text;
-            mntcOpenTableForm (tbl);
+            mntcOpenTableForm (lb_mntc_TableNames.Text);
         }
 
 		private void mntcOpenTableForm (string tableName)
@@ -594,9 +593,7 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
 
 		private void btn_mntc_OpenTable_Click(object sender, EventArgs e)
 		{
-			var objTable = lb_mntc_TableNames.Text;
-
-			mntcOpenTableForm (objTable);
+			mntcOpenTableForm (lb_mntc_TableNames.Text);
 		}
 
 		private void MainSettingsForm_KeyDown(object sender, KeyEventArgs e)
@@ -734,8 +731,7 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                     line.Append( dcol.ColumnName);
                 }
 
-                string text = line.ToString();
-                sw.WriteLine (text);
+                sw.WriteLine (line.ToString());
 
                 var sb = new StringBuilder ();
 				foreach (DataRow dr in dtbl.Rows)
@@ -748,26 +744,26 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
 					for (int i=0; i < colCnt; ++i)
 					{
 						DataColumn dcol = dtbl.Columns[i];
-                        object obj = dr.ItemArray[i];
+                        object cellValue = dr.ItemArray[i];
                         string val = "";
-                        if (DBNull.Value.Equals (obj))
+                        if (DBNull.Value.Equals (cellValue))
                             val = "";
                         else
                         {
                             switch (dcol.DataType.FullName)
                             {
                                 case "System.String" :
-                                    val = strMarkFs + obj + strMarkFs;
+                                    val = strMarkFs + cellValue + strMarkFs;
                                     break;
                                 case "System.DateTime" :
-                                    val = strMarkFs + ((DateTime)obj).ToString ("yyyy-MM-dd HH:mm:ss") + strMarkFs;
+                                    val = strMarkFs + ((DateTime)cellValue).ToString ("yyyy-MM-dd HH:mm:ss") + strMarkFs;
                                     break;
                                 case "System.Decimal" :
                                 case "System.Double" :
-                                    val = obj.ToString().Replace(',', '.');
+                                    val = cellValue.ToString().Replace(',', '.');
                                     break;
                                 default :
-                                    val = obj.ToString();
+                                    val = cellValue.ToString();
                                     break;
                             }
                         }
@@ -777,8 +773,7 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                         sb.Append(val);
 					}
 
-                    text = sb.ToString();
-                    sw.WriteLine (text);
+                    sw.WriteLine (sb.ToString());
 				}
 			}
         }
@@ -842,13 +837,12 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
 
         private void btn_DetachDb_Click(object sender, EventArgs e)
         {
-            var cn = _dbVert.Connection;
             // The database name shown comes from the shared connection. Any answer other than Yes
             // returns without a change.
-            var odbName = cn.Database;
+            var dbName = _dbVert.Connection.Database;
 
 			if (MessageBox.Show(
-				"Wollen Sie die Datenbankdatei " + odbName + " vom MS-SQL Server abkoppeln ?\r\n" + 
+				"Wollen Sie die Datenbankdatei " + dbName + " vom MS-SQL Server abkoppeln ?\r\n" + 
 				"Die Datenbank wird dann erst wieder beim nächsten Start dieses Programms verfügbar sein.",
 				"Datenbank abkoppeln", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
 			{
