@@ -125,7 +125,7 @@ namespace Torderel.Privomex.Custom.SapConv
             EnsureNuko();
             EnsureLogging();
 
-	        De.Torderel.CPWS.Framework.Utils.DBFunctions  _dbSetup = EnsureDatabase();
+	        De.Torderel.CPWS.Framework.Utils.DBFunctions  dbSetup = EnsureDatabase();
             // A lock conflict throws SecurityException out of StartUp here, before the migration
             // and SupplySettings run.
             EnsureSingleUser();
@@ -144,7 +144,7 @@ namespace Torderel.Privomex.Custom.SapConv
 	        // there is no log yet, and the failure goes on to Program, which shows it.
 	        try
 	        {
-                DbMigrateSupport.checkTransform(_dbSetup);
+                DbMigrateSupport.checkTransform(dbSetup);
 	            SupplySettings();
                 // cleanup import und export tables
                 CleanTempData();
@@ -168,19 +168,19 @@ namespace Torderel.Privomex.Custom.SapConv
 	    /// </summary>
 	    private static void EnsureExcel()
 	    {
-	        Torderel.Privomex.Custom.SapConv.Platform.IOleExcelDom _oleDom;
+	        Torderel.Privomex.Custom.SapConv.Platform.IOleExcelDom oleDom;
 	        try
 	        {
 	            // Any failure to start the OLE object becomes a HumanException with a readable
 	            // message. The object is disposed only after its version string has been read.
-	            _oleDom = new Torderel.Privomex.Custom.SapConv.Platform.OleXlDom(false);
+	            oleDom = new Torderel.Privomex.Custom.SapConv.Platform.OleXlDom(false);
 	        }
 	        catch (Exception exc)
 	        {
 	            throw new HumanException("Fehler bei der Abfrage der installierten Microsoft Excel-Version", exc);
 	        }
-	        VersionToMajorMinor(_oleDom.GetExcelAppVersionInfo(), out _excelVersionMajor, out _excelVersionMinor);
-	        _oleDom.dispose();
+	        VersionToMajorMinor(oleDom.GetExcelAppVersionInfo(), out _excelVersionMajor, out _excelVersionMinor);
+	        oleDom.dispose();
 	    }
 	    /// <summary>
 	    /// Splits a version string at its first dot into two integers, and parts that don't parse

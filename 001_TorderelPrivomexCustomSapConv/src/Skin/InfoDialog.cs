@@ -20,8 +20,8 @@ namespace Torderel.Privomex.Custom.SapConv.Skin {
             string s = fvi.ProductName + "\r\n" + fvi.CompanyName + "\r\n" + fvi.FileVersion + " "  ;
             // Needs Common.CmdProcessor from a completed SupplySettings. The "as string" cast
             // yields null for a non-string value, which then adds nothing after "DB ".
-            string s1 = Common.CmdProcessor.MainEnv.dbVert.GetStmtScalar("select prop_value from u_sdl_property where prop_name='_DATABASE_VERSION'") as string;
-            s = s + "\r\nDB " + s1;
+            string dbVersion = Common.CmdProcessor.MainEnv.dbVert.GetStmtScalar("select prop_value from u_sdl_property where prop_name='_DATABASE_VERSION'") as string;
+            s = s + "\r\nDB " + dbVersion;
 
             lbl_msg.Text   = s;
             s = Common.AppDtvConfig.ProgName + " " + Common.AppDtvConfig.Version + "\r\n" + fvi.LegalCopyright;
