@@ -54,7 +54,7 @@ namespace Torderel.Privomex.Custom.SapConv.Skin
                 // method returns without touching ThrowException.
                 if (grid.EditingControl == null)
                     return;
-                var editControl = ((DataGridView)sender).EditingControl;
+                var editControl = grid.EditingControl;
 
                 // Shrinks the editor by the icon width plus a 5-pixel gap so the icon is visible
                 // inside the editing panel. Mono's grid has no editing panel: its editor fills the
