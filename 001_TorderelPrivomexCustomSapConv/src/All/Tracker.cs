@@ -79,7 +79,7 @@ namespace Torderel.Privomex.Custom.SapConv.All
                 _sda = _dbh.GetDataAdapter(cSqlSelect);
                 // The builder attaches to the adapter and supplies the INSERT command that Update
                 // uses.
-                SqlCommandBuilder cmdb = new SqlCommandBuilder(_sda);
+                new SqlCommandBuilder(_sda);
                 _sda.Fill(_dtTrack);
             }
             catch (Exception ex)
