@@ -170,12 +170,12 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Controller {
         private static void setupCanonicalColumnMappings(SqlBulkCopy sqbcp, DataTable dt, DbHelper dbVert) {
             // top 1 is enough because only the column layout is used; the table may even be empty.
             string stmt = "select top 1 * from " + sqbcp.DestinationTableName;
-            DataTable dbftb = dbVert.GetDataTable(stmt);
+            DataTable destLayout = dbVert.GetDataTable(stmt);
             sqbcp.ColumnMappings.Clear();
             foreach (DataColumn dtc in dt.Columns) {
-                string clnNam = dtc.ColumnName;
-                if (dbftb.Columns.Contains(clnNam)) {
-                    sqbcp.ColumnMappings.Add(clnNam, clnNam);
+                string colName = dtc.ColumnName;
+                if (destLayout.Columns.Contains(colName)) {
+                    sqbcp.ColumnMappings.Add(colName, colName);
                 }
             }
         }
