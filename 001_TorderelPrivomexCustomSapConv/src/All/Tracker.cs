@@ -79,7 +79,7 @@ namespace Torderel.Privomex.Custom.SapConv.All
                 _sda = _dbh.GetDataAdapter(cSqlSelect);
                 // The builder attaches to the adapter and supplies the INSERT command that Update
                 // uses.
-                SqlCommandBuilder cmdb = new SqlCommandBuilder(_sda);
+                new SqlCommandBuilder(_sda);
                 _sda.Fill(_dtTrack);
             }
             catch (Exception ex)
@@ -134,7 +134,7 @@ namespace Torderel.Privomex.Custom.SapConv.All
         {
             // Records facility AUDIT with severity -1, which is neither ERROR nor WARNING, so
             // audits never change the counters.
-            addTrack(Facility.AUDIT, (Severity)(-1), msg);
+            addTrack(Facility.AUDIT, Severity.AUDIT, msg);
         }
 
         public void addTrack(string msg)

@@ -40,7 +40,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Controller {
 
             // Any mismatch triggers the full rebuild, including a missing version row (null) and
             // any older or newer value, because the versions are compared only for equality.
-            String appVersValue = "2.00";
+            String appVersValue = Common.DB_MATCH_VERSION;
 
             if (dbVersValue != appVersValue) {
                 // Upgrade
@@ -170,12 +170,12 @@ namespace Torderel.Privomex.Custom.SapConv.Engine.Controller {
         private static void setupCanonicalColumnMappings(SqlBulkCopy sqbcp, DataTable dt, DbHelper dbVert) {
             // top 1 is enough because only the column layout is used; the table may even be empty.
             string stmt = "select top 1 * from " + sqbcp.DestinationTableName;
-            DataTable dbftb = dbVert.GetDataTable(stmt);
+            DataTable destLayout = dbVert.GetDataTable(stmt);
             sqbcp.ColumnMappings.Clear();
             foreach (DataColumn dtc in dt.Columns) {
-                string clnNam = dtc.ColumnName;
-                if (dbftb.Columns.Contains(clnNam)) {
-                    sqbcp.ColumnMappings.Add(clnNam, clnNam);
+                string colName = dtc.ColumnName;
+                if (destLayout.Columns.Contains(colName)) {
+                    sqbcp.ColumnMappings.Add(colName, colName);
                 }
             }
         }
