@@ -139,10 +139,10 @@ namespace Torderel.Privomex.Custom.CuteBase
             // feststellen , ob Änderungen aufgelaufen, aber nicht gespeichert sind.
             // wenn ja, Warnung
             EditMode em = dataGridControl.GridEditMode;
-            Boolean isDBSaved = dataGridControl.IsDirty;
+            Boolean isDirty = dataGridControl.IsDirty;
             // The question is asked only when IsDirty is true and the edit flag is set; answering
             // Cancel sets e.Cancel and keeps the form open.
-            if (isDBSaved && ((int)EditMode.edit == (int)(em & EditMode.edit)))
+            if (isDirty && (EditMode.edit == (em & EditMode.edit)))
             {
                 DialogResult ret = MessageBox.Show("Daten wurden geändert. Wollen Sie trotzdem schließen ?", "Achtung",
                     MessageBoxButtons.OKCancel);
