@@ -61,15 +61,15 @@ namespace Torderel.Privomex.Custom.CuteBase
             // Buttons are laid out left to right from Save's position, and each visible button
             // pushes the next one its width plus 10 pixels right. In plain view mode, Print and Close both land
             // on Save's spot. With edit and print, Print sits at +131 and Close at +262 (at 96 dpi).
-            Point snp = btn_Save.Location;
+            Point nextPos = btn_Save.Location;
             if (enableEdit)
-                snp.Offset(btn_Save.Width + 10, 0);
+                nextPos.Offset(btn_Save.Width + 10, 0);
 
-            btn_Print.Location = snp;
+            btn_Print.Location = nextPos;
             if (enablePrint)
-                snp.Offset(btn_Save.Width + 10, 0);
-            btn_Close.Location = snp;
-            btn_Select.Location = snp;
+                nextPos.Offset(btn_Save.Width + 10, 0);
+            btn_Close.Location = nextPos;
+            btn_Select.Location = nextPos;
 
             btn_Save.Visible = enableEdit;
             btn_Print.Visible = enablePrint;
