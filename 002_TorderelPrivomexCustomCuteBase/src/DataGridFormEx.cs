@@ -348,7 +348,7 @@ namespace Torderel.Privomex.Custom.CuteBase
                         if (i < nsplit && splitted[i] != "" && (type == typeof(decimal) || type == typeof(double)))
                             data[i] = splitted[i].Replace(".", dtbl.Locale.NumberFormat.NumberDecimalSeparator);
                         else if (i < nsplit && splitted[i] != "")
-                            data[i] = (object)splitted[i];
+                            data[i] = splitted[i];
                         else
                             data[i] = DBNull.Value;
                     }
