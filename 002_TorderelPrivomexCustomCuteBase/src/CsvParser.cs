@@ -45,24 +45,24 @@ namespace Torderel.Privomex.Custom.CuteBase {
 		/// get next column from line and answer that it
 		/// corrects iCharIndex to point right beyond the next separator character
 		/// </summary>
-		private string getNextColumn( ref int c, string line) {
+		private string getNextColumn( ref int iCharIndex, string line) {
 			bool bInQuotes = false;
 			char chQuote = '\0';
 			StringBuilder sb = new StringBuilder() ;
 
 			while (true) {
-				if( c >= line.Length ) {
+				if( iCharIndex >= line.Length ) {
 					return sb.ToString();
 				}
-				char ch = line[c++];
+				char ch = line[iCharIndex++];
 				if (!bInQuotes && StringUtil.IsCharInString(ch, Separators)) {
 					return sb.ToString();
 				}
 				// only a quote that begins the column (after blanks) opens it, and only the same quote closes it
 				if (bInQuotes ? ch == chQuote : sb.ToString().Trim().Length == 0 && StringUtil.IsCharInString(ch, Quotes)) {
 					if (bInQuotes) {
-						while (c < line.Length) {
-							ch = line[c++] ;
+						while (iCharIndex < line.Length) {
+							ch = line[iCharIndex++] ;
 							if (StringUtil.IsCharInString(ch, Separators)) {
 								break;
 							}
