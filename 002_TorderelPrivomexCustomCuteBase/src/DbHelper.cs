@@ -409,12 +409,12 @@ namespace Torderel.Privomex.Custom.CuteBase
                         // Reads up to 1024 characters starting at fieldOffset, and the returned
                         // count is in characters. A return of 0 means the column is exhausted and
                         // ends the inner loop.
-                        long bytesRead = rd.GetChars(srcColumnIdx, fieldOffset, buff, 0, buff.Length);
-                        if (bytesRead > 0)
+                        long charsRead = rd.GetChars(srcColumnIdx, fieldOffset, buff, 0, buff.Length);
+                        if (charsRead > 0)
                         {
-                            fieldOffset += bytesRead;
-                            // append bytes
-                            for (int i = 0; i < bytesRead; i++)
+                            fieldOffset += charsRead;
+                            // append chars
+                            for (int i = 0; i < charsRead; i++)
                                 sb.Append(buff[i]);
                             continue;
                         }
