@@ -157,14 +157,14 @@ namespace Torderel.Privomex.Custom.CuteBase
         /// retrieves a string to put in a sql statement that encapsulates a date . note that only
         /// the date segment is used, not the time segment
         /// </summary>
-        /// <param name="o"></param>
+        /// <param name="date"></param>
         /// <returns></returns>
-        public static String GetDateSql(DateTime o)
+        public static String GetDateSql(DateTime date)
         {
             // Produces the eight digits yyyyMMdd in single quotes, with no separators. A value in
             // year 0001, such as DateTime.MinValue, is rewritten to year 1901 with the same month
             // and day, so MinValue gives '19010101'.
-            string s= String.Format("'{0:yyyyMMdd}'", o);
+            string s= String.Format("'{0:yyyyMMdd}'", date);
             if ( s.StartsWith("'0001"))
                 s = "'1901"+ s.Substring(5);
             return s;
@@ -173,13 +173,13 @@ namespace Torderel.Privomex.Custom.CuteBase
         /// <summary>
         /// format a date/time into the format used by MsAccess
         /// </summary>
-        /// <param name="o"></param>
+        /// <param name="date"></param>
         /// <returns></returns>
-        public static String GetDateSqlAdo(DateTime o)
+        public static String GetDateSqlAdo(DateTime date)
         {
             // Builds #MM/dd/yyyy#. For year 0001, the first seven characters (hash, month,
             // separator, day, separator) are kept and the year is replaced by 1901.
-            string s = String.Format( "#{0:MM}/{0:dd}/{0:yyyy}#", o);
+            string s = String.Format( "#{0:MM}/{0:dd}/{0:yyyy}#", date);
             if (s.EndsWith("0001#"))
                 s = s.Substring(0,7)+ "1901#";
             return s;
