@@ -78,12 +78,12 @@ namespace Torderel.Privomex.Custom.CuteBase
             var lineDistance = (float)Math.Ceiling(printFont.GetHeight(g));
             // Number of lines that fit between the margins. Example: a margin height of 650 and a
             // font height rounded up to 16 give floor(40.6) = 40.
-            int nenner = (int)Math.Floor(e.MarginBounds.Height/lineDistance);
+            int linesFit = (int)Math.Floor(e.MarginBounds.Height/lineDistance);
 
             // Six lines go to the header row and the space above and below, so 40 lines leave 34
             // data rows, which is also how many rows the loop below fits. With 100 rows,
             // totalPages = (100 + 33) / 34 = 3. The new-row placeholder is not printed.
-            linesPerPage = nenner - 6; // Die Freiräume oben und unten
+            linesPerPage = linesFit - 6; // Die Freiräume oben und unten
             int rowCount = _grid.NewRowIndex < 0 ? _grid.Rows.Count : _grid.NewRowIndex;
             totalPages = Math.Max(1, (rowCount + linesPerPage - 1) / linesPerPage);
             // printedPages counts handler calls, so the footer's page number is the count of
@@ -98,7 +98,7 @@ namespace Torderel.Privomex.Custom.CuteBase
             int counterRow = 0; // Zeilenzähler
             // Usable width; every horizontal position below starts at x = 0, not at
             // MarginBounds.Left.
-            int countColumns = e.MarginBounds.Width; // Breite der Seite
+            int pageWidth = e.MarginBounds.Width; // Breite der Seite
             
 
             // 1A: Header generieren
@@ -110,7 +110,7 @@ namespace Torderel.Privomex.Custom.CuteBase
             var state = g.Save();
             if (Type.GetType("Mono.Runtime") != null) { g.PageUnit = GraphicsUnit.Point; g.ScaleTransform(0.72f, 0.72f); }
             // The caption is drawn at (0, 0), above the top margin.
-            Rectangle rectHeader = new Rectangle(0, 0, countColumns, (int)Headerheight); // keine Randbündigkeit
+            Rectangle rectHeader = new Rectangle(0, 0, pageWidth, (int)Headerheight); // keine Randbündigkeit
             string Topline = _caption;
 
             g.DrawString(Topline, printFont, brushBlack, rectHeader);
@@ -129,7 +129,7 @@ namespace Torderel.Privomex.Custom.CuteBase
                 // Each grid column is scaled by the ratio of page width to grid width, in integer
                 // arithmetic. Example: page width 1000, grid width 800 and a column of 200 give
                 // 250.
-                var width = countColumns * _grid.Columns[count].Width / _grid.Width;
+                var width = pageWidth * _grid.Columns[count].Width / _grid.Width;
                 // prüfen, ob irgendwo im ColumnSizeMode des CustomDatagridcontrolls (HTMLView) eine Breite von "Fill" angegeben wurde. Wenn ja, kommt ein Fehler. Die Datagridcontrols im HTMLView sind ohne Fill angelegt und funktionieren hier ohne Probleme
 
 
@@ -164,7 +164,7 @@ namespace Torderel.Privomex.Custom.CuteBase
 
                 for (int count = 0; count < _grid.Columns.Count; count++)
                 {
-                    var width = countColumns * _grid.Columns[count].Width / _grid.Width;
+                    var width = pageWidth * _grid.Columns[count].Width / _grid.Width;
                     // HINWEIS: Die Widths bei GridControls liegen als Prozent vor (z. B. 12,00%). Das scheint auch für DataGridViews zu kommen. Dann frisst bei Printouts der Phase die gesamte Seite ab, weil
                     // die Printbreite daraufhin zu groß ist. Deshalb die genaue Breite berechnen. Das löst das Problem.
 
@@ -186,7 +186,7 @@ namespace Torderel.Privomex.Custom.CuteBase
             // Page footer
 
             y = e.MarginBounds.Bottom - (int)lineheight;
-            Rectangle rectFoot = new Rectangle(0, y, countColumns, (int)lineheight); 
+            Rectangle rectFoot = new Rectangle(0, y, pageWidth, (int)lineheight); 
             // Footer "Seite n / total" sits one line above the bottom margin; HasMorePages then
             // follows this page count, not whether rows remain.
             string beendigung = "Seite " + printedPages + " / "+ totalPages;
