@@ -137,8 +137,8 @@ namespace Torderel.Privomex.Custom.CuteBase
                 g.FillRectangle(brushRow, rectFill);
                 g.DrawRectangle(penBlack, rectFill);
 
-                string sampletext = _grid.Columns[count].HeaderText ?? "";
-                g.DrawString(sampletext, printFontBold, brushBlack, rectFill);
+                string cellText = _grid.Columns[count].HeaderText ?? "";
+                g.DrawString(cellText, printFontBold, brushBlack, rectFill);
                 prev_xpos += width; // Final position is calculated
             }
 
@@ -174,8 +174,8 @@ namespace Torderel.Privomex.Custom.CuteBase
 
                     // Concatenation turns a null value into the empty string and any other value
                     // into its ToString text.
-                    string sampletext = "" + grow.Cells[count].Value;
-                    g.DrawString(sampletext, printFont, brushBlack, rectFill);
+                    string cellText = "" + grow.Cells[count].Value;
+                    g.DrawString(cellText, printFont, brushBlack, rectFill);
                     prev_xpos += width;
                 }
               
@@ -189,8 +189,8 @@ namespace Torderel.Privomex.Custom.CuteBase
             Rectangle rectFoot = new Rectangle(0, y, pageWidth, (int)lineheight); 
             // Footer "Seite n / total" sits one line above the bottom margin; HasMorePages then
             // follows this page count, not whether rows remain.
-            string beendigung = "Seite " + printedPages + " / "+ totalPages;
-            g.DrawString(beendigung, printFont, brushBlack, rectFoot );
+            string footerText = "Seite " + printedPages + " / "+ totalPages;
+            g.DrawString(footerText, printFont, brushBlack, rectFoot );
             g.Restore(state);
             
 
