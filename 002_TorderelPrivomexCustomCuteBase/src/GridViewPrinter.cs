@@ -111,9 +111,7 @@ namespace Torderel.Privomex.Custom.CuteBase
             if (Type.GetType("Mono.Runtime") != null) { g.PageUnit = GraphicsUnit.Point; g.ScaleTransform(0.72f, 0.72f); }
             // The caption is drawn at (0, 0), above the top margin.
             Rectangle rectHeader = new Rectangle(0, 0, pageWidth, (int)Headerheight); // keine Randbündigkeit
-            string Topline = _caption;
-
-            g.DrawString(Topline, printFont, brushBlack, rectHeader);
+            g.DrawString(_caption, printFont, brushBlack, rectHeader);
 
 
             // 1B:  DataGridViewTopRow Header generieren
