@@ -50,8 +50,8 @@ namespace Torderel.Privomex.Custom.CuteBase {
 
 			// Starting after the current selection makes a repeated search find the next match;
 			// there is no wrap-around, so after the last match the search reports not found.
-			int it = this.textBox.SelectionStart + this.textBox.SelectionLength;
-			int i = this.textBox.Text.IndexOf(what, it);
+			int start = this.textBox.SelectionStart + this.textBox.SelectionLength;
+			int i = this.textBox.Text.IndexOf(what, start);
 			if (i < 0) {
 				MessageBox.Show("Nicht gefunden");
 				return;
