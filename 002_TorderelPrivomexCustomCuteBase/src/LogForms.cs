@@ -89,9 +89,7 @@ namespace Torderel.Privomex.Custom.CuteBase
                 {
                     // Only senders of type Receiver get the hint appended; any other sender must
                     // put its own line ending into msg.
-                    string str = (string)hint;
-
-                    t_log.AppendText(str);
+                    t_log.AppendText((string)hint);
                 }
 
             }
