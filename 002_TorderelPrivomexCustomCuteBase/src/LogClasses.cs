@@ -123,13 +123,13 @@ namespace Torderel.Privomex.Custom.CuteBase
         {
             // The sender's type name identifies the source, except that a string sender is used as
             // the text itself.
-            string th = "";
+            string senderName = "";
             if (sender != null)
             {
-                th = sender.GetType().Name;
-                if (th.Equals("String"))
+                senderName = sender.GetType().Name;
+                if (senderName.Equals("String"))
                 {
-                    th = (string)sender;
+                    senderName = (string)sender;
                 }
             }
 
@@ -156,7 +156,7 @@ namespace Torderel.Privomex.Custom.CuteBase
 
             // msg goes in as an argument and not into the format string, so braces inside it are
             // printed as they are.
-            String text = String.Format(fmt.ToString(), th, method, msg, ExceptionText(ex));
+            String text = String.Format(fmt.ToString(), senderName, method, msg, ExceptionText(ex));
 
             return this.Append(text, severity);
         }
