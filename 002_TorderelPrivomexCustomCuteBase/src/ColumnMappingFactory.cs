@@ -116,8 +116,8 @@ namespace Torderel.Privomex.Custom.CuteBase {
                 string columnsrc = "" + dr["herkunftfeld"];
                 string columndst = "" + dr["zielfeld"];
 
-                ColumnDescriptor colsrc = (ColumnDescriptor)((TableDescriptor)_sourceTables[addrsrc]).Columns[columnsrc];
-                ColumnDescriptor coldst = (ColumnDescriptor)((TableDescriptor)_destinationTables[addrdst]).Columns[columndst];
+                ColumnDescriptor colsrc = (ColumnDescriptor)_sourceTables[addrsrc].Columns[columnsrc];
+                ColumnDescriptor coldst = (ColumnDescriptor)_destinationTables[addrdst].Columns[columndst];
 
                 ColumnMapping cm = new ColumnMapping(colsrc, coldst);
 
