@@ -124,9 +124,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
                 clMap.Add(cm);
             }
 
-            RecordMapping rm = new RecordMapping(clMap);
-
-            return rm;
+            return new RecordMapping(clMap);
         }
 
         public RecordMapping createRecordMapping(DbHelper db, string sql) {
