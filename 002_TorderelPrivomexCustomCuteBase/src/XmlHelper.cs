@@ -62,8 +62,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
 				}
 			}
 			// GetAttribute returns an empty string when the attribute is absent.
-			string val = xp.GetAttribute(srcNode, _ns);
-			return val;
+			return xp.GetAttribute(srcNode, _ns);
 
 		}
 
