@@ -320,8 +320,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
 			_destTableName = (string)tNodeMap.Rows[0][1];
 			_nodeMappings = new NodeMapping[mapN];
 			for (int i=0; i<mapN; i++) {
-				NodeMapping nm = new NodeMapping(tNodeMap.Rows[i]);
-				_nodeMappings[i] = nm;
+				_nodeMappings[i] = new NodeMapping(tNodeMap.Rows[i]);
 			}
 		}
 
