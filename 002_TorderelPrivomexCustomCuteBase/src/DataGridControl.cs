@@ -52,7 +52,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
         public void setupData(SqlCommand sqlCmd) {
             _dapt = new SqlDataAdapter(sqlCmd);
 
-            SqlCommandBuilder scbx = new SqlCommandBuilder(_dapt);
+            SqlCommandBuilder cmdBuilder = new SqlCommandBuilder(_dapt);
 
             _sourceSqlSelect = sqlCmd.CommandText;
             DataTable table = new DataTable();
@@ -209,12 +209,12 @@ namespace Torderel.Privomex.Custom.CuteBase {
 				if( dr.IsNewRow ) {
 					continue ;
 				}
-				DataRow drx = dtSrc.NewRow() ;
+				DataRow copy = dtSrc.NewRow() ;
 				foreach( DataGridViewCell c in dr.Cells ) {
-					drx[c.ColumnIndex] = c.Value ;
+					copy[c.ColumnIndex] = c.Value ;
 				}
 				// add to data table
-				dtSrc.Rows.Add(drx) ;
+				dtSrc.Rows.Add(copy) ;
 			}
 			_dirty = true ;
 		}
