@@ -99,8 +99,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
 			// do this via column index wich is last one now ('s=ugly)
 			int nCol = dataGridView.Columns.Count - 1 ;
 			foreach( DataGridViewRow dr in dataGridView.Rows ){
-				String s = String.Format(sNumberFormat, nRowNr++) ;
-				dr.Cells[nCol].Value = s ;
+				dr.Cells[nCol].Value = String.Format(sNumberFormat, nRowNr++) ;
 			}
 			dataGridView.Columns[nCol].DisplayIndex = 0 ;
 		}
