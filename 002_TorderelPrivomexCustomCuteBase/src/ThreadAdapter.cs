@@ -35,7 +35,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
 		}
 
 
-		Thread _t;
+		Thread _thread;
 
 		ThreadStart _workMethod;
 		ParameterizedThreadStart _paramWorkMethod;
@@ -45,14 +45,14 @@ namespace Torderel.Privomex.Custom.CuteBase {
 			// reuse it.
 			if (this._workMethod == null && _paramWorkMethod == null) {
 				_workMethod = new ThreadStart(this.Execute);
-				_t = new Thread(_workMethod);
+				_thread = new Thread(_workMethod);
 			} else if (_paramWorkMethod != null) {
 				// Start() without an argument passes null to the parameterized method.
-				_t = new Thread(this._paramWorkMethod);
+				_thread = new Thread(this._paramWorkMethod);
 			}else{
-				_t = new Thread(this._workMethod);
+				_thread = new Thread(this._workMethod);
 			}
-			_t.Start();
+			_thread.Start();
 		}
 
 		protected void raiseNotify(string msg, object hint) {
@@ -69,8 +69,8 @@ namespace Torderel.Privomex.Custom.CuteBase {
 		}
 
 		public void Abort() {
-			// Only valid after Launch; before it _t is null.
-			this._t.Abort();
+			// Only valid after Launch; before it _thread is null.
+			this._thread.Abort();
 			return;
 		}
 	}
