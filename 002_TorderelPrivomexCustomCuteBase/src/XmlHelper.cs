@@ -138,18 +138,18 @@ namespace Torderel.Privomex.Custom.CuteBase {
 			}
 
 			// Works on a clone so the caller's navigator keeps its position.
-			XPathNavigator t = current.Clone();
+			XPathNavigator nav = current.Clone();
 			while (true) {
-				string elementName = t.Name;
+				string elementName = nav.Name;
 				int index = 1;
 
-				while (t.MoveToPrevious()) {
-					if (t.Name.Equals(elementName)) index++;
+				while (nav.MoveToPrevious()) {
+					if (nav.Name.Equals(elementName)) index++;
 				}
 
 				// Stops at the root node, so its empty name is never added; every step is always
 				// indexed.
-				if (!t.MoveToParent()) break;
+				if (!nav.MoveToParent()) break;
 				sb.Insert(0, "/");
 				elementName = elementName + "[" + index + "]";
 				sb.Insert(0, elementName);
