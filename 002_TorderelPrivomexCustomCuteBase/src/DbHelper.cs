@@ -238,9 +238,9 @@ namespace Torderel.Privomex.Custom.CuteBase
             catch (Exception ex)
             {
             }
-            int d;
-            if (int.TryParse( "" +p, out d))
-                return d;
+            int n;
+            if (int.TryParse( "" +p, out n))
+                return n;
             return subst;
         }
 
