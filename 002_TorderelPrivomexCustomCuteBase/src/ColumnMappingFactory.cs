@@ -116,17 +116,15 @@ namespace Torderel.Privomex.Custom.CuteBase {
                 string columnsrc = "" + dr["herkunftfeld"];
                 string columndst = "" + dr["zielfeld"];
 
-                ColumnDescriptor colsrc = (ColumnDescriptor)((TableDescriptor)_sourceTables[addrsrc]).Columns[columnsrc];
-                ColumnDescriptor coldst = (ColumnDescriptor)((TableDescriptor)_destinationTables[addrdst]).Columns[columndst];
+                ColumnDescriptor colsrc = (ColumnDescriptor)_sourceTables[addrsrc].Columns[columnsrc];
+                ColumnDescriptor coldst = (ColumnDescriptor)_destinationTables[addrdst].Columns[columndst];
 
                 ColumnMapping cm = new ColumnMapping(colsrc, coldst);
 
                 clMap.Add(cm);
             }
 
-            RecordMapping rm = new RecordMapping(clMap);
-
-            return rm;
+            return new RecordMapping(clMap);
         }
 
         public RecordMapping createRecordMapping(DbHelper db, string sql) {

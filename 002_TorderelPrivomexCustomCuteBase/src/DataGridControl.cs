@@ -52,7 +52,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
         public void setupData(SqlCommand sqlCmd) {
             _dapt = new SqlDataAdapter(sqlCmd);
 
-            SqlCommandBuilder scbx = new SqlCommandBuilder(_dapt);
+            SqlCommandBuilder cmdBuilder = new SqlCommandBuilder(_dapt);
 
             _sourceSqlSelect = sqlCmd.CommandText;
             DataTable table = new DataTable();
@@ -99,8 +99,7 @@ namespace Torderel.Privomex.Custom.CuteBase {
 			// do this via column index wich is last one now ('s=ugly)
 			int nCol = dataGridView.Columns.Count - 1 ;
 			foreach( DataGridViewRow dr in dataGridView.Rows ){
-				String s = String.Format(sNumberFormat, nRowNr++) ;
-				dr.Cells[nCol].Value = s ;
+				dr.Cells[nCol].Value = String.Format(sNumberFormat, nRowNr++) ;
 			}
 			dataGridView.Columns[nCol].DisplayIndex = 0 ;
 		}
@@ -209,12 +208,12 @@ namespace Torderel.Privomex.Custom.CuteBase {
 				if( dr.IsNewRow ) {
 					continue ;
 				}
-				DataRow drx = dtSrc.NewRow() ;
+				DataRow copy = dtSrc.NewRow() ;
 				foreach( DataGridViewCell c in dr.Cells ) {
-					drx[c.ColumnIndex] = c.Value ;
+					copy[c.ColumnIndex] = c.Value ;
 				}
 				// add to data table
-				dtSrc.Rows.Add(drx) ;
+				dtSrc.Rows.Add(copy) ;
 			}
 			_dirty = true ;
 		}
