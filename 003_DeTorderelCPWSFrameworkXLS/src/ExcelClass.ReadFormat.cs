@@ -23,16 +23,16 @@ using WinFormRes = System.Resources;
 namespace De.Torderel.CPWS.Framework.XLS
 {
     /// <summary>
-    ///		Zentrale Klasse fï¿½r sï¿½mtlicher Excel-Funktionen
+    ///		Zentrale Klasse für sämtlicher Excel-Funktionen
     /// </summary>
     public partial class ExcelClass : IDisposable
     {
         /// <summary>
-        ///     Gibt den gesamten verwendeten Excel-Bereich als unformatierte string-Werte zurï¿½ck
+        ///     Gibt den gesamten verwendeten Excel-Bereich als unformatierte string-Werte zurück
         /// </summary>
         /// <remarks>Wichtig: Die erste Zelle entspricht Index [0, 0]</remarks>
         /// <param name="myWS">Aktuelle Worksheet</param>
-        /// <returns>Gibt den gesamten verwendeten Excel-Bereich als unformatierte string-Werte zurï¿½ck</returns>
+        /// <returns>Gibt den gesamten verwendeten Excel-Bereich als unformatierte string-Werte zurück</returns>
         public string[,] GetUsedRangeData(Excel.Worksheet myWS)
         {
             // Declared outside the try so the finally block can pass it to ReleaseObject even when
@@ -86,11 +86,11 @@ namespace De.Torderel.CPWS.Framework.XLS
         }
 
         /// <summary>
-        ///     Gibt den gesamten verwendeten Excel-Bereich als ein DataTable zurï¿½ck (Headers werden als Datenzeile behandelt.)
+        ///     Gibt den gesamten verwendeten Excel-Bereich als ein DataTable zurück (Headers werden als Datenzeile behandelt.)
         /// </summary>
         /// <param name="strInputFile">Excel-Datei, von wo die Daten zu importieren sind</param>
         /// <param name="strSheetName">Blatt-Name, von wo die Daten zu importieren sind</param>
-        /// <param name="strPassword">Passwort zum ï¿½ffnen der Exceldatei</param>
+        /// <param name="strPassword">Passwort zum Öffnen der Exceldatei</param>
         /// <returns>DataTable-Objekt</returns>
         public DataTable GetSheetData(string strInputFile, string strSheetName, string strPassword)
         {
@@ -206,7 +206,7 @@ namespace De.Torderel.CPWS.Framework.XLS
         /// Liest Daten aus einer Excel-Datei aus und stellt diese als OLE-Tabelle dar.
         /// </summary>
         /// <param name="strFilePath">Dateipfad der Excel-Datei</param>
-        /// <param name="bHeaders">true wenn die Datei Werte in der ersten Zeile enthï¿½lt</param>
+        /// <param name="bHeaders">true wenn die Datei Werte in der ersten Zeile enthält</param>
         /// <returns>DataSet Objekt</returns>
         public DataSet GetFileData(string strFilePath, bool bHeaders)
         {
@@ -326,7 +326,7 @@ namespace De.Torderel.CPWS.Framework.XLS
         }
 
         /// <summary>
-        ///    Gibt eine Column-Index in Excel-Struktur (Column-Buchstaben) zurï¿½ck.
+        ///    Gibt eine Column-Index in Excel-Struktur (Column-Buchstaben) zurück.
         /// </summary>
         /// <param name="nColumnIndex">Column-Index (z. B. 26)</param>
         /// <returns>Column-Buchstaben (z. B. AA)</returns>
@@ -358,7 +358,7 @@ namespace De.Torderel.CPWS.Framework.XLS
         }
 
         /// <summary>
-        ///    Gibt eine Column-Buchstaben in Excel-Struktur (Column-Index) zurï¿½ck.
+        ///    Gibt eine Column-Buchstaben in Excel-Struktur (Column-Index) zurück.
         /// </summary>
         /// <param name="strColumnName">Column-Name (z. B, AA)</param>
         /// <returns>Column-Index (z. B, 26)</returns>
@@ -692,7 +692,7 @@ namespace De.Torderel.CPWS.Framework.XLS
         /// <param name="iRowEnd">Schlusszeile</param>
         /// <param name="iColStart">Anfangsspalte</param>
         /// <param name="iColEnd">Schlussspalte</param>
-        /// <param name="bGerman">Benutzung der Deutschen-Formatierung (nur fï¿½r ï¿½bersetzbare Excel-Versionen gï¿½ltig)</param>
+        /// <param name="bGerman">Benutzung der Deutschen-Formatierung (nur für übersetzbare Excel-Versionen gültig)</param>
         public Utils.Result FormatDate(Excel.Worksheet myWS, int iRowStart, int iRowEnd, int iColStart, int iColEnd, bool bGerman)
         {
             string strFormat = "";
@@ -716,7 +716,7 @@ namespace De.Torderel.CPWS.Framework.XLS
         /// <param name="iRowEnd">Schlusszeile</param>
         /// <param name="strColStart">Anfangsspalte (e.g. "A", "AA")</param>
         /// <param name="strColEnd">Schlussspalte (e.g. "D", "AB")</param>
-        /// <param name="bGerman">Benutzung der Deutschen-Formatierung (nur fï¿½r ï¿½bersetzbare Excel-Versionen gï¿½ltig)</param>
+        /// <param name="bGerman">Benutzung der Deutschen-Formatierung (nur für übersetzbare Excel-Versionen gültig)</param>
         public Utils.Result FormatDate(Excel.Worksheet myWS, int iRowStart, int iRowEnd, string strColStart, string strColEnd, bool bGerman)
         {
             Utils.Result result = new Utils.Result(false, string.Empty);
