@@ -41,7 +41,7 @@ namespace Torderel.Privomex.Custom.SapConv.Engine
         }
     
 
-        protected IAppEnvironment _mainEnvironMent = null;
+        protected IAppEnvironment _mainEnvironment = null;
         protected FibuEnvironment _fibuEnv = null;
 
         #endregion
@@ -53,10 +53,10 @@ namespace Torderel.Privomex.Custom.SapConv.Engine
         /// </summary>
         protected EngineBase(IAppEnvironment me)
         {
-            _mainEnvironMent = me;
-            this._dbVert = _mainEnvironMent.dbVert;
-            this._log = _mainEnvironMent.log;
-            this._trk = _mainEnvironMent.tracker;
+            _mainEnvironment = me;
+            this._dbVert = _mainEnvironment.dbVert;
+            this._log = _mainEnvironment.log;
+            this._trk = _mainEnvironment.tracker;
         }
 
         /// <summary>
@@ -102,8 +102,8 @@ namespace Torderel.Privomex.Custom.SapConv.Engine
         {
             _log.Info(this, msg, null, hint);
 
-            if (_mainEnvironMent.progressCallback != null)
-                _mainEnvironMent.progressCallback(this, msg, hint);
+            if (_mainEnvironment.progressCallback != null)
+                _mainEnvironment.progressCallback(this, msg, hint);
 
             if (String.IsNullOrEmpty(msg))
                 msg = hint;
